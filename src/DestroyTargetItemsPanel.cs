@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to TargetItemsPanel; only the type name differs.
+/// </summary>
+public class DestroyTargetItemsPanel : TargetItemsPanel
+{
+
+
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class MusicVolumeSlider : AbstractVolumeSlider
+{
+    public UIProgressBar slider;
+    public UIButton musicToggleButton;
+
+    internal override void DefaultFill()
+    {
+        base.DefaultFill();
+        // Falls back to a UIButton on this object after the base defaults.
+        if(musicToggleButton==null){
+        musicToggleButton = GetComponent<UIButton>();
+        }
+    }
+
+    protected override void ToggleVolume()
+    {
+        SoundUtils.ToggleMusic();
+    }
+    /// <summary>
+    /// The icon reflects only the mute state, not the volume level.
+    /// </summary>
+    protected override void SyncIcon()
+    {
+        if (musicToggleButton != null)
+        {
+            if (!SoundUtils.IsMusicMuted())
+            {
+                SdUtils.SetSpriteName (musicToggleButton.transform, "music-on");
+            }
+            else
+            {
+                SdUtils.SetSpriteName (musicToggleButton.transform, "music-off");
+            }
+        }
+    }
+    /// <summary>
+    /// Receives the slider value as given. Unlike the sounds slider shown above, nothing here
+    /// scales it.
+    /// </summary>
+    protected override void SetVolume(float volume)
+    {
+        SoundUtils.SetMusicVolume(volume);
+    }
+    public override UIProgressBar GetSlider()
+    {
+        return(slider);
+    }
+    public override void SetSlider(UIProgressBar aSlider)
+    {
+        slider=aSlider;
+    }
+    public override UIButton GetToggleButton()
+    {
+        return(musicToggleButton);
+    }    
+}

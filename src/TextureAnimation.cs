@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Cycles the material's main texture every `delay` seconds. A delay under 0.05 stops the
+/// animation.
+/// </summary>
+public class TextureAnimation : MonoBehaviour
+{
+    public float delay = 1;
+
+    public List<Texture> textures;
+
+    private int currentFrame;
+
+    private bool frameSet;
+    private float lastUpdate;
+    private Renderer thisRenderer;
+
+    private Material renderer2;
+
+    void Awake()
+    {
+        thisRenderer = GetComponent<Renderer>();
+        // Reading .material gives this renderer its own material instance, so changing frames does
+        // not affect other objects sharing the material.
+        renderer2 = thisRenderer.material;
+
+    }
+
+    void Update()
+    {
+        if (delay < 0.05)
+        {
+            return;
+        }
+
+        if (renderer2 == null && thisRenderer != null)
+        {
+            renderer2 = thisRenderer.material;
+        }
+
+        // Frames advance at most once per Update, so a delay shorter than a frame runs at the
+        // frame rate.
+        var needFrameChange = lastUpdate < Time.time - delay;
+        if (needFrameChange)
+        {
+            lastUpdate = Time.time;
+            currentFrame++;
+            // textures must not be empty: after wrapping to 0, indexing an empty list throws. Null
+            // entries are skipped but still use up their time slot.
+            if (currentFrame >= textures.Count)
+            {
+                currentFrame = 0;
+            }
+            frameSet = false;
+        }
+        if (!frameSet && renderer2 != null)
+        {
+            var newTexture = textures[currentFrame];
+            if (newTexture != null)
+            {
+                renderer2.SetTexture("_MainTex", newTexture);
+            }
+            frameSet = true;
+        }
+
+    }
+}
