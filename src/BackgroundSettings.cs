@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 public enum BackgroundKind
 {
+    None = -1,
     Main = 0,
     TimeLimitLevel = 1,
 }

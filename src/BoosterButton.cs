@@ -376,7 +376,7 @@ public class BoosterButton : MonoBehaviour
 
     bool IsSpellNeededNow(SpellKind spellKind)
     {
-        if (spellKind == SpellKind.NONE)
+        if (spellKind == SpellKind.None)
             return false;
 
         if (The.gameLogicAbstract == null)
@@ -396,7 +396,7 @@ public class BoosterButton : MonoBehaviour
 
         isSpellAvailableInLevelLocalSet = true;
 
-        if (spellKind == SpellKind.NONE)
+        if (spellKind == SpellKind.None)
         {
             isSpellAvailableInLevelLocal = false;
             return isSpellAvailableInLevelLocal;

@@ -22,7 +22,7 @@ public class FCMBridge : MonoBehaviour
     public void RegisterOnServer (string registrationId) {
 		Debug.Log("FCM: Register On Server: " + registrationId);
         try {
-            Server.SendPostRequest(RegisterFCMRequest.CreateRequest(registrationId), (request) => {
+            Server.SendPostRequest(RegisterGCMRequest.CreateRequest(registrationId), (request) => {
                 bool parsedResult;
                 // The reply is parsed as a bool only for logging. A non-boolean reply parses as
                 // false.

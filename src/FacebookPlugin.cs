@@ -8,7 +8,6 @@
  * payment service and destroys this component.
  */
 using Facebook.Unity;
-using JsonFx.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;

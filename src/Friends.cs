@@ -128,7 +128,7 @@ public static class Friends
 
     public static void GetFriendInfoResponse(FriendInfo friend, Action<FriendInfoResponse, bool> responseCallback, bool debug = false)
     {
-        Server.SendPostRequest(GetFriendInfoRequest.GetGetFriendInfoRequest(friend.uid, The.paymentService.GetPartnerName()), delegate(WWWRequest request)
+        Server.SendPostRequest(ServerSaveRequests.GetFriendInfoRequest.GetGetFriendInfoRequest(friend.uid, The.paymentService.GetPartnerName()), delegate(WWWRequest request)
         {
             try
             {
@@ -771,7 +771,7 @@ public static class Friends
         }
     }
 
-    public static void SendGifts(List<FriendInfo> checkedFriends, Action close, Action onGiveGiftRequest)
+    public static void SendGifts(List<FriendInfo> checkedFriends, Action close, Action onGiveGiftRequest = null)
     {
             // Three outcomes: send now; allowed in general but not yet, so show the timer popup;
             // otherwise show the invite popup.

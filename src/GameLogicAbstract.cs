@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Backplane.Common;
 
 /// <summary>
 /// Base gameplay session. Awake registers the instance in The.gameLogicAbstract, so the last one

@@ -18,13 +18,13 @@ class KakaoStatisticReporter : AbstractStatisticReporter
 				{
 					KakaoPaymentServiceUnity.CallSdkApiAvocado("log_level_win", Auth.GetClientUid(),
 					                                           string.Format("{0}/{1}/{2}", levelStat.indexTotal, levelStat.score, levelStat.stars),
-					                                           string.Format("{0}/{1:D;+D}/{2}", levelStat.startingRubies, levelStat.deltaRubies, levelStat.finalRubies));
+					                                           string.Format("{0}/{1:+0;-0}/{2}", levelStat.startingRubies, levelStat.deltaRubies, levelStat.finalRubies));
 				}
 				else
 				{
 					KakaoPaymentServiceUnity.CallSdkApiAvocado("log_level_failed", Auth.GetClientUid(),
 					                                           string.Format("{0}/{1}", levelStat.indexTotal, levelStat.score),
-					                                           string.Format("{0}/{1:D;+D}/{2}", levelStat.startingRubies, levelStat.deltaRubies, levelStat.finalRubies));
+					                                           string.Format("{0}/{1:+0;-0}/{2}", levelStat.startingRubies, levelStat.deltaRubies, levelStat.finalRubies));
 					
 				}
 			}
@@ -33,7 +33,7 @@ class KakaoStatisticReporter : AbstractStatisticReporter
 				UnregisterStat unregStat = (UnregisterStat)stat;
 				KakaoPaymentServiceUnity.CallSdkApiAvocado("log_unregister", Auth.GetClientUid(),
 				                                           unregStat.maxLevel.ToString(),
-				                                           string.Format("{0}/{1:D;+D}/{2}", unregStat.goldAmount, 0, unregStat.goldAmount));
+				                                           string.Format("{0}/{1:+0;-0}/{2}", unregStat.goldAmount, 0, unregStat.goldAmount));
 			}
 			else if (stat is PurchaseItemStat)
 			{
@@ -41,7 +41,7 @@ class KakaoStatisticReporter : AbstractStatisticReporter
 				KakaoPaymentServiceUnity.CallSdkApiAvocado("log_item_purchase", Auth.GetClientUid(), pis.item,
 				                                           pis.level.ToString(),
 				                                           string.Format("{0}/{1}/{2}", pis.item, pis.deltaAmount, pis.finalAmount),
-				                                           string.Format("{0}/{1:D;+D}/{2}", pis.startRubies, pis.deltaRubies, pis.finalRubies));
+				                                           string.Format("{0}/{1:+0;-0}/{2}", pis.startRubies, pis.deltaRubies, pis.finalRubies));
 			}
 			else if (stat is PurchaseEventStat)
 			{
@@ -49,7 +49,7 @@ class KakaoStatisticReporter : AbstractStatisticReporter
 				KakaoPaymentServiceUnity.CallSdkApiAvocado("log_payment", Auth.GetClientUid(), purchaseStat.productId, purchaseStat.orderId,
 				                                           purchaseStat.localizedPrice,
 				                                           purchaseStat.maxLevelIndex.ToString(),
-				                                           string.Format("{0}/{1:D;+D}/{2}", purchaseStat.startAmount, purchaseStat.deltaAmount, purchaseStat.finalAmount));
+				                                           string.Format("{0}/{1:+0;-0}/{2}", purchaseStat.startAmount, purchaseStat.deltaAmount, purchaseStat.finalAmount));
 			}
 			else if (stat is ActivateBooster)
 			{
@@ -57,7 +57,7 @@ class KakaoStatisticReporter : AbstractStatisticReporter
 				KakaoPaymentServiceUnity.CallSdkApiAvocado("log_item_use", Auth.GetClientUid(),
 				                                           boosterStat.indexTotal.ToString(),
 				                                           string.Format("{0}/{1}/{2}", boosterStat.boosterName, boosterStat.usedAmount, boosterStat.finalAmount),
-				                                           string.Format("{0}/{1:D;+D}/{2}", boosterStat.startingRubies, boosterStat.deltaRubies, boosterStat.finalRubies));
+				                                           string.Format("{0}/{1:+0;-0}/{2}", boosterStat.startingRubies, boosterStat.deltaRubies, boosterStat.finalRubies));
 			}
 			else if (stat is GameInit)
 			{
@@ -70,8 +70,8 @@ class KakaoStatisticReporter : AbstractStatisticReporter
 				StartLevelStat lifeStat = (StartLevelStat)stat;
 				KakaoPaymentServiceUnity.CallSdkApiAvocado("log_level_start", Auth.GetClientUid(), lifeStat.level.ToString(),
 				                                           lifeStat.maxLevel.ToString(),
-				                                           string.Format("{0}/{1:D;+D}/{2}", WealthType.LIVES.ToString(), lifeStat.livesDelta, lifeStat.livesCount),
-				                                           string.Format("{0}/{1:D;+D}/{2}", lifeStat.goldStart, lifeStat.goldDelta, lifeStat.goldFinal));
+				                                           string.Format("{0}/{1:+0;-0}/{2}", WealthType.LIVES.ToString(), lifeStat.livesDelta, lifeStat.livesCount),
+				                                           string.Format("{0}/{1:+0;-0}/{2}", lifeStat.goldStart, lifeStat.goldDelta, lifeStat.goldFinal));
 			}
 			else if (stat is InviteFriendStat)
 			{
@@ -83,7 +83,7 @@ class KakaoStatisticReporter : AbstractStatisticReporter
 			else if (stat is PassGateStat)
 			{
 				var passGate = (PassGateStat)stat;
-				KakaoPaymentServiceUnity.CallSdkApiAvocado("log_player_invited", Auth.GetClientUid(), passGate.gatePassed, string.Format("{0}/{1:D;+D}/{2}", passGate.startingRubies, passGate.deltaRubies, passGate.finalRubies));
+				KakaoPaymentServiceUnity.CallSdkApiAvocado("log_player_invited", Auth.GetClientUid(), passGate.gatePassed, string.Format("{0}/{1:+0;-0}/{2}", passGate.startingRubies, passGate.deltaRubies, passGate.finalRubies));
 			}
 
 

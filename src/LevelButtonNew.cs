@@ -24,7 +24,7 @@ public class LevelButtonNew : MonoBehaviour
     internal int levelIndex = 0;
 
     [HideInInspector]
-    internal Campaign campaign = Campaign.UNKNOWN;
+    internal Campaign campaign = Campaign.None;
 
     [HideInInspector]
     public int subLevelIndex = 0;

@@ -4,7 +4,7 @@ public class LevelButtonNewLoaderUnity : LevelButtonLoaderUnityAbstract
 {
     public int levelIndex = 0;
 
-    public Campaign campaign = Campaign.UNKNOWN;
+    public Campaign campaign = Campaign.None;
 
     /// <summary>
     /// Name encodes the campaign number, the level and, only above 0, the sublevel. Campaign 2,

@@ -157,7 +157,7 @@ public class LevelButtonNewUnity : LevelButtonNew
 
 		// Normal levels show their running number. Other types with a star requirement show earned
 		// over required stars, e.g. 14 of 20 gives "14/20". Anything else shows an empty label.
-		if (currentLevel.levelType == LevelType.NORMAL)
+		if (currentLevel.levelType == LevelType.Normal)
 		{
 			levelLabel.SetText(currentLevel.levelParameters.indexTotal);
 		}

@@ -149,7 +149,7 @@ public class MassPopupGeneral : IngamePopup
             AddFriendButtons();
             if (sendGiftsButton != null)
             {
-                AutoFocusButton.Set(sendGiftsButton.gameObject);
+                global::AutoFocusButton.Set(sendGiftsButton.gameObject);
             }
         }
 

@@ -6,7 +6,6 @@
  * through to QualityDetection.
  */
 using System.Collections.Generic;
-using Assets.Scripts.MessageBus;
 using UnityEngine;
 
 public class QualitySlider : MonoBehaviour

@@ -7,7 +7,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.MessageBus;
 using UnityEngine;
 
 public class RaceSelector : MonoBehaviour

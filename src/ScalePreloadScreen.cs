@@ -40,7 +40,7 @@ public class ScalePreloadScreen : PreloadScreen {
 	}
 
 	private void ShowProgress(System.Action startLoading) {
-		TweenAlpha TweenAlpha1 = TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
+		TweenAlpha TweenAlpha1 = global::TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
 		TweenAlpha1.from = 0;
 
 		TweenAlpha TweenAlpha = TweenAlpha.Begin(LoadingProgress.gameObject, 0.3f, 1);

@@ -54,7 +54,7 @@ public class SendGiftPopup : IngamePopup
 		FriendNameLabel.text = friendInfo.GetFullName();
 		if (SendGiftButton != null)
 		{
-			AutoFocusButton.Set(SendGiftButton.gameObject);
+			global::AutoFocusButton.Set(SendGiftButton.gameObject);
 		}
 	}
 	

@@ -4,8 +4,6 @@
  * ends. Each Sync re-arms the timer from the offer's current remaining duration.
  */
 using UnityEngine;
-using Assets.Scripts.UI.Helpers;
-using Zenmerex;
 
 [RequireComponent(typeof(UIButton))]
 public class SpecialSalesButton : MonoBehaviour 

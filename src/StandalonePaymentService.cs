@@ -64,7 +64,7 @@ public abstract class StandalonePaymentService : AbstractPaymentService
         while (true)
         {
             yield return new WaitForSeconds(1);
-            if (Auth.IsAuthorized())
+            if (global::Auth.IsAuthorized())
             {
                 AcceptServerWealthChanges();
             }

@@ -24,7 +24,7 @@ public class SyncFriend : AbstractRequest
     {
     }
 
-    public SyncFriend(string uid, string name, string photo, string lastName, Texture2D photoTex)
+    public SyncFriend(string uid, string name, string photo = null, string lastName = null, Texture2D photoTex = null)
     {
         this.uid = uid;
         this.name = name;
@@ -96,6 +96,8 @@ public class SyncFriend : AbstractRequest
             return this.photoTexture;
         }
     }
+
+    public override string url { get { return "friends/sync"; } }
 
     public override string ToString()
     {

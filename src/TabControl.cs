@@ -5,7 +5,6 @@
  * only the active tab's contents. Also runs in edit mode.
  */
 using System.Collections.Generic;
-using Assets.Scripts.MessageBus;
 using UnityEngine;
 
 [ExecuteInEditMode]

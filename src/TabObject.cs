@@ -3,7 +3,6 @@
  * sets the toggle and reports to the control, which restacks every tab through SetDepth. SetDepth
  * switches the sprite between the active and passive names and shows or hides the contents.
  */
-using Assets.Scripts.MessageBus;
 using UnityEngine;
 
 [ExecuteInEditMode]

@@ -6,7 +6,6 @@
  * popup describing that friend's response.
  */
 using System.Collections.Generic;
-using Assets.Scripts.FriendList;
 using UnityEngine;
 
 public class TechnicalHelpButton : SimpleButton

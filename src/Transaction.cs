@@ -69,6 +69,8 @@ public class Transaction : AbstractRequest
         return obj.ToString();
     }
 
+    public override string url { get { return "wealth"; } }
+
     public JsonObject SerializeJson()
     {
         JsonObject jsonObject = new JsonObject();

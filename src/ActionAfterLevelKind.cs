@@ -1,0 +1,6 @@
+public enum ActionAfterLevelKind
+{
+	NextLevel,
+	WorldMap,
+	MainMenu
+}

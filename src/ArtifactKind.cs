@@ -1,0 +1,12 @@
+public enum ArtifactKind
+{
+	None,
+	Ruby,
+	Ring,
+	RubyRing,
+	Crown,
+	UltimateRuby,
+	DeadlyRuby,
+	UnlockerRuby,
+	RubyMultiplier
+}

@@ -1,0 +1,6 @@
+public enum BonusKind
+{
+	ChainedBonus,
+	RegistrationBonus,
+	VipBonusRubies
+}

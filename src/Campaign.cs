@@ -1,0 +1,6 @@
+public enum Campaign
+{
+	None,
+	FirstCampaign,
+	SecondCampaign
+}

@@ -1,0 +1,14 @@
+public enum CellKind
+{
+	Normal,
+	Jelly1,
+	Jelly2,
+	Jelly3,
+	Jelly4,
+	MovingJelly,
+	Flowerpot1,
+	ChocolateGenerator,
+	Creme1,
+	CremeGenerator2,
+	CremeGenerator3
+}

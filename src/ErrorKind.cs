@@ -1,0 +1,6 @@
+public enum ErrorKind
+{
+	Debug,
+	Warning,
+	Error
+}

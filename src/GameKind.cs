@@ -1,0 +1,10 @@
+public enum GameKind
+{
+	Campaign,
+	Dev,
+	Editor,
+	RandomServerLevel,
+	OpenSource,
+	PvP,
+	Screensaver
+}

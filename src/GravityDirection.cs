@@ -1,0 +1,7 @@
+public enum GravityDirection
+{
+	Down,
+	Left,
+	Up,
+	Right
+}

@@ -1,0 +1,9 @@
+public enum Icons
+{
+	Gift,
+	Key,
+	Life,
+	LifeBroken,
+	Warning,
+	Ruby
+}

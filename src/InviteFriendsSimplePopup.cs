@@ -1,0 +1,9 @@
+using System;
+
+public class InviteFriendsSimplePopup : InviteFriendsPopup
+{
+	public static void ShowPopup(Action onClose)
+	{
+		Show(typeof(InviteFriendsSimplePopup), onClose);
+	}
+}

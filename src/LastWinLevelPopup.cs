@@ -1,0 +1,6 @@
+/// <summary>
+/// The win window of the last level of the game.
+/// </summary>
+public class LastWinLevelPopup : WinLevelPopup
+{
+}

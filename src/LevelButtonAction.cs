@@ -1,0 +1,9 @@
+public enum LevelButtonAction
+{
+	NoAction,
+	StartLevel,
+	ShowLevelRequirements,
+	ShowLevelUnlock,
+	ShowBonusPopupStart,
+	ShowBonusPopupLocked
+}

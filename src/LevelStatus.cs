@@ -1,0 +1,7 @@
+public enum LevelStatus
+{
+	Unknown,
+	Locked,
+	Unlocked,
+	Completed
+}

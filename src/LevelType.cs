@@ -1,0 +1,7 @@
+public enum LevelType
+{
+	Normal,
+	Requirements,
+	Bonus,
+	BonusLevel
+}

@@ -1,0 +1,6 @@
+public enum LostCondition
+{
+	MovesOut,
+	TimeOut,
+	ManualLost
+}

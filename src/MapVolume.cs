@@ -1,0 +1,6 @@
+public enum MapVolume
+{
+	_2D,
+	_3D,
+	_3DMap
+}

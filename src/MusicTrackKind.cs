@@ -1,0 +1,5 @@
+public enum MusicTrackKind
+{
+	MainMenu,
+	InGame
+}

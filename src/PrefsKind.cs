@@ -1,0 +1,20 @@
+public enum PrefsKind
+{
+	login,
+	password,
+	auth_info,
+	Language,
+	noads,
+	rated,
+	ratelevel,
+	nextad,
+	userAgreementAccepted,
+	RubyTutorialSeen,
+	SaveTransactions,
+	bonusHistory,
+	FriendsKeys,
+	HouseAdsHistory,
+	vginstsecondtime,
+	vginstshowtimeout,
+	DebugRandomKakaoUserId
+}

@@ -1,0 +1,12 @@
+public enum ResourceType
+{
+	Life,
+	Ruby,
+	Star,
+	Gift,
+	Mail,
+	Friends,
+	Artifact,
+	Campaigns,
+	PremiumAccount
+}

@@ -1,0 +1,10 @@
+public enum RewardType
+{
+	RUBIES,
+	LIFE,
+	BOOSTER,
+	GOLD,
+	STARS,
+	ITEM,
+	UNLIMITED_LIVES
+}

@@ -1,0 +1,5 @@
+public enum RewardsState
+{
+	None,
+	Received
+}

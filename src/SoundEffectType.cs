@@ -1,0 +1,9 @@
+/// <summary>
+/// Volume group a sound belongs to.
+/// </summary>
+public enum SoundEffectType
+{
+	Music,
+	Sounds,
+	Voices
+}

@@ -1,0 +1,4 @@
+public enum SpecialEventType
+{
+	SALE_POPUP
+}

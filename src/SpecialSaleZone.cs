@@ -1,0 +1,6 @@
+public enum SpecialSaleZone
+{
+	WIN,
+	LOSE,
+	LIFE
+}

@@ -1,0 +1,7 @@
+public enum SpellKind
+{
+	None,
+	AddMoves,
+	AddTime,
+	Killer
+}

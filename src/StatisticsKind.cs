@@ -1,0 +1,7 @@
+public enum StatisticsKind
+{
+	Splunk,
+	PHP,
+	Firebase,
+	Kakao
+}

@@ -1,0 +1,6 @@
+public enum TabType
+{
+	Ruby,
+	RemoveAds,
+	PremiumAccount
+}

@@ -1,0 +1,6 @@
+public enum TutorialKind
+{
+	None,
+	Booster,
+	Lives
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Durations of the unlimited lives products.
+/// </summary>
+public enum UnlimitedLivesType
+{
+	Hour1,
+	Day1,
+	Day3
+}

@@ -1,0 +1,9 @@
+public enum UnlockState
+{
+	Locked,
+	LockedAutomaticNotMet,
+	LockedAutomaticMet,
+	LockedAllMet,
+	Unlocked,
+	Completed
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sizes of the versus images.
+/// </summary>
+public enum VersusImageKind
+{
+	Small
+}

@@ -1,0 +1,14 @@
+public enum WinCondition
+{
+	None,
+	Scores,
+	DestroyTargetItems,
+	CollectTargetItems,
+	ShowTargetItems,
+	DestroyAllJelly,
+	DestroyAllChocolate,
+	DestroyAllMovingJelly,
+	DestroyAllCakeCandy,
+	DestroyAllCreme,
+	DestroyAllChangeling
+}

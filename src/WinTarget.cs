@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using Boomlagoon.JSON;
+
+/// <summary>
+/// One goal of a level: a win condition and, for the target-item conditions, the items it needs.
+/// </summary>
+[System.Serializable]
+public class WinTarget
+{
+	public WinCondition WinCondition;
+	public List<ItemCount> TargetCandies = new List<ItemCount>();
+
+	public static WinTarget DeserializeJson(JsonObject source)
+	{
+		if (source == null) { return null; }
+		var result = new WinTarget();
+		result.WinCondition = CandyHelper.ReadEnum(source, "WinCondition", WinCondition.None);
+		var TargetCandiesJsonElements = source.GetArray("TargetCandies");
+		if (TargetCandiesJsonElements != null)
+		{
+			foreach (var TargetCandies1 in TargetCandiesJsonElements)
+			{
+				result.TargetCandies.Add(ItemCount.DeserializeJson(TargetCandies1.Obj));
+			}
+		}
+		return result;
+	}
+
+	public string Serialize()
+	{
+		return SerializeJson().ToString();
+	}
+
+	public JsonObject SerializeJson()
+	{
+		var result = new JsonObject();
+		result.Add("WinCondition", Utils.EncodeNonAsciiCharacters(WinCondition.ToString()));
+		if (TargetCandies != null)
+		{
+			var TargetCandiesJsonElements = new JSONArray();
+			foreach (var TargetCandies1 in TargetCandies)
+			{
+				if (TargetCandies1 != null)
+				{
+					TargetCandiesJsonElements.Add(TargetCandies1.SerializeJson());
+				}
+				else
+				{
+					TargetCandiesJsonElements.Add(new JSONValue((JsonObject) null));
+				}
+			}
+			result.Add("TargetCandies", TargetCandiesJsonElements);
+		}
+		return result;
+	}
+}

@@ -1,0 +1,13 @@
+// Stands in for NGUI's UI2DSprite: a widget showing a Unity Sprite.
+using UnityEngine;
+
+public class UI2DSprite : UIBasicSprite
+{
+	public Sprite sprite2D;
+
+	public override void MakePixelPerfect()
+	{
+		base.MakePixelPerfect();
+		if (sprite2D != null) SetNativeSize(Mathf.RoundToInt(sprite2D.rect.width), Mathf.RoundToInt(sprite2D.rect.height));
+	}
+}

@@ -1,0 +1,13 @@
+// Stands in for NGUI's UIBasicSprite: the base of the image widgets, with its fill amount.
+using UnityEngine;
+
+public abstract class UIBasicSprite : UIWidget
+{
+	[SerializeField] float mFillAmount = 1f;
+
+	public float fillAmount
+	{
+		get { return mFillAmount; }
+		set { mFillAmount = Mathf.Clamp01(value); }
+	}
+}

@@ -1,0 +1,70 @@
+// Stands in for UnityEngine.AndroidJavaObject / AndroidJavaClass / AndroidJNIHelper: a plain device.
+// The Java members that src/ needs an answer from are in the table below; any other call is
+// logged and answers default(T).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AndroidJavaObject : IDisposable
+	{
+		internal readonly string className;
+
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+
+		public T Call<T>(string methodName, params object[] args) { return Device.Answer<T>(this, methodName, args); }
+		public void Call(string methodName, params object[] args) { Device.Answer<object>(this, methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Device.Answer<T>(this, methodName, args); }
+		public void CallStatic(string methodName, params object[] args) { Device.Answer<object>(this, methodName, args); }
+		public T Get<T>(string fieldName) { return Device.Answer<T>(this, fieldName, new object[0]); }
+		public T GetStatic<T>(string fieldName) { return Device.Answer<T>(this, fieldName, new object[0]); }
+
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+
+	public static class AndroidJNIHelper
+	{
+		public static bool debug { get; set; }
+	}
+
+	static class Device
+	{
+		const string Permissions = "com.dalderio.androidpermissions.PermissionManager.";
+
+		// "java.class.member" -> answer. Storage permission is granted; no other app is installed.
+		static readonly Dictionary<string, Func<object[], object>> answers = new Dictionary<string, Func<object[], object>>
+		{
+			{ "com.unity3d.player.UnityPlayer.currentActivity", a => new AndroidJavaObject("android.app.Activity") },
+			{ "android.app.Activity.getPackageManager", a => new AndroidJavaObject("android.content.pm.PackageManager") },
+			{ "android.content.pm.PackageManager.getLaunchIntentForPackage", a => null },
+			{ Permissions + "checkPermissions", a => true },
+			{ Permissions + "checkPermissionsAsync", a => SendToUnity("PermissionManager", "permissionCheckCallbackInternal", "PERMISSION_GRANTED") },
+			{ Permissions + "requestPermission", a => SendToUnity("PermissionManager", "permissionRequestCallbackInternal", "PERMISSION_GRANTED") },
+		};
+
+		internal static T Answer<T>(AndroidJavaObject target, string member, object[] args)
+		{
+			Func<object[], object> answer;
+			if (answers.TryGetValue(target.className + "." + member, out answer))
+			{
+				object result = answer(args);
+				return result is T ? (T)result : default(T);
+			}
+			Debug.Log("AndroidJava: " + target.className + "." + member + "(" + string.Join(", ", args ?? new object[0]) + ") has no device here");
+			return default(T);
+		}
+
+		// What the Java side's UnitySendMessage does: call a method by name on the named object.
+		static object SendToUnity(string objectName, string methodName, string message)
+		{
+			GameObject go = GameObject.Find(objectName);
+			if (go != null) go.SendMessage(methodName, message);
+			return null;
+		}
+	}
+}
