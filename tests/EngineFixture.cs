@@ -14,6 +14,19 @@ public abstract class EngineTest : IDisposable
 		EngineHost.Reset();
 	}
 
+	// Runs frames until done, giving background work (HTTP answers) real time between frames.
+	protected static bool RunFramesUntil(Func<bool> done, double seconds = 10)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!done())
+		{
+			if (DateTime.UtcNow > end) return false;
+			EngineHost.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return true;
+	}
+
 	public virtual void Dispose()
 	{
 		EngineHost.Reset();
