@@ -159,6 +159,7 @@ public abstract class AbstractPaymentService :  MonoBehaviour
                 Integration.OnAuthorizationSuccessSaveReady();
             }
             OnAuthorized();
+            StartCoroutine("PingCoroutine");
             FCMBridge.Register();			
             Integration.instance.ProcessSpecialEvents();
 
@@ -187,6 +188,7 @@ public abstract class AbstractPaymentService :  MonoBehaviour
                         global::Auth.loginData = new LoginData(loginToken);
                         AllLevels.instance.OnConnectedToServer();
                         OnAuthorized();
+                        StartCoroutine("PingCoroutine");
                         FCMBridge.Register();							
                         if (The.progress != null) {
                             Debug.Log("Migrate stars from OnAuthorized() 2");
@@ -206,6 +208,41 @@ public abstract class AbstractPaymentService :  MonoBehaviour
     }
 
     private bool loginCredintialsWrong;
+
+    /// <summary>
+    /// Asks the server every 20 s, once progress is loaded, for what it holds for the player:
+    /// gifts go through ProcessGift and on to the gift popups, bonuses join the login's bonuses.
+    /// </summary>
+    private IEnumerator PingCoroutine()
+    {
+        while (true)
+        {
+            yield return new WaitForSeconds(1);
+            if (The.progress != null)
+            {
+                Server.SendPostRequest(PingRequest.GetPingRequest(), (WWWRequest www) => {
+                    P ping = WWWRequestEncoder.DecodeResponse<P>(www, P.Deserialize);
+                    if (ping == null) {
+                        return;
+                    }
+                    bool bonuses = ping.bonuses != null && ping.bonuses.Count > 0 && global::Auth.loginData != null;
+                    if (bonuses) {
+                        global::Auth.loginData.bonuses.AddRange(ping.bonuses);
+                    }
+                    if (ping.gifts != null && ping.gifts.Count > 0) {
+                        foreach (GiftResponse gift in ping.gifts) {
+                            ProcessGift(gift);
+                        }
+                        // Opens the bonuses and gifts popups too.
+                        Friends.AddGifts(ping.gifts);
+                    } else if (bonuses) {
+                        Integration.ShowGiftsAndBonusesPopup();
+                    }
+                });
+            }
+            yield return new WaitForSeconds(20);
+        }
+    }
 
     /// <summary>
     /// Returns true when the caller should stop without retrying.

@@ -62,9 +62,9 @@ public abstract class AbstractVolumeSlider : MonoBehaviour
 	
 	/// <summary>
 	/// Shows music volume times VolumeSettings' music volume when that exists; 0.8 and 0.5 show
-	/// 0.4.
+	/// 0.4. Sliders of another volume show their own.
 	/// </summary>
-	void SyncSliderValues()
+	protected virtual void SyncSliderValues()
 	{
 		if (GetSlider() != null)
 		{

@@ -21,6 +21,7 @@ class AmazonPaymentService : ProxyPaymentService
     {
         base.Init(userid);
         Debug.Log("Initializing amazon payments...");
+        paymentService.Init(userid);
     }
 
     public override bool CanLoginWith(PartnerKind kind)

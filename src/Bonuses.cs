@@ -16,7 +16,7 @@ static class Bonuses
 
     public static BonusHistoryHolder GetBonusHistory()         
     {
-        return BonusHistoryHolder.Deserialize(Prefs.GetString(PrefsKind.bonusHistory, string.Empty));
+        return BonusHistoryHolder.Deserialize(Prefs.GetString(PrefsKind.bonusHistory, string.Empty)) ?? new BonusHistoryHolder();
     }
 
     public static List<BonusResponse> ProcessAndGetPremiumBonuses()

@@ -37,9 +37,9 @@ public class ChainedBonus : Bonus
         {
             day = history.chainedUse;
         }
-        // The reward is not granted here. It is only queued in Auth.loginData.bonuses, which must
-        // exist, and then the popup is shown.
+        // The day's reward is queued in Auth.loginData.bonuses, which must exist, shown and granted.
         Auth.loginData.bonuses.Add(BonusResponse.GetAsBonusResponse(this, day));
         Integration.ShowGiftsAndBonusesPopup();
+        GetReward(day).Process();
     }
 }

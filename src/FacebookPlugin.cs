@@ -448,6 +448,7 @@ internal class FacebookPlugin : ProxyPaymentService {
             OnlineSaves.InitSystemCoroutine();
 
             if (The.config.HasFlag(Flag.LOCAL_BONUSES)) {
+                Bonuses.GrantRegistrationBonusIfAvailable();
                 Bonuses.GrantChainedBonusIfAvailable();
             }
 

@@ -4,8 +4,9 @@ using UnityEngine;
 /// <summary>
 /// The game logic of a campaign level. It starts from the level's config: the limits (in
 /// GameLogicAbstract.Awake), the goal counters, the free boosters and the tutorial. Each frame it
-/// runs the clock and ends the game: a win once the goals are met (goals with counters end it at
-/// once, a score goal when the moves or the time run out), a loss when they run out first.
+/// runs the clock, shows the score on the ScorePanel and ends the game: a win once the goals are
+/// met (goals with counters end it at once, a score goal when the moves or the time run out), a
+/// loss when they run out first.
 /// The life spent to start the level (DifficultySelectorPopup) comes back with a win
 /// (ProgressLogic.SetLevelCompleted).
 /// </summary>
@@ -24,6 +25,7 @@ public class GameLogic : GameLogicAbstract
 	System.Random random = new System.Random();
 	int tutorialStep;
 	SpellKind pendingBooster = SpellKind.None;
+	int shownScore = -1;
 
 	public override void Awake()
 	{
@@ -61,7 +63,26 @@ public class GameLogic : GameLogicAbstract
 			return;
 		}
 		gameStarted = true;
-		MissionPopup.ShowPopup(The.levelAbstract);
+		MissionPopup.ShowPopup(The.levelAbstract, ShowTutorial);
+	}
+
+	/// <summary>
+	/// A booster step of the level's tutorial shows the booster tutorial screen and highlights
+	/// that booster's button alone; the screen closes once the steps ask for no booster.
+	/// </summary>
+	void ShowTutorial()
+	{
+		if (IsBoosterTutorialActive())
+		{
+			var booster = GetTutorialStep().booster;
+			BoosterPanel.DisableAllExcept(booster);
+			BoosterPanel.SetHighlight(booster);
+			TutorialScreen.ShowPopup(TutorialKind.Booster);
+		}
+		else
+		{
+			TutorialScreen.CloseTutorialPopup();
+		}
 	}
 
 	void Update()
@@ -73,6 +94,11 @@ public class GameLogic : GameLogicAbstract
 		if (The.levelAbstract.IsTimeLimit)
 		{
 			passedTime = (float)passedTime + Time.deltaTime;
+		}
+		if (ScorePanel.instance != null && (int)score != shownScore)
+		{
+			shownScore = (int)score;
+			ScorePanel.instance.Sync();
 		}
 
 		var outOfMoves = The.levelAbstract.IsMoveLimit && LeftMoves <= 0;
@@ -152,6 +178,7 @@ public class GameLogic : GameLogicAbstract
 		gameEnded = true;
 		gameFinished = true;
 		var level = The.levelAbstract;
+		LevelStat.ReportLevelEnd(true, (int)score, UsedBoostersCount(), startingRubies);
 		if (The.gameKind == GameKind.Campaign && level != null)
 		{
 			var campaign = level.levelParameters.campaign;
@@ -179,6 +206,7 @@ public class GameLogic : GameLogicAbstract
 		gameEnded = true;
 		gameFinished = true;
 		var level = The.levelAbstract;
+		LevelStat.ReportLevelEnd(false, (int)score, UsedBoostersCount(), startingRubies);
 		if (The.gameKind == GameKind.Campaign && level != null && The.progress != null)
 		{
 			ProgressLogic.GetLevelProgress(level.levelParameters.campaign, level.levelParameters.index).TimesFailed++;
@@ -230,6 +258,7 @@ public class GameLogic : GameLogicAbstract
 		if (step != null && step.booster == spell)
 		{
 			tutorialStep++;
+			ShowTutorial();
 		}
 	}
 

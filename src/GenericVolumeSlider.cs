@@ -27,7 +27,7 @@ public class GenericVolumeSlider : AbstractVolumeSlider
     {
         Sync();
     }
-    private void SyncSliderValues()
+    protected override void SyncSliderValues()
     {
         if (slider != null)
         {

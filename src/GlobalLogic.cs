@@ -84,8 +84,26 @@ public static class GlobalLogic
 		}
 	}
 
+	/// <summary>
+	/// Bonuses waiting to be shown come first, one popup at a time; then the gifts that arrived,
+	/// one popup each; then the mailbox.
+	/// </summary>
 	public static void ShowGiftsAndBonusesPopup()
 	{
+		if (Auth.loginData != null && Auth.loginData.bonuses.Count > 0)
+		{
+			BonusResponse bonus = Auth.loginData.bonuses[0];
+			Auth.loginData.bonuses.RemoveAt(0);
+			RewardHelper.ShowPopup(bonus, ShowGiftsAndBonusesPopup);
+			return;
+		}
+		if (Friends.GiftCount() > 0)
+		{
+			GiftResponse gift = Friends.GetFirstGift();
+			Friends.RemoveFirstGift();
+			GuiBase.GiftResponsePopups(gift, Friends.currentGifts, ShowGiftsAndBonusesPopup);
+			return;
+		}
 		if (The.progress != null && The.progress.mailbox.Count() > 0 && Mailbox.ShowMailBox() && MailBoxPopup.PopupExists())
 		{
 			MailBoxPopup.ShowPopup();

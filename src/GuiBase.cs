@@ -141,7 +141,8 @@ public static class GuiBase
 
 	/// <summary>
 	/// A level is started through its difficulty popup; autostart, or a scene without that popup,
-	/// starts it at once. Locked and unknown levels do nothing.
+	/// starts it at once. A locked level whose requirements show opens its unlock popup; other
+	/// locked and unknown levels do nothing.
 	/// </summary>
 	public static void TryShowDifficultySelectorPopup(CampaignLevelIndex levelIndex, bool autostart = false)
 	{
@@ -153,6 +154,12 @@ public static class GuiBase
 		}
 		if (!ProgressLogic.IsLevelUnlocked(level))
 		{
+			LevelButtonAction action = ProgressLogic.GetLevelStateConfig(level.levelType, ProgressLogic.GetLevelUnlockState(level)).action;
+			if (action == LevelButtonAction.ShowLevelUnlock || action == LevelButtonAction.ShowLevelRequirements)
+			{
+				LevelUnlockPopup.ShowPopup(level, null, null, action == LevelButtonAction.ShowLevelUnlock);
+				return;
+			}
 			Debug.Log("Level is locked: " + levelIndex);
 			return;
 		}

@@ -201,6 +201,7 @@ public class LoginButtons : MonoBehaviour
         if (leaderBoardsButton != null)
             EventDelegate.Set(leaderBoardsButton.onClick, OpenLeaderboards);
 
+        if (logoutButton != null) EventDelegate.Set(logoutButton.onClick, Logout);
         if (unregisterButton != null) EventDelegate.Set(unregisterButton.onClick, Unregister);
 
         // Paired with the removal in OnDestroy. Without that removal, the static delegate would

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The menu scene's root. On waking it sets the menu's handlers of the integration callbacks and
 /// starts the integration (payment service, sign-in, online saves), as the game and popup gallery
-/// scenes do in theirs. SetProgress shows a scene load's progress on the menu's progress bar.
+/// scenes do in theirs; here the user agreement, where one is required, is accepted first.
+/// SetProgress shows a scene load's progress on the menu's progress bar.
 /// </summary>
 public class MainMenuUi : MonoBehaviour
 {
@@ -26,7 +27,7 @@ public class MainMenuUi : MonoBehaviour
 		IntegrationCallbacks.OnRubiesChanged = () => GuiBase.UpdateResourceListeners(ResourceType.Ruby, "IntegrationCallbacks.OnRubiesChanged - MainMenu");
 		IntegrationCallbacks.ShowGiftsAndBonusesPopup = GlobalLogic.ShowGiftsAndBonusesPopup;
 
-		Integration.Init();
+		UserAgreementPopup.ShowPopup(Integration.Init);
 	}
 
 	void OnDestroy()

@@ -10,6 +10,10 @@ using UnityEngine;
 public class NameSelector : MonoBehaviour
 {
     public UIInput input;
+    /// <summary>
+    /// The preference the name is kept under; Start binds it.
+    /// </summary>
+    public string prefsKey = "PlayerName";
 
     public Action OnChange;
     private PrefsString prefsData;
@@ -20,6 +24,11 @@ public class NameSelector : MonoBehaviour
         // SetNameValue.
         EventDelegate.Set(input.onChange, () => SetName(input.value)
         );
+    }
+
+    private void Start()
+    {
+        SetPrefsKey(prefsKey);
     }
 
     public string GetName()

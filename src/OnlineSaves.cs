@@ -43,7 +43,7 @@ public class OnlineSaves : MonoBehaviour {
 
         saveTransactions = SaveTransactions.Create();
 
-        saveState = IntegrationUtils.ReadPrefs<SaveProgressState>("saveInfo", SaveProgressState.Deserialize);
+        saveState = IntegrationUtils.ReadPrefs<SaveProgressState>("saveInfo", SaveProgressState.Deserialize) ?? new SaveProgressState();
 
         Saves.MergeSaveFormats();
 

@@ -35,10 +35,13 @@ public class PaymentSystemFactory
 
 		case PartnerKind.Kakao:
 			result = gameObject.AddComponent<KakaoPaymentServiceUnity>();
+			// Kakao's sign-in runs over the store that stays when it logs out.
+			((ProxyPaymentService)result).SetPaymentService(gameObject.AddComponent<KakaoAndroidPlayStoreUnauthorized>());
 			break;
 
 		case PartnerKind.Amazon:
 			result = gameObject.AddComponent<AmazonPaymentService>();
+			((ProxyPaymentService)result).SetPaymentService(gameObject.AddComponent<AndroidPlayStore>());
 			break;
 
 		default:

@@ -131,7 +131,7 @@ public class QualitySlider : MonoBehaviour
         if (realyApplyedLevel != selectedQualityLevel)
         {
             QualityDetection.SetQuality(selectedQualityLevel, false, true);
-            selectedQualityLevel = realyApplyedLevel;
+            selectedQualityLevel = QualityDetection.GetLevel();
         }
     }
 }

@@ -18,6 +18,10 @@ public class RaceSelector : MonoBehaviour
     public UI2DSprite unitTexture;
     public UILabel raceName;
     public List<RaceIcon> raceIcons;
+    /// <summary>
+    /// The preference the race is kept under; Start binds it.
+    /// </summary>
+    public string prefsKey = "PlayerRace";
 
     /// <summary>
     /// Filled from raceIcons in Awake with Add, so two inspector entries for the same race throw
@@ -50,6 +54,11 @@ public class RaceSelector : MonoBehaviour
         UIEventListener.Get(list.gameObject).onScroll = Scroll;
         UIEventListener.Get(prevButton.gameObject).onScroll = Scroll;
         UIEventListener.Get(nextButton.gameObject).onScroll = Scroll;
+    }
+
+    private void Start()
+    {
+        SetPrefsKey(prefsKey);
     }
 
     private void Scroll(GameObject go, float delta)

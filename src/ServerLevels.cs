@@ -15,7 +15,7 @@ public static class ServerLevels {
   static private IEnumerator ServerAction(string action,
       Dictionary<string, string> getParams,
       Dictionary<string, string> postParams = null) {
-    string serverParth = "http://levels.example/editor/";
+    string serverParth = The.config.levelsUrl;
 
     string account = string.Format("{0}@{1}", Auth.GetClientUid(), The.partnerSetup.partner);
 

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class VgHouseAdsManager : MonoBehaviour
 {
-    public static string baseurl = "http://houseads.example";
+    public static string baseurl = The.config.houseAdsUrl;
 
     public enum HouseAdType { LandingPromo, SmallImage }
 

@@ -30,6 +30,14 @@ public class VoicesVolumeSlider : AbstractVolumeSlider
 		}
 	}
 
+	protected override void SyncSliderValues()
+	{
+		if (slider != null)
+		{
+			slider.value = SoundUtils.GetVoicesVolume();
+		}
+	}
+
 	protected override void SetVolume(float volume)
 	{
 		SoundUtils.SetVoicesVolume(volume);

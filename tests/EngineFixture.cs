@@ -12,6 +12,10 @@ public abstract class EngineTest : IDisposable
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 		EngineHost.Reset();
+		// The game's statics outlive a scene: a session, an unfinished scene load, open popups.
+		Auth.currentAuth = null;
+		typeof(ScenesLogic).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		IngamePopupGeneral.popups.Clear();
 	}
 
 	// Runs frames until done, giving background work (HTTP answers) real time between frames.

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 
+// Serializable as in NGUI, so that a prefab's copy calls the copy's own components.
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();

@@ -2,7 +2,7 @@
 // ("Localization", CSV: a header KEY,<language>,<language>... and one row per key, fields may be
 // quoted, "\n" in a text is a line break). detectLanguage picks the first language, updateLanguage
 // hears every language change and answers the language in effect; a change then sends OnLocalize
-// to every object and runs onLocalize.
+// to every object and runs onLocalize. The chosen language is kept in PlayerPrefs ("Language").
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -57,10 +57,23 @@ public static class Localization
 				string actual = updateLanguage(value);
 				if (!string.IsNullOrEmpty(actual) && actual != mLanguage) Select(actual);
 			}
+			PlayerPrefs.SetString("Language", mLanguage);
 			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 				if (go.transform.parent == null) go.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 			if (onLocalize != null) onLocalize();
 		}
+	}
+
+	// What a new process starts from (EngineHost.Reset): no table read, no hooks, no language.
+	internal static void Forget()
+	{
+		mLoaded = mChosen = false;
+		mLanguages = null;
+		mLanguage = null;
+		mDictionary.Clear();
+		mDetect = null;
+		updateLanguage = null;
+		onLocalize = null;
 	}
 
 	// A language the table does not have leaves the current one (or the table's first) in place.

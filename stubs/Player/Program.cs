@@ -1,7 +1,10 @@
-// The start: does Unity's part in a run. It creates the loader scene's objects (scene 0), lets the
-// game load the menu (scene 1) and runs frames until the menu is the active scene.
+// The start: does Unity's part in a run. It starts the game-server stand-in and points the game's
+// server settings at it, creates the loader scene's objects (scene 0), lets the game load the menu
+// (scene 1, whose root starts the integration and sign-in) and runs frames until the menu is the
+// active scene and the sign-in has had its answer.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -15,16 +18,40 @@ public static class Program
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "player-data"));
 		int frameCap = args.Length > 0 && int.TryParse(args[0], out int n) ? n : DefaultFrameCap;
 
-		// The server stand-in starts here and the game's server settings are pointed at it.
+		using var server = new GameServer.GameServerStandIn();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+		Environment.SetEnvironmentVariable("HOUSE_ADS_URL", server.BaseUrl + "houseads");
+		Environment.SetEnvironmentVariable("LEVELS_URL", server.BaseUrl + "levels/editor/");
+		Environment.SetEnvironmentVariable("LOGS_URL", server.BaseUrl + "logs");
+		Console.WriteLine("Player: game server stand-in at " + server.BaseUrl);
 
 		StartScene0();
 
-		bool menu = EngineHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1 || EngineHost.QuitRequested, frameCap)
+		bool menu = RunFrames(() => SceneManager.GetActiveScene().buildIndex == 1 || EngineHost.QuitRequested, frameCap)
 			&& SceneManager.GetActiveScene().buildIndex == 1;
 		Console.WriteLine(menu
 			? "Player: the menu scene is active after " + Time.frameCount + " frames."
 			: "Player: the menu scene did not load within " + frameCap + " frames" + (EngineHost.QuitRequested ? " (the game quit)." : "."));
-		return menu ? 0 : 1;
+		if (!menu)
+			return 1;
+		// Signed in once a request of the game carries the session token the server gave.
+		GameServer.GameServerStandIn.Received signed = null;
+		RunFrames(() => (signed = server.Requests().FirstOrDefault(r => r.loginToken != null && server.AccountByToken(r.loginToken) != null)) != null, frameCap);
+		Console.WriteLine(signed != null
+			? "Player: signed in to the game server as " + server.AccountByToken(signed.loginToken).uid + "; session token " + signed.loginToken + " came back and " + signed.url + " carried it."
+			: "Player: no session token from the game server within " + frameCap + " frames.");
+		return signed != null ? 0 : 1;
+	}
+
+	// Frames with a little real time between them, so that HTTP answers arrive in the background.
+	static bool RunFrames(Func<bool> done, int frameCap)
+	{
+		for (int i = 0; i < frameCap && !done(); i++)
+		{
+			EngineHost.Frame();
+			System.Threading.Thread.Sleep(2);
+		}
+		return done();
 	}
 
 	// Registers the scenes and creates scene 0, as Unity does when the player starts.
@@ -60,6 +87,7 @@ public static class Program
 
 	public static void BuildMenuScene()
 	{
-		// The menu scene's root component is created here.
+		Console.WriteLine("Player: scene 1 (Menu) activates: its root MainMenuUi wakes.");
+		new GameObject("MainMenu").AddComponent<MainMenuUi>();
 	}
 }

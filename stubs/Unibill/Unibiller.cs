@@ -19,6 +19,14 @@ public static class Unibiller
 	public static event Action<PurchasableItem> onPurchaseFailed;
 	public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
 
+	// TEST CODE ONLY: forgets the listeners and purchases of an earlier test's (destroyed) services.
+	public static void TestReset()
+	{
+		onBillerReady = null; onTransactionsRestored = null; onPurchaseCancelled = null; onPurchaseFailed = null;
+		onPurchaseCompleteEvent = null;
+		purchaseCounts.Clear();
+	}
+
 	public static bool Initialised { get; private set; }
 	public static PurchasableItem[] AllPurchasableItems { get; private set; }
 

@@ -36,7 +36,8 @@ namespace UnityEngine
 	{
 		const string Permissions = "com.dalderio.androidpermissions.PermissionManager.";
 
-		// "java.class.member" -> answer. Storage permission is granted; no other app is installed.
+		// "java.class.member" -> answer. Storage permission is granted; no other app is installed; the
+		// advertising id is the device's.
 		static readonly Dictionary<string, Func<object[], object>> answers = new Dictionary<string, Func<object[], object>>
 		{
 			{ "com.unity3d.player.UnityPlayer.currentActivity", a => new AndroidJavaObject("android.app.Activity") },
@@ -45,7 +46,13 @@ namespace UnityEngine
 			{ Permissions + "checkPermissions", a => true },
 			{ Permissions + "checkPermissionsAsync", a => SendToUnity("PermissionManager", "permissionCheckCallbackInternal", "PERMISSION_GRANTED") },
 			{ Permissions + "requestPermission", a => SendToUnity("PermissionManager", "permissionRequestCallbackInternal", "PERMISSION_GRANTED") },
+			{ "com.dalderio.fcmclient.FCMManager.getAdvertisingId", a => advertisingId },
+			// The Xiaomi account: login answers the loader object with the signed-in local player.
+			{ "com.dalderio.xiaomi.XiaomiAdapter.login", a => SendToUnity("XiaomiLoader", "OnLogin", System.Text.Json.JsonSerializer.Serialize(new { nick = SignIn.LocalPlayer.Name, uid = SignIn.LocalPlayer.Id })) },
 		};
+
+		// The device's advertising id: the setting DEVICE_ADVERTISING_ID, else one made up per run.
+		static readonly string advertisingId = Environment.GetEnvironmentVariable("DEVICE_ADVERTISING_ID") ?? Guid.NewGuid().ToString();
 
 		internal static T Answer<T>(AndroidJavaObject target, string member, object[] args)
 		{

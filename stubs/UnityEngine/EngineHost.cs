@@ -66,6 +66,7 @@ namespace UnityEngine
 			SceneManager.ResetScenes();
 			Resources.registered.Clear();
 			PlayerPrefs.Forget();
+			global::Localization.Forget();
 			QuitRequested = false;
 		}
 

@@ -72,6 +72,13 @@ namespace UnityEngine
 					data = await File.ReadAllBytesAsync(uri.LocalPath, cancel.Token);
 					return;
 				}
+				// Runs reach no host but this machine (e.g. a friend's photo on a partner's site): such a
+				// request fails as on a device without a connection.
+				if (!uri.IsLoopback)
+				{
+					err = "Cannot resolve destination host";
+					return;
+				}
 				using (var request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri))
 				{
 					if (postData != null) request.Content = new ByteArrayContent(postData);

@@ -1,0 +1,210 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Ads, house ads, statistics and push (issue 13), against the server stand-in.
+public class AdsStatisticsTests : EngineTest
+{
+	readonly GameServerStandIn server = new GameServerStandIn();
+
+	public AdsStatisticsTests()
+	{
+		The.config.serverUrl = server.BaseUrl;
+		The.config.logsUrl = server.BaseUrl + "logs";
+		VgHouseAdsManager.baseurl = server.BaseUrl + "houseads";
+		The.gameKind = GameKind.Campaign;
+		The.gameLogicAbstract = null;
+		The.progress = null;
+		OnlineSaves.initialized = false;
+		IngamePopupGeneral.popups.Clear();
+		// Auth is internal to the game assembly: an earlier test's session is dropped.
+		Type auth = typeof(The).Assembly.GetType("Auth");
+		auth.GetField("currentAuth").SetValue(null, null);
+		auth.GetField("loginData").SetValue(null, null);
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+		server.Dispose();
+	}
+
+	void SignIn()
+	{
+		Integration.Init();
+		Assert.True(RunFramesUntil(() => GetWealthRequest.CreateWealthRequest() != null && The.progress != null), "not signed in");
+	}
+
+	// The game scene's logic playing level 1 of the first campaign.
+	static GameLogic StartLevel()
+	{
+		AllLevels.InitializeLevels();
+		The.nextLevel = ProgressLogic.GetLevelConfig(Campaign.FirstCampaign, 1);
+		var logic = new GameObject("GameLogic").AddComponent<GameLogic>();
+		EngineHost.RunFrames(2);
+		return logic;
+	}
+
+	// A confirm-style popup's prefab as the scene's PopupManager holds it.
+	static void AddConfirmPrefab(PopupManager manager, Type type)
+	{
+		GameObject go = EngineHost.NewPrefab(type.Name);
+		go.AddComponent<UIPanel>();
+		var popup = (ConfirmPopup)go.AddComponent(type);
+		popup.text = Child<UILabel>(go, "Text");
+		popup.okButton = Child<UIButton>(go, "Ok");
+		popup.okLabel = Child<UILabel>(popup.okButton.gameObject, "Label");
+		popup.cancelButton = Child<UIButton>(go, "Cancel");
+		popup.cancelLabel = Child<UILabel>(popup.cancelButton.gameObject, "Label");
+		manager.popups.Add(popup);
+		manager.ManualAwake();
+	}
+
+	static C Child<C>(GameObject parent, string name) where C : Component
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go.AddComponent<C>();
+	}
+
+	[Fact]
+	public void LostLevelIsSentAsAUdpDatagramAndToTheLogsUrl()
+	{
+		using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+		The.setup.splunkDomain = "127.0.0.1";
+		The.setup.splunkPort = ((IPEndPoint)udp.Client.LocalEndPoint).Port;
+		The.setup.statisticEnabled = true;
+		// The collector keeps its reporters for the run: start it again with this test's port.
+		typeof(StatisticCollector).GetField("initilized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		((IList)typeof(StatisticCollector).GetField("reporters", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		SignIn();
+		GameLogic logic = StartLevel();
+		logic.score = 150;
+		logic.Lose(LostCondition.ManualLost, () => { });
+
+		JsonNode update = null;
+		Assert.True(RunFramesUntil(() =>
+		{
+			while (update == null && udp.Available > 0)
+			{
+				IPEndPoint from = null;
+				var datagram = JsonNode.Parse(Encoding.UTF8.GetString(udp.Receive(ref from)));
+				if (datagram["stats"].AsArray().Any(s => (string)s["_t"] == "LevelStat"))
+					update = datagram;
+			}
+			return update != null;
+		}), "no LevelStat datagram");
+		Assert.Equal(The.paymentService.GetClientId(), (string)update["clientId"]);
+		Assert.Equal(The.config.bundleID, (string)update["game"]);
+		JsonNode stat = update["stats"].AsArray().First(s => (string)s["_t"] == "LevelStat");
+		Assert.Equal(1, (int)stat["indexTotal"]);
+		Assert.False((bool)stat["win"]);
+		Assert.Equal(150, (int)stat["score"]);
+		Assert.Equal(Wealth.Get(WealthType.RUBIES), (int)stat["finalRubies"]);
+		Assert.True(RunFramesUntil(() => server.logs.Any(l => l.Contains("\"LevelStat\""))), "not sent to the logs url");
+	}
+
+	[Fact]
+	public void LostLevelGoesOnWhenTheServersAdHasNothingToShow()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		server.specialEvents.Add(new JsonObject
+		{
+			["_t"] = "VideoAdEvent", ["place"] = "LoseLevelAuto", ["adType"] = "Facebook", ["data"] = "placement-1",
+			["startFrom"] = now - 60000, ["startTo"] = now + 3600000,
+		});
+		SignIn();
+		Assert.True(RunFramesUntil(() => server.Requests("specialEvents/get").Length > 0 && UnityAdManager.IsTimerReady(VideoAdsPlace.LoseLevelAuto, false)), "ad event not applied");
+		GameLogic logic = StartLevel();
+
+		bool wentOn = false;
+		logic.Lose(LostCondition.ManualLost, () => wentOn = true);
+		Assert.True(RunFramesUntil(() => wentOn, 3), "the lost level never went on");
+	}
+
+	[Fact]
+	public void MoreGamesPopupTurnsTheHouseAdsIntoBannerButtons()
+	{
+		var manager = new GameObject("PopupManager").AddComponent<PopupManager>();
+		GameObject prefab = EngineHost.NewPrefab("MoreGamesPopup");
+		prefab.AddComponent<UIPanel>();
+		var popup = prefab.AddComponent<MoreGamesPopup>();
+		var grid = new GameObject("Grid");
+		grid.transform.SetParent(prefab.transform, false);
+		var button = new GameObject("Game");
+		button.transform.SetParent(grid.transform, false);
+		popup.gameButtonPrefab = button.AddComponent<MoreGamesPopupButton>();
+		popup.gameButtonPrefab.uiTexture = button.AddComponent<UITexture>();
+		popup.gameButtonPrefab.button = button.AddComponent<UIButton>();
+		manager.popups.Add(popup);
+		manager.ManualAwake();
+
+		MoreGamesPopup.ShowPopup();
+		MoreGamesPopupButton[] games = null;
+		Assert.True(RunFramesUntil(() => (games = UnityEngine.Object.FindObjectsOfType<MoreGamesPopupButton>().Where(b => b.uiTexture.mainTexture != null).ToArray()).Length == 3), "banners not shown");
+		// Each banner carries the picture loaded from the stand-in (1x1), not the empty placeholder.
+		Assert.All(games, g => Assert.Equal(1, g.uiTexture.mainTexture.width));
+	}
+
+	[Fact]
+	public void PushTokenIsRegisteredOnTheServer()
+	{
+		string token = null;
+		EventHandler<Firebase.Messaging.TokenReceivedEventArgs> handler = (s, e) => token = e.Token;
+		Firebase.Messaging.FirebaseMessaging.TokenReceived += handler;
+		Firebase.Messaging.FirebaseMessaging.TokenReceived -= handler;
+
+		SignIn();
+		Assert.True(RunFramesUntil(() => server.Requests("gcm/registerv3").Length > 0), "token not registered");
+		var body = JsonNode.Parse(server.Requests("gcm/registerv3")[0].body);
+		Assert.Equal(token, (string)body["clientId"]);
+		Assert.Equal("ANDROID", (string)body["platform"]);
+		Assert.NotNull(server.AccountByToken(server.Requests("gcm/registerv3")[0].loginToken));
+	}
+
+	[Fact]
+	public void ScheduledVideoGiftWithoutAnAdGrantsNothingAndReportsFailure()
+	{
+		AddConfirmPrefab(new GameObject("PopupManager").AddComponent<PopupManager>(), typeof(ConfirmPopup));
+		SignIn();
+		int rubies = Wealth.Get(WealthType.RUBIES);
+
+		Assert.True(ScheduledTasks.TryProcessTasks("{\"extra\":\"{\\\"taskid\\\":5,\\\"videoAdReward\\\":10}\"}"));
+		EngineHost.RunFrames(30);
+		UICamera.Notify(UnityEngine.Object.FindObjectOfType<ConfirmPopup>().okButton.gameObject, "OnClick", null);
+		Assert.True(RunFramesUntil(() => server.Requests("task/updateStatus").Length > 0), "no task status");
+		var status = JsonNode.Parse(server.Requests("task/updateStatus")[0].body);
+		Assert.Equal(5, (int)status["taskId"]);
+		Assert.Equal("{\"success\":false}", (string)status["data"]);
+		Assert.Equal(rubies, Wealth.Get(WealthType.RUBIES));
+	}
+
+	[Fact]
+	public void EveryTenthLevelOffersRatingUntilTheGameIsRated()
+	{
+		AddConfirmPrefab(new GameObject("PopupManager").AddComponent<PopupManager>(), typeof(RateGamePopup));
+		AllLevels.InitializeLevels();
+		The.levelAbstract = ProgressLogic.GetLevelConfig(Campaign.FirstCampaign, 1);
+		Func<RateGamePopup> offered = () => { EngineHost.RunFrames(30); return UnityEngine.Object.FindObjectOfType<RateGamePopup>(); };
+
+		for (int i = 0; i < 9; i++)
+			ZenmerexHelper.CheckZenmerexOffers();
+		Assert.Null(offered());
+		ZenmerexHelper.CheckZenmerexOffers();
+		UICamera.Notify(offered().okButton.gameObject, "OnClick", null);
+		Assert.Equal(1, Prefs.GetInt(PrefsKind.rated, 0));
+
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<RateGamePopup>() == null, 60), "rate popup not closed");
+		for (int i = 0; i < 10; i++)
+			ZenmerexHelper.CheckZenmerexOffers();
+		Assert.Null(offered());
+	}
+}

@@ -1,0 +1,287 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Playing a level (issue 8): the game scene holds GameLogic, the GUI root with the popups'
+// prefabs, the boosters, score and goals panels; a level starts the way a map button starts it.
+public class LevelTests : EngineTest
+{
+	readonly GameServerStandIn server = new GameServerStandIn();
+	PopupManager manager;
+
+	public LevelTests()
+	{
+		The.config.serverUrl = server.BaseUrl;
+		The.partnerSetup.partner = PartnerKind.PlaystoreAndroid;
+		The.gameKind = GameKind.Campaign;
+		The.scenesLogic = new ScenesLogic();
+		The.gameLogicAbstract = null;
+		IngamePopupGeneral.popups.Clear();
+		The.progress = null;
+		OnlineSaves.initialized = false;
+		AllLevels.InitializeLevels();
+		EngineHost.RegisterScene((int)Scenes.Game, "Game", BuildGameScene);
+		// The menu's start on a fresh install: sign-in with this server and the progress.
+		GameType("Auth").GetField("currentAuth").SetValue(null, null);
+		Integration.Init();
+		Assert.True(RunFramesUntil(() => (bool)GameType("Saves").GetField("isReady").GetValue(null) && server.accounts.Count > 0), "progress never became ready");
+	}
+
+	// Saves and Auth are internal to the game assembly.
+	static System.Type GameType(string name) => typeof(The).Assembly.GetType(name);
+
+	public override void Dispose()
+	{
+		base.Dispose();
+		server.Dispose();
+	}
+
+	// The game scene as the editor holds it.
+	void BuildGameScene()
+	{
+		var root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		manager = root.AddComponent<PopupManager>();
+		var win = NewPopup<WinLevelPopup>();
+		win.PlayButton = NewChild<UIButton>(win.gameObject, "Replay");
+		win.NextButton = NewChild<UIButton>(win.gameObject, "Next");
+		win.QuitButton = NewChild<UIButton>(win.gameObject, "Quit");
+		win.starsWidget = NewChild<StarsWidget>(win.gameObject, "Stars");
+		for (int i = 0; i < 3; i++)
+			win.starsWidget.stars.Add(NewChild<UISprite>(win.starsWidget.gameObject, "Star" + i));
+		var lose = NewPopup<LoseLevelPopup>();
+		lose.PlayButton = NewChild<UIButton>(lose.gameObject, "Retry");
+		lose.ToMapButton = NewChild<UIButton>(lose.gameObject, "ToMap");
+		var mission = NewPopup<MissionPopup>();
+		mission.winConditionPanel = NewChild<WinConditionPanel>(mission.gameObject, "Goals");
+		var goal = NewChild<DestroyAllJellyPanel>(mission.winConditionPanel.gameObject, "Jelly");
+		goal.count = NewChild<UILabel>(goal.gameObject, "Count");
+		NewChild<DestroyAllCremePanel>(mission.winConditionPanel.gameObject, "Creme");
+		var spell = NewPopup<SpellPopup>();
+		spell.spellUseButton = NewChild<UIButton>(spell.gameObject, "Use");
+		spell.spellCount = NewChild<UILabel>(spell.gameObject, "Count");
+		spell.spellCountSmall = NewChild<UILabel>(spell.gameObject, "CountSmall");
+		spell.tutorialButton = NewChild<TutorialButton>(spell.gameObject, "Tutorial");
+		spell.tutorialButton.hintFinger = NewChild<UISprite>(spell.tutorialButton.gameObject, "Finger").gameObject;
+		manager.ManualAwake();
+
+		// The tutorial screen prefab with its booster part, and the boosters panel.
+		GameObject tutorial = EngineHost.NewPrefab("TutorialScreen");
+		var screen = tutorial.AddComponent<TutorialScreenUniversal>();
+		NewChild<PanelBorder>(tutorial, "Border");
+		screen.prefabs = new List<TutorialPrefabConfig> { new TutorialPrefabConfig { kind = TutorialKind.Booster, prefab = NewChild<UILabel>(tutorial, "Booster").gameObject } };
+		new GameObject("GamePrefabs").AddComponent<GamePrefabsAbstract>().tutorialScreen = screen;
+		var booster = new GameObject("BoosterParent");
+		booster.transform.SetParent(root.transform, false);
+		booster.SetActive(false);
+		var button = NewChild<BoosterButton>(booster, "AddMoves");
+		button.spell = SpellKind.AddMoves;
+		button.button = button.gameObject.AddComponent<UIButton>();
+		button.icon = NewChild<UISprite>(button.gameObject, "Icon");
+		button.activeState = NewChild<UISprite>(button.gameObject, "Active").gameObject;
+		button.highlightedState = NewChild<UISprite>(button.gameObject, "Light").gameObject;
+		booster.AddComponent<BoosterPanel>().boosterButtons = new List<BoosterButton> { button };
+		booster.SetActive(true);
+
+		var scorePanel = NewChild<ScorePanel>(root, "ScorePanel");
+		scorePanel.score = NewChild<UILabel>(scorePanel.gameObject, "Score");
+		scorePanel.star1 = NewChild<UISprite>(scorePanel.gameObject, "Star1");
+		scorePanel.star2 = NewChild<UISprite>(scorePanel.gameObject, "Star2");
+		scorePanel.star3 = NewChild<UISprite>(scorePanel.gameObject, "Star3");
+		scorePanel.starsCurve = new AnimationCurve();
+		var jellies = NewChild<DestroyAllJellyPanel>(root, "DestroyAllJellyPanel");
+		jellies.count = NewChild<UILabel>(jellies.gameObject, "Count");
+
+		new GameObject("GameLogic").AddComponent<GameLogic>();
+	}
+
+	T NewPopup<T>() where T : IngamePopupGeneral
+	{
+		GameObject prefab = EngineHost.NewPrefab(typeof(T).Name);
+		prefab.AddComponent<UIPanel>();
+		T popup = prefab.AddComponent<T>();
+		manager.popups.Add(popup);
+		return popup;
+	}
+
+	static T NewChild<T>(GameObject parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go.AddComponent<T>();
+	}
+
+	static LevelConfigAbstract Level(int index)
+	{
+		return ProgressLogic.GetLevelConfig(Campaign.FirstCampaign, index);
+	}
+
+	GameLogic StartLevel(int index)
+	{
+		GuiBase.TryShowDifficultySelectorPopup(CampaignLevelIndex.ConstructValidLevelIndex(Campaign.FirstCampaign, index), true);
+		Assert.True(RunFramesUntil(() => GameLogicAbstract.GameInProgress()), "the game scene did not start");
+		return The.gameLogic;
+	}
+
+	static T Shown<T>() where T : IngamePopupGeneral
+	{
+		return IngamePopupGeneral.popups.OfType<T>().FirstOrDefault();
+	}
+
+	[Fact]
+	public void LevelStartsWithItsMoveLimitAndWinRecordsScoreStarsAndNextLevel()
+	{
+		int lives = Wealth.Get(WealthType.LIVES);
+		GameLogic logic = StartLevel(1);
+		Assert.Equal(20, (int)logic.MoveLimit);
+		Assert.Equal(lives - 1, Wealth.Get(WealthType.LIVES));
+
+		logic.score = 2000;
+		EngineHost.Frame();
+		Assert.True(GameLogicAbstract.GameInProgress(), "a score level ended before its moves ran out");
+		logic.moves = 20;
+		Assert.True(RunFramesUntil(() => Shown<WinLevelPopup>() != null), "no win popup");
+		WinLevelPopup win = Shown<WinLevelPopup>();
+		Assert.True(RunFramesUntil(() => win.starsWidget.stars.All(s => s.spriteName == "star-active")), "the win popup did not light three stars");
+
+		Assert.Equal(2000, ProgressLogic.GetLevelScores(Campaign.FirstCampaign, 1));
+		Assert.Equal(3, ProgressLogic.GetStars(Campaign.FirstCampaign, 1));
+		Assert.True(ProgressLogic.IsLevelUnlocked(Campaign.FirstCampaign, 2));
+		Assert.Equal(lives, Wealth.Get(WealthType.LIVES));
+		Assert.True(RunFramesUntil(() => server.accounts.Values.Any(a => a.wins.ContainsKey("FirstCampaign"))), "win not reported");
+		Assert.Equal((2000, 3), server.accounts.Values.First(a => a.wins.ContainsKey("FirstCampaign")).wins["FirstCampaign"][1]);
+
+		UICamera.Notify(win.NextButton.gameObject, "OnClick", null);
+		Assert.True(RunFramesUntil(() => The.gameLogic != logic && GameLogicAbstract.GameInProgress()), "Next did not start the next level");
+		Assert.Equal(2, The.level.levelParameters.index);
+		Assert.Equal(25, (int)The.gameLogic.MoveLimit);
+	}
+
+	[Fact]
+	public void LosingKeepsTheSpentLifeAndRetrySpendsAnother()
+	{
+		int lives = Wealth.Get(WealthType.LIVES);
+		GameLogic logic = StartLevel(1);
+		logic.score = 500;
+		logic.moves = 20;
+		Assert.True(RunFramesUntil(() => Shown<LoseLevelPopup>() != null), "no lose popup");
+		Assert.Equal(lives - 1, Wealth.Get(WealthType.LIVES));
+		Assert.Equal(0, ProgressLogic.GetLevelScores(Campaign.FirstCampaign, 1));
+		Assert.False(ProgressLogic.IsLevelUnlocked(Campaign.FirstCampaign, 2));
+
+		UICamera.Notify(Shown<LoseLevelPopup>().PlayButton.gameObject, "OnClick", null);
+		Assert.True(RunFramesUntil(() => The.gameLogic != logic && GameLogicAbstract.GameInProgress()), "retry did not restart the level");
+		Assert.Equal(0, (int)The.gameLogic.moves);
+		Assert.Equal(lives - 2, Wealth.Get(WealthType.LIVES));
+	}
+
+	[Fact]
+	public void GoalsPanelCountsJelliesDownAndClearedGoalsWinWithMovesLeft()
+	{
+		ProgressLogic.UnlockLevel(Campaign.FirstCampaign, 2);
+		GameLogic logic = StartLevel(2);
+		WinConditionPanel goals = Shown<MissionPopup>().winConditionPanel;
+		Assert.Equal("9", goals.GetComponentInChildren<DestroyAllJellyPanel>().count.text);
+		Assert.False(goals.GetComponentInChildren<DestroyAllCremePanel>(true).gameObject.activeSelf);
+		var panel = GameObject.Find("DestroyAllJellyPanel").GetComponent<DestroyAllJellyPanel>();
+		EngineHost.Frame();
+		Assert.Equal("9", panel.count.text);
+
+		logic.TotalNoOfJellies = 0;
+		EngineHost.Frame();
+		Assert.Equal("0", panel.count.text);
+		Assert.Equal(panel.colorZero, panel.count.color);
+		Assert.True(GameLogicAbstract.GameInProgress(), "won without the one-star score");
+
+		logic.score = 1600;
+		Assert.True(RunFramesUntil(() => Shown<WinLevelPopup>() != null), "no win with moves left");
+		ScorePanel scores = ScorePanel.instance;
+		Assert.True(RunFramesUntil(() => scores.score.text == "1600"), "score panel did not follow the score");
+		Assert.Equal(Color.white, scores.star1.color);
+		Assert.NotEqual(Color.white, scores.star2.color);
+		Assert.Equal(1, ProgressLogic.GetStars(Campaign.FirstCampaign, 2));
+	}
+
+	// The intro scene as the editor holds it: the NGUI root and the runner with its comic prefab.
+	static void BuildIntroScene()
+	{
+		new GameObject("UI Root").AddComponent<UIRoot>();
+		GameObject prefab = EngineHost.NewPrefab("Comix");
+		LevelComix comix = prefab.AddComponent<LevelComix>();
+		comix.comixPages = new List<GameObject> { NewChild<UIWidget>(prefab, "Page1").gameObject, NewChild<UIWidget>(prefab, "Page2").gameObject };
+		comix.comixFrames = new UIWidget[0];
+		comix.comixFramesPanels = new List<UIPanel>();
+		comix.dialogBaloons = new List<GameObject>();
+		new GameObject("ComixRunner").AddComponent<ComixRunner>().comixPrefab = comix;
+	}
+
+	[Fact]
+	public void IntroComicShowsItsPagesThenStartsTheLevel()
+	{
+		Level(1).levelParameters.IntroScene = "Intro";
+		EngineHost.RegisterScene(5, "Intro", BuildIntroScene);
+		GuiBase.TryShowDifficultySelectorPopup(CampaignLevelIndex.ConstructValidLevelIndex(Campaign.FirstCampaign, 1), true);
+
+		LevelComix comix = null;
+		Assert.True(RunFramesUntil(() => (comix = Object.FindObjectOfType<LevelComix>()) != null && comix.comixPages[0].activeSelf), "the comic did not start");
+		Assert.True(RunFramesUntil(() => comix.comixPages[1].activeSelf), "the second page never came");
+		Assert.False(GameLogicAbstract.GameInProgress());
+		Assert.True(RunFramesUntil(() => GameLogicAbstract.GameInProgress()), "the level did not start after the comic");
+		Assert.Equal(20, (int)The.gameLogic.MoveLimit);
+	}
+
+	[Fact]
+	public void BoosterTutorialPointsAtTheBoosterUntilItIsUsed()
+	{
+		var level = (LevelConfig)Level(1);
+		level.tutorial.Add(new TutorialStep { booster = SpellKind.AddMoves });
+		level.freeBoosters.Add(new BoosterCount { spellKind = SpellKind.AddMoves, count = 1 });
+		GameLogic logic = StartLevel(1);
+		Assert.True(RunFramesUntil(() => TutorialScreen.popup != null), "no tutorial after the mission popup");
+		Assert.True(TutorialScreen.popup.transform.Find("Booster").gameObject.activeSelf);
+		BoosterButton button = Object.FindObjectOfType<BoosterButton>();
+		Assert.True(button.highlightedState.activeSelf);
+
+		UICamera.Notify(button.gameObject, "OnClick", null);
+		SpellPopup popup = Shown<SpellPopup>();
+		Assert.True(popup != null && popup.tutorialButton.hintFinger.activeSelf, "the spell popup does not point at its button");
+		popup.CastBooster();
+		Assert.Equal(25, (int)logic.MoveLimit);
+		Assert.True(RunFramesUntil(() => TutorialScreen.popup == null), "the tutorial screen stayed");
+	}
+
+	// Its fields are set while inactive, as a scene is loaded before Awake.
+	static RubyTutorialBubble NewBubble(GameObject parent)
+	{
+		var go = new GameObject("RubyBubble");
+		go.SetActive(false);
+		go.transform.SetParent(parent.transform, false);
+		var bubble = go.AddComponent<RubyTutorialBubble>();
+		bubble.widget = go.AddComponent<UIWidget>();
+		bubble.button = NewChild<UIButton>(go, "Button");
+		go.SetActive(true);
+		return bubble;
+	}
+
+	[Fact]
+	public void RubyBubbleShowsUntilSeenAndItsButtonOpensTheRubyShop()
+	{
+		var root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		manager = root.AddComponent<PopupManager>();
+		NewPopup<BuyScreenNew>();
+		manager.ManualAwake();
+		RubyTutorialBubble bubble = NewBubble(root);
+		EngineHost.Frame();
+		Assert.False(bubble.gameObject.activeSelf);
+		Assert.True(RunFramesUntil(() => bubble.gameObject.activeSelf), "the bubble never showed");
+
+		UICamera.Notify(bubble.button.gameObject, "OnClick", null);
+		Assert.True(RunFramesUntil(() => Shown<BuyScreenNew>() != null), "no ruby shop");
+		RubyTutorialBubble later = NewBubble(root);
+		EngineHost.RunFrames(90);
+		Assert.False(later.gameObject.activeSelf);
+	}
+}
