@@ -16,6 +16,14 @@ public abstract class EngineTest : IDisposable
 		Auth.currentAuth = null;
 		typeof(ScenesLogic).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		IngamePopupGeneral.popups.Clear();
+		Clear(typeof(Wealth), "incomeMap");
+		Clear(typeof(Friends), "ourFriends");
+		Friends.currentGifts.Clear();
+	}
+
+	static void Clear(Type type, string field)
+	{
+		((System.Collections.IDictionary)type.GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 	}
 
 	// Runs frames until done, giving background work (HTTP answers) real time between frames.
