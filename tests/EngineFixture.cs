@@ -19,6 +19,8 @@ public abstract class EngineTest : IDisposable
 		Clear(typeof(Wealth), "incomeMap");
 		Clear(typeof(Friends), "ourFriends");
 		Friends.currentGifts.Clear();
+		// The store stand-in's purchases (a fresh install owns nothing) and its old services' listeners.
+		Unibiller.TestReset();
 	}
 
 	static void Clear(Type type, string field)

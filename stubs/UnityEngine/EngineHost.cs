@@ -67,6 +67,7 @@ namespace UnityEngine
 			Resources.registered.Clear();
 			PlayerPrefs.Forget();
 			global::Localization.Forget();
+			Facebook.Unity.AccessToken.CurrentAccessToken = null;
 			QuitRequested = false;
 		}
 
