@@ -68,13 +68,6 @@ public class AdsStatisticsTests : EngineTest
 		manager.ManualAwake();
 	}
 
-	static C Child<C>(GameObject parent, string name) where C : Component
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<C>();
-	}
-
 	[Fact]
 	public void LostLevelIsSentAsAUdpDatagramAndToTheLogsUrl()
 	{

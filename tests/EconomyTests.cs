@@ -57,14 +57,6 @@ public class EconomyTests : EngineTest
 		manager.ManualAwake();
 	}
 
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		if (parent != null)
-			go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
-	}
-
 	static PriceButton NewPriceButton(GameObject parent)
 	{
 		PriceButton price = Child<PriceButton>(parent, "Price");

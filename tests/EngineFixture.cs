@@ -41,6 +41,30 @@ public abstract class EngineTest : IDisposable
 		return true;
 	}
 
+	// An object of the scene under a parent, holding one component.
+	protected static C Child<C>(GameObject parent, string name) where C : Component
+	{
+		var go = new GameObject(name);
+		if (parent != null)
+			go.transform.SetParent(parent.transform, false);
+		return go.AddComponent<C>();
+	}
+
+	// What the host's click on an object does.
+	protected static void Click(Component c)
+	{
+		UICamera.Notify(c.gameObject, "OnClick", null);
+	}
+
+	// The popup of that kind on screen, after its opening frames.
+	protected static T Shown<T>() where T : IngamePopupGeneral
+	{
+		EngineHost.RunFrames(30);
+		T popup = UnityEngine.Object.FindObjectOfType<T>();
+		Xunit.Assert.True(popup != null && popup.IsActive(), typeof(T).Name + " not shown");
+		return popup;
+	}
+
 	public virtual void Dispose()
 	{
 		EngineHost.Reset();

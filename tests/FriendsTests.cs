@@ -49,18 +49,9 @@ public class FriendsTests : EngineTest
 	static bool SignedIn => GetWealthRequest.CreateWealthRequest() != null;
 	GameServerStandIn.Account Me => server.accounts.GetValueOrDefault("FACEBOOK:fb-me");
 
-	static C Child<C>(GameObject parent, string name) where C : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<C>();
-	}
-
 	static object Auth_currentAuth() => typeof(The).Assembly.GetType("Auth").GetField("currentAuth").GetValue(null);
 
-	static void Click(Component c) => UICamera.Notify(c.gameObject, "OnClick", null);
-
-	static T Shown<T>() where T : IngamePopupGeneral
+	static new T Shown<T>() where T : IngamePopupGeneral
 	{
 		T popup = null;
 		Assert.True(RunFramesUntil(() => (popup = IngamePopupGeneral.popups.OfType<T>().FirstOrDefault(p => p.GetType() == typeof(T))) != null), typeof(T).Name + " not shown");

@@ -125,7 +125,7 @@ public class LevelTests : EngineTest
 		return The.gameLogic;
 	}
 
-	static T Shown<T>() where T : IngamePopupGeneral
+	static new T Shown<T>() where T : IngamePopupGeneral
 	{
 		return IngamePopupGeneral.popups.OfType<T>().FirstOrDefault();
 	}

@@ -23,13 +23,6 @@ public class PopupTests : EngineTest
 		return popup;
 	}
 
-	static C Child<C>(GameObject parent, string name) where C : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<C>();
-	}
-
 	static PopupManager NewManager()
 	{
 		return new GameObject("PopupManager").AddComponent<PopupManager>();
@@ -42,19 +35,6 @@ public class PopupTests : EngineTest
 		p.okLabel = Child<UILabel>(p.okButton.gameObject, "Label");
 		p.cancelButton = Child<UIButton>(p.gameObject, "Cancel");
 		p.cancelLabel = Child<UILabel>(p.cancelButton.gameObject, "Label");
-	}
-
-	static T Shown<T>() where T : IngamePopupGeneral
-	{
-		EngineHost.RunFrames(30);
-		T popup = UnityEngine.Object.FindObjectOfType<T>();
-		Assert.True(popup != null && popup.IsActive(), typeof(T).Name + " not shown");
-		return popup;
-	}
-
-	static void Click(Component c)
-	{
-		UICamera.Notify(c.gameObject, "OnClick", null);
 	}
 
 	// A closed popup is hidden and, unless persistent, destroyed.

@@ -39,15 +39,6 @@ public class ServerTests : EngineTest
 	static string Token => (string)typeof(AuthData).GetField("loginToken", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AuthField("currentAuth") ?? new AuthData(null));
 	static bool SavesReady => (bool)GameType("Saves").GetField("isReady").GetValue(null);
 
-	static C Child<C>(GameObject parent, string name) where C : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<C>();
-	}
-
-	static void Click(Component c) => UICamera.Notify(c.gameObject, "OnClick", null);
-
 	void SignIn()
 	{
 		Integration.Init();

@@ -16,18 +16,6 @@ public class SettingsTests : EngineTest
 		return go;
 	}
 
-	static C Child<C>(GameObject parent, string name) where C : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<C>();
-	}
-
-	static void Click(Component c)
-	{
-		UICamera.Notify(c.gameObject, "OnClick", null);
-	}
-
 	// A popup prefab as the scene's PopupManager holds it.
 	static T Prefab<T>(PopupManager manager) where T : IngamePopupGeneral
 	{
@@ -36,14 +24,6 @@ public class SettingsTests : EngineTest
 		T popup = go.AddComponent<T>();
 		manager.popups.Add(popup);
 		manager.ManualAwake();
-		return popup;
-	}
-
-	static T Shown<T>() where T : IngamePopupGeneral
-	{
-		EngineHost.RunFrames(30);
-		T popup = UnityEngine.Object.FindObjectOfType<T>();
-		Assert.True(popup != null && popup.IsActive(), typeof(T).Name + " not shown");
 		return popup;
 	}
 
