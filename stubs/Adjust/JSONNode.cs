@@ -28,29 +28,12 @@ namespace com.adjust.sdk
 
 		public static implicit operator JSONNode(string s) { return new JSONData(s); }
 
+		// JSON string escaping, the same as the JSON writer of the Boomlagoon stand-in, without the quotes.
 		public static string Escape(string aText)
 		{
 			var sb = new StringBuilder();
-			foreach (char c in aText)
-			{
-				switch (c)
-				{
-					case '\\': sb.Append("\\\\"); break;
-					case '"': sb.Append("\\\""); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					default:
-						if (c < ' ')
-							sb.Append("\\u").Append(((int)c).ToString("x4"));
-						else
-							sb.Append(c);
-						break;
-				}
-			}
-			return sb.ToString();
+			Boomlagoon.JSON.JSONValue.WriteString(sb, aText);
+			return sb.ToString(1, sb.Length - 2);
 		}
 
 		// Objects become JSONClass, arrays JSONArray, everything else JSONData. Bad text throws.
