@@ -25,10 +25,7 @@ public class AdsStatisticsTests : EngineTest
 		The.progress = null;
 		OnlineSaves.initialized = false;
 		IngamePopupGeneral.popups.Clear();
-		// Auth is internal to the game assembly: an earlier test's session is dropped.
-		Type auth = typeof(The).Assembly.GetType("Auth");
-		auth.GetField("currentAuth").SetValue(null, null);
-		auth.GetField("loginData").SetValue(null, null);
+		Auth.loginData = null;
 	}
 
 	public override void Dispose()

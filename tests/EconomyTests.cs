@@ -30,10 +30,8 @@ public class EconomyTests : EngineTest
 		OnlineSaves.initialized = false;
 		IngamePopupGeneral.popups.Clear();
 		Unibiller.TestReset();
-		// Auth is internal to the game assembly: an earlier test's session is dropped.
-		Type auth = typeof(The).Assembly.GetType("Auth");
-		auth.GetField("currentAuth").SetValue(null, null);
-		auth.GetField("loginData").SetValue(null, null);
+		Auth.currentAuth = null;
+		Auth.loginData = null;
 	}
 
 	public override void Dispose()

@@ -27,9 +27,7 @@ public class FriendsTests : EngineTest
 		Friends.currentGifts.Clear();
 		AllLevels.InitializeLevels();
 		manager = GuiBase.GetPopupParent().AddComponent<PopupManager>();
-		Type auth = typeof(The).Assembly.GetType("Auth");
-		auth.GetField("currentAuth").SetValue(null, null);
-		auth.GetField("loginData").SetValue(null, null);
+		Auth.loginData = null;
 		Environment.SetEnvironmentVariable("SIGNIN_PLAYER_ID", "fb-me");
 		Environment.SetEnvironmentVariable("SIGNIN_PLAYER_NAME", "Me");
 		Environment.SetEnvironmentVariable("SIGNIN_FRIENDS", "fb-ann:Ann,fb-bob:Bob,fb-cid:Cid");
@@ -49,7 +47,6 @@ public class FriendsTests : EngineTest
 	static bool SignedIn => GetWealthRequest.CreateWealthRequest() != null;
 	GameServerStandIn.Account Me => server.accounts.GetValueOrDefault("FACEBOOK:fb-me");
 
-	static object Auth_currentAuth() => typeof(The).Assembly.GetType("Auth").GetField("currentAuth").GetValue(null);
 
 	static new T Shown<T>() where T : IngamePopupGeneral
 	{
@@ -139,7 +136,7 @@ public class FriendsTests : EngineTest
 
 		Assert.True(RunFramesUntil(() => Friends.GetFriendsCount() > 0), "no friends listed");
 		Assert.Equal(PartnerKind.Facebook, The.paymentService.GetCurrentPartnerKind());
-		Assert.Equal(Me.token, typeof(AuthData).GetField("loginToken", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Auth_currentAuth()));
+		Assert.Equal(Me.token, typeof(AuthData).GetField("loginToken", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Auth.currentAuth));
 		Assert.Equal("Me", Me.name);
 		Assert.Equal(new[] { "Ann", "Bob" }, Friends.GetFriends().Select(f => f.name).OrderBy(n => n));
 	}

@@ -24,13 +24,9 @@ public class LevelTests : EngineTest
 		AllLevels.InitializeLevels();
 		EngineHost.RegisterScene((int)Scenes.Game, "Game", BuildGameScene);
 		// The menu's start on a fresh install: sign-in with this server and the progress.
-		GameType("Auth").GetField("currentAuth").SetValue(null, null);
 		Integration.Init();
-		Assert.True(RunFramesUntil(() => (bool)GameType("Saves").GetField("isReady").GetValue(null) && server.accounts.Count > 0), "progress never became ready");
+		Assert.True(RunFramesUntil(() => Saves.isReady && server.accounts.Count > 0), "progress never became ready");
 	}
-
-	// Saves and Auth are internal to the game assembly.
-	static System.Type GameType(string name) => typeof(The).Assembly.GetType(name);
 
 	public override void Dispose()
 	{

@@ -15,8 +15,7 @@ public class ProgressTests : EngineTest
 		The.progress = null;
 		The.gameKind = GameKind.Campaign;
 		OnlineSaves.initialized = false;
-		GameType("Auth").GetField("currentAuth").SetValue(null, null);
-		GameType("Saves").GetField("isReady").SetValue(null, false);
+		Saves.isReady = false;
 		AllLevels.InitializeLevels();
 	}
 
@@ -26,11 +25,8 @@ public class ProgressTests : EngineTest
 		base.Dispose();
 	}
 
-	// Saves and Auth are internal to the game assembly.
-	static Type GameType(string name) => typeof(The).Assembly.GetType(name);
-	static bool SavesReady => (bool)GameType("Saves").GetField("isReady").GetValue(null);
-	static bool SignedIn => GameType("Auth").GetField("currentAuth").GetValue(null) != null;
-	static void Saves(string method) => GameType("Saves").GetMethod(method, Type.EmptyTypes).Invoke(null, null);
+	static bool SavesReady => Saves.isReady;
+	static bool SignedIn => Auth.currentAuth != null;
 
 	// The menu's start: sign-in, after which the local and server copies are compared (twice: on
 	// the login token and again when the ad-id sign-in ends).
@@ -55,7 +51,7 @@ public class ProgressTests : EngineTest
 	{
 		StartAndSignIn();
 		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 1, 2000);
-		Saves("SaveProgress");
+		Saves.SaveProgress();
 
 		Reload();
 
@@ -72,14 +68,14 @@ public class ProgressTests : EngineTest
 		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 1, 1000);
 		SaveToServer(1);
 		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 2, 1500);
-		Saves("SaveProgress");
+		Saves.SaveProgress();
 
 		Reload();
 		Assert.True(ProgressLogic.IsLevelCompleted(Campaign.FirstCampaign, 2), "the better local copy was replaced");
 
 		SaveToServer(2);
 		The.progress = Progress.CreateDefaultSave();
-		Saves("SaveProgress");
+		Saves.SaveProgress();
 		Reload();
 		Assert.Equal(1, ProgressLogic.GetStars(Campaign.FirstCampaign, 2));
 	}
@@ -91,9 +87,9 @@ public class ProgressTests : EngineTest
 		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 1, 2000);
 		SaveToServer(1);
 
-		Saves("ResetAccount");
+		Saves.ResetAccount();
 		Assert.True(RunFramesUntil(() => server.Requests("save/save").Length == 2));
-		Saves("DeleteLocalProgress");
+		Saves.DeleteLocalProgress();
 		Reload();
 
 		Assert.False(ProgressLogic.IsLevelCompleted(Campaign.FirstCampaign, 1));
@@ -102,7 +98,7 @@ public class ProgressTests : EngineTest
 
 	void SaveToServer(int saves)
 	{
-		Saves("SaveProgressToServer");
+		Saves.SaveProgressToServer();
 		Assert.True(RunFramesUntil(() => server.Requests("save/save").Length == saves));
 	}
 

@@ -18,8 +18,7 @@ public class ServerTests : EngineTest
 		The.progress = null;
 		OnlineSaves.initialized = false;
 		IngamePopupGeneral.popups.Clear();
-		SetAuth("currentAuth", null);
-		SetAuth("isReady", false);
+		Auth.isReady = false;
 		AllLevels.InitializeLevels();
 		IntegrationCallbacks.OnLoginFailed = message => loginFailed = message;
 		IntegrationCallbacks.SyncAllLoginButtons = LoginButtons.SyncAllLoginButtons;
@@ -32,17 +31,13 @@ public class ServerTests : EngineTest
 		base.Dispose();
 	}
 
-	// Auth and Saves are internal to the game assembly.
-	static Type GameType(string name) => typeof(The).Assembly.GetType(name);
-	static object AuthField(string name) => GameType("Auth").GetField(name).GetValue(null);
-	static void SetAuth(string name, object value) => GameType("Auth").GetField(name).SetValue(null, value);
-	static string Token => (string)typeof(AuthData).GetField("loginToken", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AuthField("currentAuth") ?? new AuthData(null));
-	static bool SavesReady => (bool)GameType("Saves").GetField("isReady").GetValue(null);
+	static string Token => (string)typeof(AuthData).GetField("loginToken", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Auth.currentAuth ?? new AuthData(null));
+	static bool SavesReady => Saves.isReady;
 
 	void SignIn()
 	{
 		Integration.Init();
-		Assert.True(RunFramesUntil(() => AuthField("currentAuth") != null && SavesReady), "not signed in");
+		Assert.True(RunFramesUntil(() => Auth.currentAuth != null && SavesReady), "not signed in");
 	}
 
 	[Fact]
@@ -78,7 +73,7 @@ public class ServerTests : EngineTest
 		Assert.Equal("LoginCredentialsWrong", loginFailed);
 		Assert.Equal("", Prefs.GetString(PrefsKind.login, ""));
 		Assert.Equal("", Prefs.GetString(PrefsKind.password, ""));
-		Assert.Null(AuthField("currentAuth"));
+		Assert.Null(Auth.currentAuth);
 	}
 
 	[Fact]
@@ -88,18 +83,18 @@ public class ServerTests : EngineTest
 		server.Dispose();
 
 		Integration.Init();
-		Assert.True(RunFramesUntil(() => (bool)AuthField("isReady") && SavesReady), "the game waits for the server");
-		Assert.False(RunFramesUntil(() => AuthField("currentAuth") != null, 1));
+		Assert.True(RunFramesUntil(() => Auth.isReady && SavesReady), "the game waits for the server");
+		Assert.False(RunFramesUntil(() => Auth.currentAuth != null, 1));
 
 		server = new GameServerStandIn(port);
-		Assert.True(RunFramesUntil(() => AuthField("currentAuth") != null, 30), "no retry reached the server");
+		Assert.True(RunFramesUntil(() => Auth.currentAuth != null, 30), "no retry reached the server");
 		Assert.Equal(server.accounts.Values.Single().token, Token);
 	}
 
 	[Fact]
 	public void ServerErrorAnswerBecomesErrorException()
 	{
-		SetAuth("currentAuth", new AuthData("stale"));
+		Auth.currentAuth = new AuthData("stale");
 		ErrorException error = null;
 
 		Server.SendPostRequest(SaveInfoRequest.CreateSaveInfoRequest(), www =>
@@ -179,14 +174,14 @@ public class ServerTests : EngineTest
 		Prefs.SetInt(PrefsKind.userAgreementAccepted, 1);
 
 		Confirm(Buttons.logoutButton);
-		Assert.Null(AuthField("currentAuth"));
+		Assert.Null(Auth.currentAuth);
 		Assert.Equal(0, Prefs.GetInt(PrefsKind.userAgreementAccepted, 1));
 		Assert.IsType<AndroidPlayStore>(The.paymentService);
 
 		GameServerStandIn.Account kakao = SignInWithKakao();
 		Confirm(Buttons.unregisterButton);
 		Assert.True(RunFramesUntil(() => server.AccountByToken(kakao.token) == null), "account/deleteAccount did not reach the server");
-		Assert.Null(AuthField("currentAuth"));
+		Assert.Null(Auth.currentAuth);
 	}
 
 	[Fact]
