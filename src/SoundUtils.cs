@@ -109,11 +109,16 @@ public static class SoundUtils
 	}
 
 	/// <summary>
-	/// Volume 0 mutes the group; any other volume unmutes it.
+	/// Volume 0 mutes the group; any other volume unmutes it. A muted group's 0 (its slider showing
+	/// the mute) keeps the stored volume for unmuting.
 	/// </summary>
 	static void SetVolume(string key, float volume)
 	{
 		volume = Mathf.Clamp01(volume);
+		if (volume <= 0f && IsMuted(key))
+		{
+			return;
+		}
 		PlayerPrefs.SetFloat(key, volume);
 		PlayerPrefs.SetInt(key + "Muted", volume > 0f ? 0 : 1);
 		PlayerPrefs.Save();

@@ -67,6 +67,31 @@ public class SettingsTests : EngineTest
 	}
 
 	[Fact]
+	public void MuteShowsZeroAndUnmuteBringsBackTheVolumeThePlayerSet()
+	{
+		GameObject panel = Inactive("Volumes");
+		var sliders = new AbstractVolumeSlider[] { Child<MusicVolumeSlider>(panel, "Music"), Child<GenericVolumeSlider>(panel, "Sound") };
+		foreach (AbstractVolumeSlider s in sliders)
+		{
+			s.gameObject.AddComponent<UIProgressBar>();
+			s.gameObject.AddComponent<UIButton>();
+		}
+		panel.SetActive(true);
+		sliders[0].GetSlider().value = 0.6f;
+		sliders[1].GetSlider().value = 0.3f;
+
+		foreach (AbstractVolumeSlider s in sliders) Click(s.GetToggleButton());
+		Assert.True(SoundUtils.IsMusicMuted() && SoundUtils.IsSoundMuted());
+		Assert.Equal(0f, SoundUtils.GetMusicVolume());
+		Assert.Equal(new[] { 0f, 0f }, Array.ConvertAll(sliders, s => s.GetSlider().value));
+
+		foreach (AbstractVolumeSlider s in sliders) Click(s.GetToggleButton());
+		Assert.Equal(0.6f, SoundUtils.GetMusicVolume());
+		Assert.Equal(0.3f, SoundUtils.GetSoundsVolume());
+		Assert.Equal(new[] { 0.6f, 0.3f }, Array.ConvertAll(sliders, s => s.GetSlider().value));
+	}
+
+	[Fact]
 	public void PickedLanguageRelabelsAndBeatsTheSystemLanguageAfterRestart()
 	{
 		string system = Environment.GetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE");
