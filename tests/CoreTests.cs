@@ -129,4 +129,35 @@ public class CoreTests : EngineTest
 		The.paymentService = null;
 		Assert.Equal(0, (int)new PrefsInt("race", 0));
 	}
+
+	// J45: a device that denies the storage permission gets the explanation popup once; its
+	// proceed button asks the device, and the denial also lets the load go on to the menu.
+	[Fact]
+	public void DeniedPermissionShowsTheExplanationPopupWhoseProceedLetsTheLoadFinish()
+	{
+		typeof(LoaderLogic).GetField("permissionCheckPassed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		Environment.SetEnvironmentVariable("UNITY_PERMISSION_DENIED", "1");
+		try
+		{
+			PopupManager manager = new GameObject("Popups").AddComponent<PopupManager>();
+			GameObject prefab = EngineHost.NewPrefab("ZenmerexPopupPermissionRequest");
+			prefab.AddComponent<CanvasGroup>();
+			ZenmerexPopupPermissionRequest request = prefab.AddComponent<ZenmerexPopupPermissionRequest>();
+			request.ProceedButton = Child<UnityEngine.UI.Button>(prefab, "Proceed");
+			manager.popups.Add(request);
+			manager.ManualAwake();
+			Program.StartScene0();
+
+			ZenmerexPopupPermissionRequest popup = Shown<ZenmerexPopupPermissionRequest>();
+			EngineHost.RunFrames(120);
+			Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+			Assert.Equal(1, PlayerPrefs.GetInt("permissionStorageDialogShown"));
+			popup.ProceedButton.onClick.Invoke();
+			Assert.True(EngineHost.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1, 300), "menu scene never activated");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("UNITY_PERMISSION_DENIED", null);
+		}
+	}
 }

@@ -36,16 +36,16 @@ namespace UnityEngine
 	{
 		const string Permissions = "com.dalderio.androidpermissions.PermissionManager.";
 
-		// "java.class.member" -> answer. Storage permission is granted; no other app is installed; the
-		// advertising id is the device's.
+		// "java.class.member" -> answer. Storage permission is granted (denied by the setting); no other
+		// app is installed; the advertising id is the device's.
 		static readonly Dictionary<string, Func<object[], object>> answers = new Dictionary<string, Func<object[], object>>
 		{
 			{ "com.unity3d.player.UnityPlayer.currentActivity", a => new AndroidJavaObject("android.app.Activity") },
 			{ "android.app.Activity.getPackageManager", a => new AndroidJavaObject("android.content.pm.PackageManager") },
 			{ "android.content.pm.PackageManager.getLaunchIntentForPackage", a => null },
-			{ Permissions + "checkPermissions", a => true },
-			{ Permissions + "checkPermissionsAsync", a => SendToUnity("PermissionManager", "permissionCheckCallbackInternal", "PERMISSION_GRANTED") },
-			{ Permissions + "requestPermission", a => SendToUnity("PermissionManager", "permissionRequestCallbackInternal", "PERMISSION_GRANTED") },
+			{ Permissions + "checkPermissions", a => PermissionAnswer == "PERMISSION_GRANTED" },
+			{ Permissions + "checkPermissionsAsync", a => SendToUnity("PermissionManager", "permissionCheckCallbackInternal", PermissionAnswer) },
+			{ Permissions + "requestPermission", a => SendToUnity("PermissionManager", "permissionRequestCallbackInternal", PermissionAnswer) },
 			{ "com.dalderio.fcmclient.FCMManager.getAdvertisingId", a => advertisingId },
 			// The Xiaomi account: login answers the loader object with the signed-in local player.
 			{ "com.dalderio.xiaomi.XiaomiAdapter.login", a => SendToUnity("XiaomiLoader", "OnLogin", System.Text.Json.JsonSerializer.Serialize(new { nick = SignIn.LocalPlayer.Name, uid = SignIn.LocalPlayer.Id })) },
@@ -53,6 +53,9 @@ namespace UnityEngine
 
 		// The device's advertising id: the setting DEVICE_ADVERTISING_ID, else one made up per run.
 		static readonly string advertisingId = Environment.GetEnvironmentVariable("DEVICE_ADVERTISING_ID") ?? Guid.NewGuid().ToString();
+
+		// The user's answer to a permission: denied where the setting UNITY_PERMISSION_DENIED is 1.
+		static string PermissionAnswer { get { return Environment.GetEnvironmentVariable("UNITY_PERMISSION_DENIED") == "1" ? "PERMISSION_DENIED" : "PERMISSION_GRANTED"; } }
 
 		internal static T Answer<T>(AndroidJavaObject target, string member, object[] args)
 		{
