@@ -8,5 +8,6 @@ public enum ArtifactKind
 	UltimateRuby,
 	DeadlyRuby,
 	UnlockerRuby,
-	RubyMultiplier
+	RubyMultiplier,
+	HydraulicServoAmplifier
 }

@@ -2,13 +2,19 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The unlock popup of a campaign: the requirements of its first level.
+/// The unlock popup of a campaign: the requirements of its first level. Where no level of the
+/// campaign is loaded (the popup gallery loads none), its level 1 without requirements.
 /// </summary>
 public class CampaignUnlockPopup : LevelUnlockPopup
 {
 	public static void ShowPopup(Campaign campaign, Action unlockAction, Action onClose, bool canUnlock)
 	{
 		List<LevelConfigAbstract> levels = The.campaigns.GetLevels(campaign);
-		Show(typeof(CampaignUnlockPopup), levels.Count > 0 ? levels[0] : null, unlockAction, onClose, canUnlock);
+		LevelConfigAbstract first = levels.Count > 0 ? levels[0] : new LevelConfigTest();
+		if (levels.Count == 0)
+		{
+			first.SetCampaignIndex(campaign, 1);
+		}
+		Show(typeof(CampaignUnlockPopup), first, unlockAction, onClose, canUnlock);
 	}
 }

@@ -3,5 +3,6 @@ public enum SpellKind
 	None,
 	AddMoves,
 	AddTime,
-	Killer
+	Killer,
+	HydraulicServoAmplifier
 }

@@ -138,6 +138,7 @@ public class PopupTests : EngineTest
 
 	// J52: the gallery scene holds one popup manager with the popups' prefabs and a template
 	// button; each popup type gets a button that is enabled only where the manager has the popup.
+	// The gallery loads no levels, and its bonuses are random rewards of an artifact it names.
 	[Fact]
 	public void PopupGalleryOpensThePopupOfAButton()
 	{
@@ -145,9 +146,16 @@ public class PopupTests : EngineTest
 		{
 			The.config.serverUrl = server.BaseUrl;
 			The.partnerSetup.partner = PartnerKind.PlaystoreAndroid;
+			// A fresh process has no level configs (an earlier test's went with its engine).
+			The.campaigns.Clear();
 			GameObject root = GuiBase.GetPopupParent();
 			PopupManager manager = Child<PopupManager>(root, "Popups");
 			BindConfirm(Prefab<ConfirmPopup>(manager));
+			BonusPopupArtifact artifact = Prefab<BonusPopupArtifact>(manager);
+			BindConfirm(artifact);
+			artifact.icon = Child<UISprite>(artifact.gameObject, "Icon");
+			CampaignUnlockPopup campaign = Prefab<CampaignUnlockPopup>(manager);
+			campaign.requirementsButton = Child<LevelRequirementsButton>(campaign.gameObject, "Requirements");
 			GameObject gallery = new GameObject("PopupsTest");
 			gallery.transform.parent = root.transform;
 			gallery.SetActive(false);
@@ -161,19 +169,35 @@ public class PopupTests : EngineTest
 			test.popupManagers = new System.Collections.Generic.List<PopupManager> { manager };
 			gallery.SetActive(true);
 
-			UIButton confirm = null, win = null;
+			var buttons = new System.Collections.Generic.Dictionary<string, UIButton>();
 			foreach (UIButton b in gallery.GetComponentsInChildren<UIButton>())
-			{
-				string label = b.GetComponentInChildren<UILabel>().text;
-				if (label == "ConfirmPopup") confirm = b;
-				if (label == "WinLevelPopup") win = b;
-			}
-			Assert.True(confirm.isEnabled);
-			Assert.False(win.isEnabled);
-			Click(confirm);
+				buttons[b.GetComponentInChildren<UILabel>().text] = b;
+			Assert.True(buttons["ConfirmPopup"].isEnabled);
+			Assert.False(buttons["WinLevelPopup"].isEnabled);
+			Click(buttons["ConfirmPopup"]);
 			ConfirmPopup popup = Shown<ConfirmPopup>();
 			Assert.Equal("Header", popup.text.text);
 			Assert.Equal("Button 1", popup.okLabel.text);
+			Click(popup.okButton);
+			AssertClosed(popup);
+
+			Click(buttons["CampaignUnlockPopup"]);
+			CampaignUnlockPopup unlock = Shown<CampaignUnlockPopup>();
+			Assert.Equal(The.levelAbstract.levelParameters.campaign, unlock.requirementsButton.currentLevelConfig.levelParameters.campaign);
+			unlock.Close();
+			AssertClosed(unlock);
+
+			// Until the random bonus has been the named artifact and a booster of that name.
+			var icons = new System.Collections.Generic.HashSet<string>();
+			for (int i = 0; i < 200 && !(icons.Contains("HydraulicServoAmplifier") && icons.Contains("BoosterHydraulicServoAmplifier")); i++)
+			{
+				Click(buttons["BonusPopupArtifact"]);
+				BonusPopupArtifact bonus = Shown<BonusPopupArtifact>();
+				icons.Add(bonus.icon.spriteName);
+				Click(bonus.okButton);
+				AssertClosed(bonus);
+			}
+			Assert.Subset(icons, new System.Collections.Generic.HashSet<string> { "HydraulicServoAmplifier", "BoosterHydraulicServoAmplifier" });
 		}
 	}
 }
