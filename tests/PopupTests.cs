@@ -200,4 +200,19 @@ public class PopupTests : EngineTest
 			Assert.Subset(icons, new System.Collections.Generic.HashSet<string> { "HydraulicServoAmplifier", "BoosterHydraulicServoAmplifier" });
 		}
 	}
+
+	// J25/J26: the store's money price, as the no-ads popup's buy button shows it.
+	[Fact]
+	public void StorePriceReadsAsMoney()
+	{
+		The.paymentService = new GameObject("Integration").AddComponent<AndroidPlayStore>();
+		GameObject go = new GameObject("BuyNoAds");
+		go.SetActive(false);
+		BuyNoAdsButton buy = go.AddComponent<BuyNoAdsButton>();
+		buy.NoAdsButton = Child<UIButton>(go, "Buy");
+		buy.NoAdsPrice = Child<UILabel>(go, "Price");
+		go.SetActive(true);
+
+		Assert.Equal("2.99", buy.NoAdsPrice.text);
+	}
 }
