@@ -21,6 +21,12 @@ internal class XiaomiPaymentService : StandalonePaymentService
 		StartCoroutine(FakeAuth());
 	}
 
+	override public void Init(string userid)
+	{
+		base.Init(userid);
+		Auth(userid);
+	}
+
 	public void OnFriendsReceived (string friendsJson)
 	{
 		Debug.Log("Friends received:" + friendsJson);

@@ -50,6 +50,25 @@ public class ServerTests : EngineTest
 	}
 
 	[Fact]
+	public void XiaomiBuildReachesTheMenuSignedInWithItsProgress()
+	{
+		The.partnerSetup.partner = PartnerKind.Xiaomi;
+		EngineHost.RegisterScene(1, "Menu", Program.BuildMenuScene);
+		// The loader scene of a Xiaomi build: the loader waits, disabled, for the Xiaomi login.
+		var loader = new GameObject("Loader");
+		loader.SetActive(false);
+		loader.AddComponent<LoaderLogic>().loadingObject = new GameObject("Loading");
+		loader.GetComponent<LoaderLogic>().enabled = false;
+		var xiaomi = new GameObject("XiaomiLoader");
+		xiaomi.SetActive(false);
+		xiaomi.AddComponent<XiaomiLoader>().loader = loader;
+		xiaomi.SetActive(true);
+
+		Assert.True(RunFramesUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1 && Auth.isReady && SavesReady && The.progress != null, 20), "not signed in on the menu");
+		Assert.IsType<XiaomiPaymentService>(The.paymentService);
+	}
+
+	[Fact]
 	public void SignInStoresTheTokenAndTheNextRequestCarriesIt()
 	{
 		SignIn();
