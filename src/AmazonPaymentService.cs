@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Amazon store service. It signs in with the "AMAZON" partner and an empty user id, and offers no
-/// partner logins or invites.
+/// Amazon store service. It signs in with the "AMAZON" partner and the Amazon player's id, and offers
+/// no partner logins or invites.
 /// </summary>
 class AmazonPaymentService : ProxyPaymentService
 {
@@ -21,7 +21,7 @@ class AmazonPaymentService : ProxyPaymentService
     {
         base.Init(userid);
         Debug.Log("Initializing amazon payments...");
-        paymentService.Init(userid);
+        AmazonPlugin.Authenticate(AuthenticationCallback);
     }
 
     public override bool CanLoginWith(PartnerKind kind)
@@ -38,8 +38,7 @@ class AmazonPaymentService : ProxyPaymentService
     {
         if (authenticated)
         {
-            // No Amazon user id is passed on, so the server auth request uses the empty id from
-            // GetAuthRequest.
+            // The server auth request takes the Amazon player's id from GetAuthRequest.
             Auth(string.Empty);
         }
         else
@@ -69,6 +68,7 @@ class AmazonPaymentService : ProxyPaymentService
         var authInfo = new AuthorizationInfo(string.Empty, "AMAZON");
         // Any non-empty stored auth info counts as a prior login.
         this.SetAuthorizationInfo(authInfo.Serialize());
+        AmazonPlugin.RequestFriends(FriendsReceivedCallback);
     }
 
     protected void SetAuthorizationInfo(string data)
@@ -100,7 +100,12 @@ class AmazonPaymentService : ProxyPaymentService
 
     public override AuthRequest GetAuthRequest()
     {
-        return new DeviceAuthRequest(string.Empty, "AMAZON", string.Empty);
+        return new DeviceAuthRequest(AmazonPlugin.PlayerId, "AMAZON", string.Empty);
+    }
+
+    public override void Auth(string userID)
+    {
+        StartCoroutine(RequestAuthCoroutine(GetAuthRequest()));
     }
 
     #endregion

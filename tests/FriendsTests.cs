@@ -165,13 +165,18 @@ public class FriendsTests : EngineTest
 	}
 
 	[Fact]
-	public void AmazonBuildSignsInThroughItsStore()
+	public void AmazonBuildSignsInOnceWithAmazonAndSyncsFriends()
 	{
 		The.partnerSetup.partner = PartnerKind.Amazon;
 
 		StartMenu();
 
-		Assert.Equal("AMAZON", The.paymentService.GetPartnerName());
+		Assert.True(RunFramesUntil(() => server.Requests("friends/sync").Length == 1), "no friends sync");
+		GameServerStandIn.Account amazon = server.accounts["AMAZON:fb-me"];
+		Assert.Equal(amazon.token, server.Requests("friends/sync")[0].loginToken);
+		Assert.Single(server.Requests("account/deviceauth"));
+		Assert.Empty(server.Requests("account/googleadid"));
+		Assert.Equal(PartnerKind.Amazon, Auth.GetAuthorizationInfo().GetPartnerKind());
 	}
 
 	[Fact]

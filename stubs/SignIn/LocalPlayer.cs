@@ -1,5 +1,5 @@
 // Stands in for the account behind every sign-in SDK stand-in (Facebook, Google Play Games, Social /
-// Game Center, Kakao): one local player and their friends, read from the environment each time:
+// Game Center, Kakao, Amazon): one local player and their friends, read from the environment each time:
 // SIGNIN_PLAYER_ID (default "local-player"), SIGNIN_PLAYER_NAME (default "Player") and
 // SIGNIN_FRIENDS ("id:name,id:name"; default none).
 using System;
