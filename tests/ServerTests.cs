@@ -204,6 +204,32 @@ public class ServerTests : EngineTest
 	}
 
 	[Fact]
+	public void LoginPanelNamesEveryPartner()
+	{
+		PartnerKind build = The.config.partner;
+		var go = new GameObject("LoginButtons");
+		go.SetActive(false);
+		LoginButtons buttons = go.AddComponent<LoginButtons>();
+		buttons.CurrentAuthLong = Child<UILabel>(go, "Current");
+		go.SetActive(true);
+		try
+		{
+			foreach (PartnerKind partner in Enum.GetValues(typeof(PartnerKind)))
+			{
+				The.config.partner = partner;
+				buttons.SyncLoginButtons();
+				Assert.DoesNotContain("PartnerKind", buttons.CurrentAuthLong.text);
+				if (partner == PartnerKind.Kakao || partner == PartnerKind.Amazon || partner == PartnerKind.Xiaomi)
+					Assert.Equal("Signed in with " + partner, buttons.CurrentAuthLong.text);
+			}
+		}
+		finally
+		{
+			The.config.partner = build;
+		}
+	}
+
+	[Fact]
 	public void LoginPanelFollowsTheLoginState()
 	{
 		StartMenu();
