@@ -276,6 +276,38 @@ public class FriendsTests : EngineTest
 	}
 
 	[Fact]
+	public void WinPopupsLeaderboardButtonOpensThatLevelsLeaderboard()
+	{
+		The.config.leaderboardsGooglePlayDict = new Dictionary<string, string> { { "LEAD_1", "board-1" }, { "LEAD_2", "board-2" } };
+		StartMenu();
+		Integration.SwitchPaymentSystem(PartnerKind.GooglePlus);
+		Assert.True(RunFramesUntil(Integration.EnabledLeaderboards), "Play Games not signed in");
+		The.levelAbstract = ProgressLogic.GetLevelConfig(Campaign.FirstCampaign, 2);
+		WinLevelPopup win = Popup<WinLevelPopup>();
+		win.PlayButton = Child<UIButton>(win.gameObject, "Replay");
+		win.NextButton = Child<UIButton>(win.gameObject, "Next");
+		win.QuitButton = Child<UIButton>(win.gameObject, "Quit");
+		win.loginButton = Child<LoginButtons>(win.gameObject, "Login");
+		win.loginButton.leaderBoardsButton = Child<UIButton>(win.loginButton.gameObject, "Leaderboards");
+		manager.ManualAwake();
+		string shown = null;
+		Application.LogCallback onLog = (text, stack, type) => { if (text.StartsWith("PlayGames: leaderboard UI")) shown = text; };
+		Application.logMessageReceived += onLog;
+		try
+		{
+			WinLevelPopup.ShowPopup(() => { });
+			Click(Shown<WinLevelPopup>().loginButton.leaderBoardsButton);
+		}
+		finally
+		{
+			Application.logMessageReceived -= onLog;
+			The.config.leaderboardsGooglePlayDict = new Dictionary<string, string>();
+		}
+
+		Assert.Equal("PlayGames: leaderboard UI board-2 (not shown)", shown);
+	}
+
+	[Fact]
 	public void AskButtonAsksTheFriendsForLivesOncePerPause()
 	{
 		AskMassGiftPopup ask = Popup<AskMassGiftPopup>();
