@@ -165,13 +165,18 @@ public class FriendsTests : EngineTest
 	}
 
 	[Fact]
-	public void AmazonBuildSignsInThroughItsStore()
+	public void AmazonBuildSignsInOnceWithAmazonAndSyncsFriends()
 	{
 		The.partnerSetup.partner = PartnerKind.Amazon;
 
 		StartMenu();
 
-		Assert.Equal("AMAZON", The.paymentService.GetPartnerName());
+		Assert.True(RunFramesUntil(() => server.Requests("friends/sync").Length == 1), "no friends sync");
+		GameServerStandIn.Account amazon = server.accounts["AMAZON:fb-me"];
+		Assert.Equal(amazon.token, server.Requests("friends/sync")[0].loginToken);
+		Assert.Single(server.Requests("account/deviceauth"));
+		Assert.Empty(server.Requests("account/googleadid"));
+		Assert.Equal(PartnerKind.Amazon, Auth.GetAuthorizationInfo().GetPartnerKind());
 	}
 
 	[Fact]
@@ -268,6 +273,38 @@ public class FriendsTests : EngineTest
 		Assert.Equal(new[] { "Bob", "Me", "Ann" }, rows.Select(r => r.nameLabel.text));
 		Assert.Equal(new[] { "3000", "2000", "1500" }, rows.Select(r => r.scoreLabel.text));
 		Assert.Equal(new[] { "1", "2", "3" }, rows.Select(r => r.placeLabel.text));
+	}
+
+	[Fact]
+	public void WinPopupsLeaderboardButtonOpensThatLevelsLeaderboard()
+	{
+		The.config.leaderboardsGooglePlayDict = new Dictionary<string, string> { { "LEAD_1", "board-1" }, { "LEAD_2", "board-2" } };
+		StartMenu();
+		Integration.SwitchPaymentSystem(PartnerKind.GooglePlus);
+		Assert.True(RunFramesUntil(Integration.EnabledLeaderboards), "Play Games not signed in");
+		The.levelAbstract = ProgressLogic.GetLevelConfig(Campaign.FirstCampaign, 2);
+		WinLevelPopup win = Popup<WinLevelPopup>();
+		win.PlayButton = Child<UIButton>(win.gameObject, "Replay");
+		win.NextButton = Child<UIButton>(win.gameObject, "Next");
+		win.QuitButton = Child<UIButton>(win.gameObject, "Quit");
+		win.loginButton = Child<LoginButtons>(win.gameObject, "Login");
+		win.loginButton.leaderBoardsButton = Child<UIButton>(win.loginButton.gameObject, "Leaderboards");
+		manager.ManualAwake();
+		string shown = null;
+		Application.LogCallback onLog = (text, stack, type) => { if (text.StartsWith("PlayGames: leaderboard UI")) shown = text; };
+		Application.logMessageReceived += onLog;
+		try
+		{
+			WinLevelPopup.ShowPopup(() => { });
+			Click(Shown<WinLevelPopup>().loginButton.leaderBoardsButton);
+		}
+		finally
+		{
+			Application.logMessageReceived -= onLog;
+			The.config.leaderboardsGooglePlayDict = new Dictionary<string, string>();
+		}
+
+		Assert.Equal("PlayGames: leaderboard UI board-2 (not shown)", shown);
 	}
 
 	[Fact]

@@ -50,6 +50,25 @@ public class ServerTests : EngineTest
 	}
 
 	[Fact]
+	public void XiaomiBuildReachesTheMenuSignedInWithItsProgress()
+	{
+		The.partnerSetup.partner = PartnerKind.Xiaomi;
+		EngineHost.RegisterScene(1, "Menu", Program.BuildMenuScene);
+		// The loader scene of a Xiaomi build: the loader waits, disabled, for the Xiaomi login.
+		var loader = new GameObject("Loader");
+		loader.SetActive(false);
+		loader.AddComponent<LoaderLogic>().loadingObject = new GameObject("Loading");
+		loader.GetComponent<LoaderLogic>().enabled = false;
+		var xiaomi = new GameObject("XiaomiLoader");
+		xiaomi.SetActive(false);
+		xiaomi.AddComponent<XiaomiLoader>().loader = loader;
+		xiaomi.SetActive(true);
+
+		Assert.True(RunFramesUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 1 && Auth.isReady && SavesReady && The.progress != null, 20), "not signed in on the menu");
+		Assert.IsType<XiaomiPaymentService>(The.paymentService);
+	}
+
+	[Fact]
 	public void SignInStoresTheTokenAndTheNextRequestCarriesIt()
 	{
 		SignIn();
@@ -182,6 +201,32 @@ public class ServerTests : EngineTest
 		Confirm(Buttons.unregisterButton);
 		Assert.True(RunFramesUntil(() => server.AccountByToken(kakao.token) == null), "account/deleteAccount did not reach the server");
 		Assert.Null(Auth.currentAuth);
+	}
+
+	[Fact]
+	public void LoginPanelNamesEveryPartner()
+	{
+		PartnerKind build = The.config.partner;
+		var go = new GameObject("LoginButtons");
+		go.SetActive(false);
+		LoginButtons buttons = go.AddComponent<LoginButtons>();
+		buttons.CurrentAuthLong = Child<UILabel>(go, "Current");
+		go.SetActive(true);
+		try
+		{
+			foreach (PartnerKind partner in Enum.GetValues(typeof(PartnerKind)))
+			{
+				The.config.partner = partner;
+				buttons.SyncLoginButtons();
+				Assert.DoesNotContain("PartnerKind", buttons.CurrentAuthLong.text);
+				if (partner == PartnerKind.Kakao || partner == PartnerKind.Amazon || partner == PartnerKind.Xiaomi)
+					Assert.Equal("Signed in with " + partner, buttons.CurrentAuthLong.text);
+			}
+		}
+		finally
+		{
+			The.config.partner = build;
+		}
 	}
 
 	[Fact]
