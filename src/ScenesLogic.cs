@@ -234,7 +234,7 @@ public class ScenesLogic
 
         if (ProgressLogic.CanSkipMap(levelCfg) && levelCfg != null)
         {
-            LoadLevel(levelCfg);
+            DifficultySelectorPopup.StartLevel(levelCfg);
         }
         else
         {

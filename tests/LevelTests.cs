@@ -173,6 +173,18 @@ public class LevelTests : EngineTest
 		Assert.Equal(lives - 2, Wealth.Get(WealthType.LIVES));
 	}
 
+	// A fresh install skips the map: its first start spends a life as a start from the map does.
+	[Fact]
+	public void FirstStartWithoutTheMapSpendsOneLife()
+	{
+		ProgressLogic.startCampaignOnMap = false;
+		int lives = Wealth.Get(WealthType.LIVES);
+		The.scenesLogic.LoadMapOrGame();
+		Assert.True(RunFramesUntil(() => GameLogicAbstract.GameInProgress()), "the first level did not start");
+		Assert.Equal(1, The.level.levelParameters.index);
+		Assert.Equal(lives - 1, Wealth.Get(WealthType.LIVES));
+	}
+
 	[Fact]
 	public void GoalsPanelCountsJelliesDownAndClearedGoalsWinWithMovesLeft()
 	{
