@@ -51,6 +51,7 @@ public class LevelTests : EngineTest
 		lose.PlayButton = NewChild<UIButton>(lose.gameObject, "Retry");
 		lose.ToMapButton = NewChild<UIButton>(lose.gameObject, "ToMap");
 		var mission = NewPopup<MissionPopup>();
+		mission.text = NewChild<UILabel>(mission.gameObject, "Goal");
 		mission.winConditionPanel = NewChild<WinConditionPanel>(mission.gameObject, "Goals");
 		var goal = NewChild<DestroyAllJellyPanel>(mission.winConditionPanel.gameObject, "Jelly");
 		goal.count = NewChild<UILabel>(goal.gameObject, "Count");
@@ -133,6 +134,7 @@ public class LevelTests : EngineTest
 		GameLogic logic = StartLevel(1);
 		Assert.Equal(20, (int)logic.MoveLimit);
 		Assert.Equal(lives - 1, Wealth.Get(WealthType.LIVES));
+		Assert.Equal("Score 1000 points", Shown<MissionPopup>().text.text);
 
 		logic.score = 2000;
 		EngineHost.Frame();
@@ -191,6 +193,7 @@ public class LevelTests : EngineTest
 		ProgressLogic.UnlockLevel(Campaign.FirstCampaign, 2);
 		GameLogic logic = StartLevel(2);
 		WinConditionPanel goals = Shown<MissionPopup>().winConditionPanel;
+		Assert.Equal("Clear all the jelly", Shown<MissionPopup>().text.text);
 		Assert.Equal("9", goals.GetComponentInChildren<DestroyAllJellyPanel>().count.text);
 		Assert.False(goals.GetComponentInChildren<DestroyAllCremePanel>(true).gameObject.activeSelf);
 		var panel = GameObject.Find("DestroyAllJellyPanel").GetComponent<DestroyAllJellyPanel>();
