@@ -26,6 +26,7 @@ public class GameLogic : GameLogicAbstract
 	int tutorialStep;
 	SpellKind pendingBooster = SpellKind.None;
 	int shownScore = -1;
+	bool rescueOffered;
 
 	public override void Awake()
 	{
@@ -190,8 +191,10 @@ public class GameLogic : GameLogicAbstract
 	}
 
 	/// <summary>
-	/// Counts the failure in the save and shows the lose popup (retry or quit). After the game has
-	/// ended only afterLoseAction runs.
+	/// Out of moves or time, the rescue offer comes first: its spell bought and used plays on,
+	/// closing it goes on with the loss. The loss counts the failure in the save and tells of the
+	/// life lost, then the lose popup (retry or quit) follows. After the game has ended only
+	/// afterLoseAction runs.
 	/// </summary>
 	public override void Lose(LostCondition lostCondition, Action afterLoseAction = null)
 	{
@@ -203,6 +206,20 @@ public class GameLogic : GameLogicAbstract
 			}
 			return;
 		}
+		SpellKind rescue = lostCondition == LostCondition.MovesOut ? SpellKind.AddMoves : lostCondition == LostCondition.TimeOut ? SpellKind.AddTime : SpellKind.None;
+		if (rescue != SpellKind.None && !rescueOffered)
+		{
+			rescueOffered = true;
+			PreLoseSpellPopup.ShowPopup(lostCondition, rescue, true, () =>
+			{
+				if (rescue == SpellKind.AddMoves ? LeftMoves <= 0 : TimeLeft <= 0)
+				{
+					Lose(lostCondition, afterLoseAction);
+				}
+				rescueOffered = false;
+			});
+			return;
+		}
 		gameEnded = true;
 		gameFinished = true;
 		var level = The.levelAbstract;
@@ -212,7 +229,7 @@ public class GameLogic : GameLogicAbstract
 			ProgressLogic.GetLevelProgress(level.levelParameters.campaign, level.levelParameters.index).TimesFailed++;
 			Saves.SaveProgress();
 		}
-		LoseLevelPopup.ShowPopup(lostCondition, afterLoseAction);
+		LiveLostPopup.ShowPopup(lostCondition, afterLoseAction);
 	}
 
 	public override bool CanPopupsPauseGame()

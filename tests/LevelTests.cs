@@ -62,6 +62,18 @@ public class LevelTests : EngineTest
 		spell.spellCountSmall = NewChild<UILabel>(spell.gameObject, "CountSmall");
 		spell.tutorialButton = NewChild<TutorialButton>(spell.gameObject, "Tutorial");
 		spell.tutorialButton.hintFinger = NewChild<UISprite>(spell.tutorialButton.gameObject, "Finger").gameObject;
+		var rescue = NewPopup<PreLoseSpellPopup>();
+		rescue.spellCount = NewChild<UILabel>(rescue.gameObject, "Count");
+		rescue.spellCountSmall = NewChild<UILabel>(rescue.gameObject, "CountSmall");
+		rescue.spellUseButton = NewChild<UIButton>(rescue.gameObject, "Use");
+		rescue.CloseButton = NewChild<UIButton>(rescue.gameObject, "Close");
+		rescue.priceButton = NewChild<PriceButton>(rescue.gameObject, "Buy");
+		rescue.priceButton.button = rescue.priceButton.gameObject.AddComponent<UIButton>();
+		rescue.priceButton.label = NewChild<UILabel>(rescue.priceButton.gameObject, "Label");
+		rescue.priceButton.price = NewChild<UILabel>(rescue.priceButton.gameObject, "Price");
+		rescue.lostLabel = NewChild<UILabel>(rescue.gameObject, "Lost");
+		var liveLost = NewPopup<LiveLostPopup>();
+		liveLost.CloseButton = NewChild<UIButton>(liveLost.gameObject, "Close");
 		manager.ManualAwake();
 
 		// The tutorial screen prefab with its booster part, and the boosters panel.
@@ -157,6 +169,8 @@ public class LevelTests : EngineTest
 		Assert.Equal(25, (int)The.gameLogic.MoveLimit);
 	}
 
+	// Out of moves, the rescue offer comes first: bought, its moves play on; closed, the loss goes
+	// on through the life-lost popup to the lose popup.
 	[Fact]
 	public void LosingKeepsTheSpentLifeAndRetrySpendsAnother()
 	{
@@ -164,6 +178,19 @@ public class LevelTests : EngineTest
 		GameLogic logic = StartLevel(1);
 		logic.score = 500;
 		logic.moves = 20;
+		Assert.True(RunFramesUntil(() => Shown<PreLoseSpellPopup>() != null), "no rescue offer");
+		Assert.Equal("Out of moves\nYou did not score 1000 points", Shown<PreLoseSpellPopup>().lostLabel.text);
+		Click(Shown<PreLoseSpellPopup>().priceButton.button);
+		Assert.True(RunFramesUntil(() => Shown<PreLoseSpellPopup>() == null), "the offer stayed");
+		Assert.Equal(25, (int)logic.MoveLimit);
+		Assert.True(GameLogicAbstract.GameInProgress(), "the bought moves did not play on");
+
+		logic.moves = 25;
+		Assert.True(RunFramesUntil(() => Shown<PreLoseSpellPopup>() != null), "no second rescue offer");
+		Click(Shown<PreLoseSpellPopup>().CloseButton);
+		Assert.True(RunFramesUntil(() => Shown<LiveLostPopup>() != null), "no life-lost popup");
+		Assert.Null(Shown<LoseLevelPopup>());
+		Click(Shown<LiveLostPopup>().CloseButton);
 		Assert.True(RunFramesUntil(() => Shown<LoseLevelPopup>() != null), "no lose popup");
 		Assert.Equal(lives - 1, Wealth.Get(WealthType.LIVES));
 		Assert.Equal(0, ProgressLogic.GetLevelScores(Campaign.FirstCampaign, 1));
