@@ -2,16 +2,17 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The world map scene's root: keeps its scroll bars and the map's camera in step and finds level
-/// buttons on the map.
+/// The world map scene's root: keeps its scroll bars and the map's camera in step, finds level
+/// buttons on the map and puts the player's and the friends' faces on them.
 /// </summary>
-public class WorldMapLogic : MonoBehaviour
+public class WorldMapLogic : MonoBehaviour, IResourcesListener
 {
 	static WorldMapLogic instance;
 
 	public UIProgressBar horizontalScrollBar;
 	public UIProgressBar verticalScrollBar;
 	public bool scrollToLevelOnClick = true;
+	public FriendButtonUnity friendButtonPrefab;
 
 	/// <summary>
 	/// Set while the map itself writes the bars, so their change does not scroll the map back.
@@ -39,10 +40,14 @@ public class WorldMapLogic : MonoBehaviour
 			EventDelegate.Set(verticalScrollBar.onChange, OnScrollBarChanged);
 		}
 		ResizeScreen();
+		LevelButtonNew.ClearFriendsOnMap();
+		UpdateResources();
+		GuiBase.AddResourceListener(this);
 	}
 
 	void OnDestroy()
 	{
+		GuiBase.RemoveResourceListener(this);
 		if (instance == this)
 		{
 			instance = null;
@@ -82,6 +87,46 @@ public class WorldMapLogic : MonoBehaviour
 		{
 			CampaignMapUnity.instance.Resize();
 		}
+	}
+
+	/// <summary>
+	/// The player and each friend stand on the button of the furthest level their scores reach;
+	/// a friend's scores come with the friend's info from the server.
+	/// </summary>
+	public void UpdateResources()
+	{
+		FriendInfo me = Friends.GetMyInfo();
+		if (me != null)
+		{
+			PlaceFriend(me, true);
+		}
+		foreach (FriendInfo friend in Friends.GetFriends())
+		{
+			friend.GetAdditionalData((response, friendInfo) => PlaceFriend(friendInfo, false));
+		}
+	}
+
+	void PlaceFriend(FriendInfo friendInfo, bool thisIsMe)
+	{
+		if (friendInfo.friendInfoResponse == null || friendInfo.friendInfoResponse.campaigns == null)
+		{
+			return;
+		}
+		int totalIndex = The.campaigns.GetMaxTotalIndexFromListWithLevels(friendInfo.friendInfoResponse.campaigns.levels);
+		LevelButtonNew button = GetLevelButton(CampaignLevelIndex.GetCampaignLevelIndex(totalIndex), 0);
+		if (button != null)
+		{
+			button.AddFriend(friendButtonPrefab, friendInfo, false, thisIsMe);
+		}
+	}
+
+	public void AnimateListener()
+	{
+	}
+
+	public ResourceType GetResourceType()
+	{
+		return ResourceType.Friends;
 	}
 
 	public LevelButtonNew GetLevelButton(CampaignLevelIndex campaignLevelIndex, int subIndex)

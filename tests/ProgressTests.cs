@@ -175,6 +175,36 @@ public class ProgressTests : EngineTest
 		Assert.Same(ProgressLogic.GetLevelConfig(Campaign.FirstCampaign, 2), The.nextLevel);
 	}
 
+	// The player's face stands on the furthest level won when the map starts; the friends' faces come
+	// with their scores from the server once the friends arrive.
+	[Fact]
+	public void FacesOfThePlayerAndFriendsStandOnTheFurthestLevelsTheyWon()
+	{
+		foreach (var (uid, levels) in new[] { ("fb-ann", 1), ("fb-bob", 2) })
+		{
+			var account = server.accounts["FACEBOOK:" + uid] = new GameServerStandIn.Account { partner = "FACEBOOK", uid = uid, name = uid };
+			account.wins["FirstCampaign"] = new SortedDictionary<int, (int, int)>();
+			for (int level = 1; level <= levels; level++)
+				account.wins["FirstCampaign"][level] = (1500, 2);
+		}
+		Friends.myFriendInfo = null;
+		StartAndSignIn();
+		ProgressLogic.SetLevelCompleted(Campaign.FirstCampaign, 1, 2000);
+		LevelButtonNewUnity[] buttons = BuildWorldMap().GetComponentsInChildren<LevelButtonNewUnity>();
+		Assert.Equal(new[] { Auth.GetClientUid() }, Faces(buttons[0]));
+
+		Friends.UpdateFriends(new List<FriendInfo> { new FriendInfo { uid = "fb-ann" }, new FriendInfo { uid = "fb-bob" } });
+		Assert.True(RunFramesUntil(() => Faces(buttons[0]).Length == 2 && Faces(buttons[1]).Length == 1), "the friends' faces did not come");
+		Assert.Equal(new[] { Auth.GetClientUid(), "fb-ann" }, Faces(buttons[0]));
+		Assert.Equal(new[] { "fb-bob" }, Faces(buttons[1]));
+		Assert.Empty(Faces(buttons[2]));
+	}
+
+	static string[] Faces(LevelButtonNew button)
+	{
+		return Array.ConvertAll(button.GetComponentsInChildren<FriendButtonUnity>(), f => f.friendInfo.uid);
+	}
+
 	// FirstCampaign 3 needs 4 stars: its map button opens the unlock popup, whose unlock button
 	// works only once the stars are there.
 	[Fact]
@@ -362,7 +392,9 @@ public class ProgressTests : EngineTest
 			place.levelIndex = i;
 			place.transform.position = new Vector3(-10 + 10 * (i - 1), 0, 0);
 		}
-		root.AddComponent<WorldMapLogic>();
+		GameObject face = EngineHost.NewPrefab("FriendButton");
+		face.AddComponent<FriendButtonUnity>().nameLabel = Child(face, "Name").AddComponent<UILabel>();
+		root.AddComponent<WorldMapLogic>().friendButtonPrefab = face.GetComponent<FriendButtonUnity>();
 		root.SetActive(true);
 		EngineHost.Frame();
 		return map;
