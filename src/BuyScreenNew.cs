@@ -4,17 +4,19 @@ using UnityEngine;
 
 /// <summary>
 /// The shop: one button per ruby pack the payment service sells (the active special offer marked
-/// on its pack), opened on the tab that the caller focuses. A button buys its pack.
+/// on its pack) and one per item of rubySetup's buy list (the boosters), opened on the tab that the
+/// caller focuses. A button buys its pack or item.
 /// </summary>
 public class BuyScreenNew : IngamePopup
 {
 	public BuyScreenButton buttonPrefab;
+	public BuyScreenItemButton itemButtonPrefab;
 	public GameObject buttonsParent;
 	public TabControl tabControl;
 	public bool horizontalButtons;
 	public int popularId = 2;
 
-	private readonly List<BuyScreenButton> buttons = new List<BuyScreenButton>();
+	private readonly List<MonoBehaviour> buttons = new List<MonoBehaviour>();
 
 	public static void ShowPopup(ShopFocusType focus, Action onClose = null)
 	{
@@ -53,16 +55,11 @@ public class BuyScreenNew : IngamePopup
 	}
 
 	/// <summary>
-	/// The prefab button stays hidden as the template; earlier buttons are replaced.
+	/// The prefab buttons stay hidden as the templates; earlier buttons are replaced.
 	/// </summary>
 	private void CreateButtons()
 	{
-		if (buttonPrefab == null || !Payments.PaymentServiceExists())
-		{
-			return;
-		}
-		NGUITools.SetActiveSelf(buttonPrefab.gameObject, false);
-		foreach (BuyScreenButton old in buttons)
+		foreach (MonoBehaviour old in buttons)
 		{
 			if (old != null)
 			{
@@ -70,6 +67,22 @@ public class BuyScreenNew : IngamePopup
 			}
 		}
 		buttons.Clear();
+		if (itemButtonPrefab != null)
+		{
+			NGUITools.SetActiveSelf(itemButtonPrefab.gameObject, false);
+			foreach (BuyItemObject item in The.rubySetup.GetBuyItemsList())
+			{
+				BuyScreenItemButton itemButton = NGUITools.AddChild(buttonsParent != null ? buttonsParent : gameObject, itemButtonPrefab.gameObject).GetComponent<BuyScreenItemButton>();
+				NGUITools.SetActiveSelf(itemButton.gameObject, true);
+				itemButton.InitButton(item, Close);
+				buttons.Add(itemButton);
+			}
+		}
+		if (buttonPrefab == null || !Payments.PaymentServiceExists())
+		{
+			return;
+		}
+		NGUITools.SetActiveSelf(buttonPrefab.gameObject, false);
 		PurchaseKind[] packs = The.paymentService.ListAvailableForSellRubiesPacks();
 		OfferData offer = SpecialSaleManager.ActiveOffer();
 		for (int i = 0; i < packs.Length; i++)

@@ -43,7 +43,7 @@ public class EconomyTests : EngineTest
 	static bool SignedIn => GetWealthRequest.CreateWealthRequest() != null;
 
 	// The menu's start: sign-in, wealth and the progress; the scene's GUI root holds the shop.
-	void SignIn()
+	BuyScreenNew SignIn()
 	{
 		Integration.Init();
 		Assert.True(RunFramesUntil(() => SignedIn && The.progress != null), "not signed in");
@@ -53,6 +53,7 @@ public class EconomyTests : EngineTest
 		shop.AddComponent<UIPanel>();
 		manager.popups.Add(shop.AddComponent<BuyScreenNew>());
 		manager.ManualAwake();
+		return shop.GetComponent<BuyScreenNew>();
 	}
 
 	static PriceButton NewPriceButton(GameObject parent)
@@ -124,6 +125,38 @@ public class EconomyTests : EngineTest
 		killer.Buy();
 		Assert.Equal(owned + 3, GlobalLogic.GetBoosterCount(SpellKind.Killer));
 		Assert.True(ShopShown, "the shop did not open");
+	}
+
+	[Fact]
+	public void ShopListsBoostersThatSellForRubiesOrOpenTheRubyShop()
+	{
+		// The shop's prefab holds a booster button template beside its pack buttons.
+		BuyScreenNew shop = SignIn();
+		BuyScreenItemButton template = Child<BuyScreenItemButton>(shop.gameObject, "Item");
+		template.headerLabel = Child<UILabel>(template.gameObject, "Header");
+		template.descrLabel = Child<UILabel>(template.gameObject, "Descr");
+		template.icon = Child<UISprite>(template.gameObject, "Icon");
+		template.icon2D = Child<UI2DSprite>(template.gameObject, "Icon2D");
+		template.iconTexture = Child<UITexture>(template.gameObject, "Texture");
+		template.itemCountDescr = Child<UILabel>(template.gameObject, "CountDescr");
+		template.itemCountSmall = Child<UILabel>(template.gameObject, "Count");
+		template.buyButton = NewPriceButton(template.gameObject);
+		shop.itemButtonPrefab = template;
+
+		PopupManager.OpenShop(ShopFocusType.Ruby);
+		BuyScreenItemButton killer = Shown<BuyScreenNew>().GetComponentsInChildren<BuyScreenItemButton>()
+			.First(b => b.icon.spriteName == "BoosterKiller");
+		int owned = GlobalLogic.GetBoosterCount(SpellKind.Killer);
+		// What its price button's click runs.
+		killer.Buy();
+		Assert.Equal(20 - The.rubySetup.GetBoosterPrice(SpellKind.Killer), Wealth.Get(WealthType.RUBIES));
+		Assert.Equal(owned + The.rubySetup.GetBoosterCount(SpellKind.Killer), GlobalLogic.GetBoosterCount(SpellKind.Killer));
+		Assert.Equal(GlobalLogic.GetBoosterCount(SpellKind.Killer).ToString(), killer.itemCountSmall.text);
+
+		// Too few rubies for another: the ruby shop opens over it.
+		killer.Buy();
+		Assert.Equal(owned + The.rubySetup.GetBoosterCount(SpellKind.Killer), GlobalLogic.GetBoosterCount(SpellKind.Killer));
+		Assert.Equal(2, IngamePopupGeneral.popups.OfType<BuyScreenNew>().Count());
 	}
 
 	[Fact]
