@@ -92,6 +92,8 @@ public class UnityAdManager : MonoBehaviour
 	{
 		switch (adType)
 		{
+			case AdType.UnityAds:
+				return new UnityAdsProvider();
 			case AdType.AdMob:
 				return new AdMobMediationInterstitial();
 			case AdType.Facebook:

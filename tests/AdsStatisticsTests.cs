@@ -169,7 +169,12 @@ public class AdsStatisticsTests : EngineTest
 
 		Assert.True(ScheduledTasks.TryProcessTasks("{\"extra\":\"{\\\"taskid\\\":5,\\\"videoAdReward\\\":10}\"}"));
 		EngineHost.RunFrames(30);
+		bool asked = false;
+		Application.LogCallback onLog = (text, stack, type) => asked |= text == "Unity Ads: no video ready for ScheduledGift";
+		Application.logMessageReceived += onLog;
 		UICamera.Notify(UnityEngine.Object.FindObjectOfType<ConfirmPopup>().okButton.gameObject, "OnClick", null);
+		Application.logMessageReceived -= onLog;
+		Assert.True(asked, "the Unity Ads provider was not asked");
 		Assert.True(RunFramesUntil(() => server.Requests("task/updateStatus").Length > 0), "no task status");
 		var status = JsonNode.Parse(server.Requests("task/updateStatus")[0].body);
 		Assert.Equal(5, (int)status["taskId"]);
