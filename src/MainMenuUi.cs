@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The menu scene's root. On waking it sets the menu's handlers of the integration callbacks and
 /// starts the integration (payment service, sign-in, online saves), as the game and popup gallery
-/// scenes do in theirs; here the user agreement, where one is required, is accepted first.
+/// scenes do in theirs; here the user agreement, where one is required, is accepted first. Once
+/// signed in, the house ads' rewards for installed apps are given.
 /// SetProgress shows a scene load's progress on the menu's progress bar.
 /// </summary>
 public class MainMenuUi : MonoBehaviour
@@ -17,7 +18,14 @@ public class MainMenuUi : MonoBehaviour
 		instance = this;
 		GuiBase.ResizeScreen();
 
-		IntegrationCallbacks.OnProgressReady = () => GuiBase.UpdateAllResourceListeners();
+		IntegrationCallbacks.OnProgressReady = () =>
+		{
+			GuiBase.UpdateAllResourceListeners();
+			if (Auth.IsAuthorized())
+			{
+				VgHouseAdsManager.ProcessAppsInstalledReward();
+			}
+		};
 		IntegrationCallbacks.OnLoginFailed = (message) => Debug.LogWarning("Login failed: " + message);
 		IntegrationCallbacks.OnConnectionFailed = (message) => Debug.LogWarning("Connection failed: " + message);
 		IntegrationCallbacks.OnLoadFromBackup = () => GuiBase.UpdateAllResourceListeners();

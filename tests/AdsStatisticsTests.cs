@@ -32,6 +32,7 @@ public class AdsStatisticsTests : EngineTest
 	{
 		base.Dispose();
 		server.Dispose();
+		Environment.SetEnvironmentVariable("DEVICE_INSTALLED_PACKAGES", null);
 	}
 
 	void SignIn()
@@ -142,6 +143,60 @@ public class AdsStatisticsTests : EngineTest
 		Assert.True(RunFramesUntil(() => (games = UnityEngine.Object.FindObjectsOfType<MoreGamesPopupButton>().Where(b => b.uiTexture.mainTexture != null).ToArray()).Length == 3), "banners not shown");
 		// Each banner carries the picture loaded from the stand-in (1x1), not the empty placeholder.
 		Assert.All(games, g => Assert.Equal(1, g.uiTexture.mainTexture.width));
+	}
+
+	[Fact]
+	public void ExitPopupShowsABannerOfTheHouseAds()
+	{
+		var manager = new GameObject("PopupManager").AddComponent<PopupManager>();
+		GameObject prefab = EngineHost.NewPrefab("ZenmerexPopupGameExit");
+		prefab.AddComponent<UIPanel>();
+		var popup = prefab.AddComponent<ZenmerexPopupGameExit>();
+		popup.BannerImage = Child<UITexture>(prefab, "Banner");
+		popup.Flashe = Child<TweenAlpha>(prefab, "Flash");
+		popup.LoadingPrefab = EngineHost.NewPrefab("Loading");
+		popup.MoreGamesButton = Child<UIButton>(prefab, "MoreGames");
+		popup.YesButton = Child<UIButton>(prefab, "Yes");
+		popup.NoButton = Child<UIButton>(prefab, "No");
+		manager.popups.Add(popup);
+		manager.ManualAwake();
+
+		ZenmerexPopupGameExit.ShowPopup();
+		UITexture banner = Shown<ZenmerexPopupGameExit>().BannerImage;
+		Assert.True(RunFramesUntil(() => banner.mainTexture != null && banner.transform.childCount == 0), "the banner never replaced the loader");
+	}
+
+	[Fact]
+	public void InstalledAppOfAShownHouseAdIsRewardedOnceAtTheMenu()
+	{
+		AddConfirmPrefab(new GameObject("PopupManager").AddComponent<PopupManager>(), typeof(BonusPopupRuby));
+		// A later start: the interstitial, as its scene holds it, shows the first house ad.
+		Prefs.SetInt(PrefsKind.vginstsecondtime, 1);
+		var go = new GameObject("VgInterstitial");
+		go.SetActive(false);
+		var interstitial = go.AddComponent<VgInterstitialNGUI>();
+		interstitial.tempmat = new Material((Shader)null);
+		interstitial.instcanvas = new GameObject("Canvas");
+		interstitial.uiTexture = Child<UITexture>(go, "Banner");
+		go.SetActive(true);
+		Assert.True(RunFramesUntil(() => interstitial.instcanvas.activeSelf), "no house ad shown");
+		interstitial.CloseNow();
+
+		// Signed in at the menu, each time the menu opens.
+		Func<BonusPopupRuby> atMenu = () =>
+		{
+			new GameObject("Menu").AddComponent<MainMenuUi>();
+			Assert.True(RunFramesUntil(() => Auth.IsAuthorized() && The.progress != null), "not signed in");
+			EngineHost.RunFrames(30);
+			return UnityEngine.Object.FindObjectOfType<BonusPopupRuby>();
+		};
+		Assert.Null(atMenu());
+		Environment.SetEnvironmentVariable("DEVICE_INSTALLED_PACKAGES", "com.example.game1");
+		BonusPopupRuby reward = atMenu();
+		Assert.Contains("5", reward.text.text);
+		Click(reward.okButton);
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<BonusPopupRuby>() == null, 60), "reward popup not closed");
+		Assert.Null(atMenu());
 	}
 
 	[Fact]

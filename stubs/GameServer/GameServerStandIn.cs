@@ -44,7 +44,9 @@ namespace GameServer
 		public readonly List<JsonObject> customPrices = new List<JsonObject>();
 		public readonly List<JsonObject> communityLevels = new List<JsonObject>();
 		public readonly List<string> houseAdEvents = new List<string>();
-		public readonly List<(string package, bool featured, int reward)> houseAds = new List<(string, bool, int)> { ("com.example.game1", true, 5), ("com.example.game2", false, 0) };
+		// Five featured ads and five others: enough for the more-games popup's five landing and four small
+		// slots and the ad after them that ends its loading.
+		public readonly List<(string package, bool featured, int reward)> houseAds = Enumerable.Range(1, 10).Select(i => ("com.example.game" + i, i <= 5, i == 1 ? 5 : 0)).ToList();
 		public string BaseUrl { get; private set; }
 		int nextId = 1;
 		static readonly long giftPause = (long)TimeSpan.FromHours(24).TotalMilliseconds;

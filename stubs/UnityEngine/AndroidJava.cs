@@ -36,13 +36,14 @@ namespace UnityEngine
 	{
 		const string Permissions = "com.dalderio.androidpermissions.PermissionManager.";
 
-		// "java.class.member" -> answer. Storage permission is granted; no other app is installed; the
+		// "java.class.member" -> answer. Storage permission is granted; the apps of the setting
+		// DEVICE_INSTALLED_PACKAGES (package names, comma-separated) are installed, no other; the
 		// advertising id is the device's.
 		static readonly Dictionary<string, Func<object[], object>> answers = new Dictionary<string, Func<object[], object>>
 		{
 			{ "com.unity3d.player.UnityPlayer.currentActivity", a => new AndroidJavaObject("android.app.Activity") },
 			{ "android.app.Activity.getPackageManager", a => new AndroidJavaObject("android.content.pm.PackageManager") },
-			{ "android.content.pm.PackageManager.getLaunchIntentForPackage", a => null },
+			{ "android.content.pm.PackageManager.getLaunchIntentForPackage", a => Array.IndexOf((Environment.GetEnvironmentVariable("DEVICE_INSTALLED_PACKAGES") ?? "").Split(','), a[0]) >= 0 ? new AndroidJavaObject("android.content.Intent") : null },
 			{ Permissions + "checkPermissions", a => true },
 			{ Permissions + "checkPermissionsAsync", a => SendToUnity("PermissionManager", "permissionCheckCallbackInternal", "PERMISSION_GRANTED") },
 			{ Permissions + "requestPermission", a => SendToUnity("PermissionManager", "permissionRequestCallbackInternal", "PERMISSION_GRANTED") },
