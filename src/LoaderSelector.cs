@@ -13,6 +13,7 @@ public class LoaderSelector : MonoBehaviour
 	
 	private void Awake()
 	{
+		Logger.RegisterCustomLogHandler();
 		Notifications.Initialize();
 
 		// All three loaders must be assigned; only the Android one is left active.

@@ -66,21 +66,22 @@ public class AdsStatisticsTests : EngineTest
 		manager.ManualAwake();
 	}
 
-	[Fact]
-	public void LostLevelIsSentAsAUdpDatagramAndToTheLogsUrl()
+	// The Splunk reporter's address: a UDP socket of the test.
+	static UdpClient SplunkListener()
 	{
-		using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+		var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
 		The.setup.splunkDomain = "127.0.0.1";
 		The.setup.splunkPort = ((IPEndPoint)udp.Client.LocalEndPoint).Port;
 		The.setup.statisticEnabled = true;
 		// The collector keeps its reporters for the run: start it again with this test's port.
 		typeof(StatisticCollector).GetField("initilized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		((IList)typeof(StatisticCollector).GetField("reporters", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		SignIn();
-		GameLogic logic = StartLevel();
-		logic.score = 150;
-		logic.Lose(LostCondition.ManualLost, () => { });
+		return udp;
+	}
 
+	// The first datagram that holds a stat of that kind.
+	static JsonNode Received(UdpClient udp, string kind)
+	{
 		JsonNode update = null;
 		Assert.True(RunFramesUntil(() =>
 		{
@@ -88,11 +89,24 @@ public class AdsStatisticsTests : EngineTest
 			{
 				IPEndPoint from = null;
 				var datagram = JsonNode.Parse(Encoding.UTF8.GetString(udp.Receive(ref from)));
-				if (datagram["stats"].AsArray().Any(s => (string)s["_t"] == "LevelStat"))
+				if (datagram["stats"].AsArray().Any(s => (string)s["_t"] == kind))
 					update = datagram;
 			}
 			return update != null;
-		}), "no LevelStat datagram");
+		}), "no " + kind + " datagram");
+		return update;
+	}
+
+	[Fact]
+	public void LostLevelIsSentAsAUdpDatagramAndToTheLogsUrl()
+	{
+		using UdpClient udp = SplunkListener();
+		SignIn();
+		GameLogic logic = StartLevel();
+		logic.score = 150;
+		logic.Lose(LostCondition.ManualLost, () => { });
+
+		JsonNode update = Received(udp, "LevelStat");
 		Assert.Equal(The.paymentService.GetClientId(), (string)update["clientId"]);
 		Assert.Equal(The.config.bundleID, (string)update["game"]);
 		JsonNode stat = update["stats"].AsArray().First(s => (string)s["_t"] == "LevelStat");
@@ -101,6 +115,18 @@ public class AdsStatisticsTests : EngineTest
 		Assert.Equal(150, (int)stat["score"]);
 		Assert.Equal(Wealth.Get(WealthType.RUBIES), (int)stat["finalRubies"]);
 		Assert.True(RunFramesUntil(() => server.logs.Any(l => l.Contains("\"LevelStat\""))), "not sent to the logs url");
+	}
+
+	[Fact]
+	public void ErrorLoggedAfterTheStartReachesSplunkAsOneErrorEvent()
+	{
+		using UdpClient udp = SplunkListener();
+		Program.StartScene0();
+		string message = "Broken " + Guid.NewGuid();
+		Debug.LogError(message);
+		StatisticCollector.Flush();
+		JsonNode update = Received(udp, "ErrorEvent");
+		Assert.Single(update["stats"].AsArray(), s => (string)s["message"] == message && (string)s["type"] == "Error");
 	}
 
 	[Fact]

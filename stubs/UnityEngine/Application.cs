@@ -32,13 +32,20 @@ namespace UnityEngine
 
 		public static event LogCallback logMessageReceived;
 
+		// A log written inside a log handler is printed but not handed to the handlers again.
+		[ThreadStatic] static bool inLogHandler;
+
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
 			LogCallback handlers = logMessageReceived;
-			if (handlers == null) return;
+			if (handlers == null || inLogHandler) return;
+			inLogHandler = true;
 			try { handlers(condition, stackTrace ?? Environment.StackTrace, type); }
 			catch (Exception e) { Console.WriteLine("[exception in log handler] " + e); }
+			finally { inLogHandler = false; }
 		}
+
+		internal static void ForgetLogHandlers() { logMessageReceived = null; }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }

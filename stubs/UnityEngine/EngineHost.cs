@@ -66,6 +66,7 @@ namespace UnityEngine
 			SceneManager.ResetScenes();
 			Resources.registered.Clear();
 			PlayerPrefs.Forget();
+			Application.ForgetLogHandlers();
 			global::Localization.Forget();
 			Facebook.Unity.AccessToken.CurrentAccessToken = null;
 			QuitRequested = false;
