@@ -32,6 +32,7 @@ public class AdsStatisticsTests : EngineTest
 	{
 		base.Dispose();
 		server.Dispose();
+		Environment.SetEnvironmentVariable("DEVICE_INSTALLED_PACKAGES", null);
 	}
 
 	void SignIn()
@@ -65,21 +66,22 @@ public class AdsStatisticsTests : EngineTest
 		manager.ManualAwake();
 	}
 
-	[Fact]
-	public void LostLevelIsSentAsAUdpDatagramAndToTheLogsUrl()
+	// The Splunk reporter's address: a UDP socket of the test.
+	static UdpClient SplunkListener()
 	{
-		using var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+		var udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
 		The.setup.splunkDomain = "127.0.0.1";
 		The.setup.splunkPort = ((IPEndPoint)udp.Client.LocalEndPoint).Port;
 		The.setup.statisticEnabled = true;
 		// The collector keeps its reporters for the run: start it again with this test's port.
 		typeof(StatisticCollector).GetField("initilized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		((IList)typeof(StatisticCollector).GetField("reporters", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		SignIn();
-		GameLogic logic = StartLevel();
-		logic.score = 150;
-		logic.Lose(LostCondition.ManualLost, () => { });
+		return udp;
+	}
 
+	// The first datagram that holds a stat of that kind.
+	static JsonNode Received(UdpClient udp, string kind)
+	{
 		JsonNode update = null;
 		Assert.True(RunFramesUntil(() =>
 		{
@@ -87,11 +89,24 @@ public class AdsStatisticsTests : EngineTest
 			{
 				IPEndPoint from = null;
 				var datagram = JsonNode.Parse(Encoding.UTF8.GetString(udp.Receive(ref from)));
-				if (datagram["stats"].AsArray().Any(s => (string)s["_t"] == "LevelStat"))
+				if (datagram["stats"].AsArray().Any(s => (string)s["_t"] == kind))
 					update = datagram;
 			}
 			return update != null;
-		}), "no LevelStat datagram");
+		}), "no " + kind + " datagram");
+		return update;
+	}
+
+	[Fact]
+	public void LostLevelIsSentAsAUdpDatagramAndToTheLogsUrl()
+	{
+		using UdpClient udp = SplunkListener();
+		SignIn();
+		GameLogic logic = StartLevel();
+		logic.score = 150;
+		logic.Lose(LostCondition.ManualLost, () => { });
+
+		JsonNode update = Received(udp, "LevelStat");
 		Assert.Equal(The.paymentService.GetClientId(), (string)update["clientId"]);
 		Assert.Equal(The.config.bundleID, (string)update["game"]);
 		JsonNode stat = update["stats"].AsArray().First(s => (string)s["_t"] == "LevelStat");
@@ -100,6 +115,18 @@ public class AdsStatisticsTests : EngineTest
 		Assert.Equal(150, (int)stat["score"]);
 		Assert.Equal(Wealth.Get(WealthType.RUBIES), (int)stat["finalRubies"]);
 		Assert.True(RunFramesUntil(() => server.logs.Any(l => l.Contains("\"LevelStat\""))), "not sent to the logs url");
+	}
+
+	[Fact]
+	public void ErrorLoggedAfterTheStartReachesSplunkAsOneErrorEvent()
+	{
+		using UdpClient udp = SplunkListener();
+		Program.StartScene0();
+		string message = "Broken " + Guid.NewGuid();
+		Debug.LogError(message);
+		StatisticCollector.Flush();
+		JsonNode update = Received(udp, "ErrorEvent");
+		Assert.Single(update["stats"].AsArray(), s => (string)s["message"] == message && (string)s["type"] == "Error");
 	}
 
 	[Fact]
@@ -145,6 +172,60 @@ public class AdsStatisticsTests : EngineTest
 	}
 
 	[Fact]
+	public void ExitPopupShowsABannerOfTheHouseAds()
+	{
+		var manager = new GameObject("PopupManager").AddComponent<PopupManager>();
+		GameObject prefab = EngineHost.NewPrefab("ZenmerexPopupGameExit");
+		prefab.AddComponent<UIPanel>();
+		var popup = prefab.AddComponent<ZenmerexPopupGameExit>();
+		popup.BannerImage = Child<UITexture>(prefab, "Banner");
+		popup.Flashe = Child<TweenAlpha>(prefab, "Flash");
+		popup.LoadingPrefab = EngineHost.NewPrefab("Loading");
+		popup.MoreGamesButton = Child<UIButton>(prefab, "MoreGames");
+		popup.YesButton = Child<UIButton>(prefab, "Yes");
+		popup.NoButton = Child<UIButton>(prefab, "No");
+		manager.popups.Add(popup);
+		manager.ManualAwake();
+
+		ZenmerexPopupGameExit.ShowPopup();
+		UITexture banner = Shown<ZenmerexPopupGameExit>().BannerImage;
+		Assert.True(RunFramesUntil(() => banner.mainTexture != null && banner.transform.childCount == 0), "the banner never replaced the loader");
+	}
+
+	[Fact]
+	public void InstalledAppOfAShownHouseAdIsRewardedOnceAtTheMenu()
+	{
+		AddConfirmPrefab(new GameObject("PopupManager").AddComponent<PopupManager>(), typeof(BonusPopupRuby));
+		// A later start: the interstitial, as its scene holds it, shows the first house ad.
+		Prefs.SetInt(PrefsKind.vginstsecondtime, 1);
+		var go = new GameObject("VgInterstitial");
+		go.SetActive(false);
+		var interstitial = go.AddComponent<VgInterstitialNGUI>();
+		interstitial.tempmat = new Material((Shader)null);
+		interstitial.instcanvas = new GameObject("Canvas");
+		interstitial.uiTexture = Child<UITexture>(go, "Banner");
+		go.SetActive(true);
+		Assert.True(RunFramesUntil(() => interstitial.instcanvas.activeSelf), "no house ad shown");
+		interstitial.CloseNow();
+
+		// Signed in at the menu, each time the menu opens.
+		Func<BonusPopupRuby> atMenu = () =>
+		{
+			new GameObject("Menu").AddComponent<MainMenuUi>();
+			Assert.True(RunFramesUntil(() => Auth.IsAuthorized() && The.progress != null), "not signed in");
+			EngineHost.RunFrames(30);
+			return UnityEngine.Object.FindObjectOfType<BonusPopupRuby>();
+		};
+		Assert.Null(atMenu());
+		Environment.SetEnvironmentVariable("DEVICE_INSTALLED_PACKAGES", "com.example.game1");
+		BonusPopupRuby reward = atMenu();
+		Assert.Contains("5", reward.text.text);
+		Click(reward.okButton);
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<BonusPopupRuby>() == null, 60), "reward popup not closed");
+		Assert.Null(atMenu());
+	}
+
+	[Fact]
 	public void PushTokenIsRegisteredOnTheServer()
 	{
 		string token = null;
@@ -169,7 +250,12 @@ public class AdsStatisticsTests : EngineTest
 
 		Assert.True(ScheduledTasks.TryProcessTasks("{\"extra\":\"{\\\"taskid\\\":5,\\\"videoAdReward\\\":10}\"}"));
 		EngineHost.RunFrames(30);
+		bool asked = false;
+		Application.LogCallback onLog = (text, stack, type) => asked |= text == "Unity Ads: no video ready for ScheduledGift";
+		Application.logMessageReceived += onLog;
 		UICamera.Notify(UnityEngine.Object.FindObjectOfType<ConfirmPopup>().okButton.gameObject, "OnClick", null);
+		Application.logMessageReceived -= onLog;
+		Assert.True(asked, "the Unity Ads provider was not asked");
 		Assert.True(RunFramesUntil(() => server.Requests("task/updateStatus").Length > 0), "no task status");
 		var status = JsonNode.Parse(server.Requests("task/updateStatus")[0].body);
 		Assert.Equal(5, (int)status["taskId"]);
