@@ -43,7 +43,6 @@ public class BuyLivesButton : MonoBehaviour
 
     void Init () 
 	{  
-		lifePriceButton.SetAction(Buy);
 		SyncLabels();
 	}
 
@@ -149,6 +148,7 @@ public class BuyLivesButton : MonoBehaviour
                 PopupDescr.text = Localization.Get("NoLivesAddMore");
         }
 
+        lifePriceButton.SetAction(Buy);
 		lifePriceButton.SetPrice(neededRuby, RewardType.RUBIES);
 		lifePriceButton.SetText(string.Format(Localization.Get("BuyLifeForRubySimple"), missingLives));
 

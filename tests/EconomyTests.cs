@@ -147,14 +147,13 @@ public class EconomyTests : EngineTest
 		BuyScreenItemButton killer = Shown<BuyScreenNew>().GetComponentsInChildren<BuyScreenItemButton>()
 			.First(b => b.icon.spriteName == "BoosterKiller");
 		int owned = GlobalLogic.GetBoosterCount(SpellKind.Killer);
-		// What its price button's click runs.
-		killer.Buy();
+		Click(killer.buyButton.button);
 		Assert.Equal(20 - The.rubySetup.GetBoosterPrice(SpellKind.Killer), Wealth.Get(WealthType.RUBIES));
 		Assert.Equal(owned + The.rubySetup.GetBoosterCount(SpellKind.Killer), GlobalLogic.GetBoosterCount(SpellKind.Killer));
 		Assert.Equal(GlobalLogic.GetBoosterCount(SpellKind.Killer).ToString(), killer.itemCountSmall.text);
 
 		// Too few rubies for another: the ruby shop opens over it.
-		killer.Buy();
+		Click(killer.buyButton.button);
 		Assert.Equal(owned + The.rubySetup.GetBoosterCount(SpellKind.Killer), GlobalLogic.GetBoosterCount(SpellKind.Killer));
 		Assert.Equal(2, IngamePopupGeneral.popups.OfType<BuyScreenNew>().Count());
 	}

@@ -21,26 +21,17 @@ public class EventDelegate
 		return true;
 	}
 
-	// Runs every delegate of the list in order; one-shot delegates leave the list once they ran.
-	// A callback may change the list while it runs.
+	// Runs, in order, the delegates the list held when the call began; one-shot delegates leave the
+	// list once they ran. A callback may change the list while it runs: a delegate it removed does
+	// not run, and one it added (or set in place of its own) waits for the next call.
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
-		for (int i = 0; i < list.Count; )
+		foreach (EventDelegate del in list.ToArray())
 		{
-			EventDelegate del = list[i];
-			if (del != null)
-			{
-				del.Execute();
-				if (i >= list.Count) break;
-				if (list[i] != del) continue;
-				if (del.oneShot)
-				{
-					list.RemoveAt(i);
-					continue;
-				}
-			}
-			++i;
+			if (del == null || !list.Contains(del)) continue;
+			del.Execute();
+			if (del.oneShot) list.Remove(del);
 		}
 	}
 
