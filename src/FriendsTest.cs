@@ -21,15 +21,15 @@ public static class FriendsTest
 	}
 
 	/// <summary>
-	/// A JSON array of SyncFriend objects with uids "test0" to "test6", as payment services
-	/// read in SyncFriends.
+	/// A JSON array of SyncFriend objects with uids "uid0" to "uid6", the senders of
+	/// GuiTestUtils' random gifts, as payment services read in SyncFriends.
 	/// </summary>
 	public static string GetSyncFriendsString()
 	{
 		JSONArray friends = new JSONArray();
 		for (int i = 0; i < Count; i++)
 		{
-			friends.Add(new SyncFriend("test" + i, GenerateRandomName(), string.Empty, GenerateRandomLastName(), null).SerializeJson());
+			friends.Add(new SyncFriend("uid" + i, GenerateRandomName(), string.Empty, GenerateRandomLastName(), null).SerializeJson());
 		}
 		return friends.ToString();
 	}
@@ -38,7 +38,7 @@ public static class FriendsTest
 	{
 		return new FriendInfo
 		{
-			uid = "test" + Random.Range(0, Count),
+			uid = "uid" + Random.Range(0, Count),
 			name = GenerateRandomName(),
 			lastName = GenerateRandomLastName(),
 			photo = string.Empty,
