@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Gifts cannot be sent yet: counts down the time until the next one can go, and closes when it
-/// can.
+/// Gifts cannot be sent yet: counts down the time until the next one can go, and closes when the
+/// wait ends; with nothing to wait for it stays until the player closes it.
 /// </summary>
 public class GiftNotSentTimerPopup : IngamePopup
 {
@@ -23,7 +23,8 @@ public class GiftNotSentTimerPopup : IngamePopup
 		GiftNotSentTimerPopup popup = (GiftNotSentTimerPopup)PrefabLibrary.GetPreloadedPopup(typeof(GiftNotSentTimerPopup));
 		if (popup.timer != null)
 		{
-			popup.timer.SetTimer(Friends.GetDelayTillNextRequest(GiftType.LIFE), 0, false, popup.Close);
+			float delay = Friends.GetDelayTillNextRequest(GiftType.LIFE);
+			popup.timer.SetTimer(delay, 0, false, delay > 0 ? popup.Close : (Action)null);
 		}
 		popup.onClose = onClose;
 		popup.StartAnimation();
