@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -6,8 +8,9 @@ public class PopupTests : EngineTest
 {
 	public override void Dispose()
 	{
-		// The gallery switches these on for the whole run.
+		// The gallery switches these on for the whole run, and picks the developer's partner.
 		GlobalSetup.cheats = GlobalSetup.fakePurchases = The.setup.fakeFriendsForced = false;
+		The.partnerSetup.partner = The.config.partner;
 		base.Dispose();
 	}
 
@@ -15,9 +18,14 @@ public class PopupTests : EngineTest
 	// widgets its fields bind.
 	static T Prefab<T>(PopupManager manager) where T : IngamePopupGeneral
 	{
-		GameObject go = EngineHost.NewPrefab(typeof(T).Name);
+		return (T)Prefab(manager, typeof(T));
+	}
+
+	static IngamePopupGeneral Prefab(PopupManager manager, System.Type type)
+	{
+		GameObject go = EngineHost.NewPrefab(type.Name);
 		go.AddComponent<UIPanel>();
-		T popup = go.AddComponent<T>();
+		var popup = (IngamePopupGeneral)go.AddComponent(type);
 		manager.popups.Add(popup);
 		manager.ManualAwake();
 		return popup;
@@ -136,26 +144,57 @@ public class PopupTests : EngineTest
 		Assert.Equal(1, The.nextLevel.levelParameters.index);
 	}
 
-	// J52: the gallery scene holds one popup manager with the popups' prefabs and a template
-	// button; each popup type gets a button that is enabled only where the manager has the popup.
-	// The gallery loads no levels, and its bonuses are random rewards of an artifact it names.
+	// A prefab's serialized fields as the scene binds them: each object or widget field holds a
+	// child with that component, a list one such child; the game's own widgets have theirs bound.
+	static void Bind(Component c, int depth = 0)
+	{
+		for (System.Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+			{
+				System.Type type = f.FieldType, item = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : type;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(System.NonSerializedAttribute)) || item.IsAbstract || !(item == typeof(GameObject) || typeof(Component).IsAssignableFrom(item))
+					|| f.GetValue(c) is UnityEngine.Object || f.GetValue(c) is System.Collections.ICollection n && n.Count > 0)
+					continue;
+				GameObject go = new GameObject(f.Name);
+				go.transform.SetParent(c.transform, false);
+				object value = item == typeof(GameObject) ? (object)go : go.AddComponent(item);
+				// A shop's button prefab is clicked through its own UIButton; a side panel's sprite is
+				// anchored to the popup.
+				if (value is BuyScreenButton)
+					go.AddComponent<UIButton>();
+				if (value is Component v && item.Assembly == typeof(PopupsTest).Assembly && depth < 3)
+					Bind(v, depth + 1);
+				if (value is SidePanel side)
+					side.panelSprite.SetAnchor(c.gameObject);
+				if (type.IsArray || type != item)
+				{
+					var list = (System.Collections.IList)System.Activator.CreateInstance(type.IsArray ? typeof(List<>).MakeGenericType(item) : type);
+					list.Add(value);
+					value = type.IsArray ? list.GetType().GetMethod("ToArray").Invoke(list, null) : list;
+				}
+				f.SetValue(c, value);
+			}
+	}
+
+	// J52: the gallery scene holds popup managers with the popups' prefabs and a template button;
+	// each popup type gets a button that is enabled only where the current manager has the popup,
+	// and opens that popup (the bonus-passed button opens the win popup). Its bonuses are random
+	// rewards of an artifact it names; its random gifts come from its made-up friends.
 	[Fact]
-	public void PopupGalleryOpensThePopupOfAButton()
+	public void PopupGalleryOpensThePopupOfEachButton()
 	{
 		using (var server = new GameServer.GameServerStandIn())
 		{
 			The.config.serverUrl = server.BaseUrl;
-			The.partnerSetup.partner = PartnerKind.PlaystoreAndroid;
-			// A fresh process has no level configs (an earlier test's went with its engine).
-			The.campaigns.Clear();
+			// The developer's partner, which hands the gallery's made-up friends to the server; the
+			// server knows them as players.
+			The.partnerSetup.partner = PartnerKind.Cheats;
+			for (int i = 0; i < 7; i++)
+				server.accounts["DUA:uid" + i] = new GameServer.GameServerStandIn.Account { partner = "DUA", uid = "uid" + i, name = "uid" + i };
 			GameObject root = GuiBase.GetPopupParent();
 			PopupManager manager = Child<PopupManager>(root, "Popups");
-			BindConfirm(Prefab<ConfirmPopup>(manager));
-			BonusPopupArtifact artifact = Prefab<BonusPopupArtifact>(manager);
-			BindConfirm(artifact);
-			artifact.icon = Child<UISprite>(artifact.gameObject, "Icon");
-			CampaignUnlockPopup campaign = Prefab<CampaignUnlockPopup>(manager);
-			campaign.requirementsButton = Child<LevelRequirementsButton>(campaign.gameObject, "Requirements");
+			foreach (System.Type type in new[] { typeof(ConfirmPopup), typeof(BonusPopupArtifact), typeof(CampaignUnlockPopup) })
+				Bind(Prefab(manager, type));
 			GameObject gallery = new GameObject("PopupsTest");
 			gallery.transform.parent = root.transform;
 			gallery.SetActive(false);
@@ -166,10 +205,12 @@ public class PopupTests : EngineTest
 			Child<UILabel>(test.button.gameObject, "Label");
 			Child<UILabel>(test.button.gameObject, "Version");
 			new GameObject("NoAutoFocus").transform.parent = test.button.transform;
-			test.popupManagers = new System.Collections.Generic.List<PopupManager> { manager };
+			test.popupManagers = new List<PopupManager> { manager };
+			// The win popup reads the campaigns' levels.
+			test.loadLevels = true;
 			gallery.SetActive(true);
 
-			var buttons = new System.Collections.Generic.Dictionary<string, UIButton>();
+			var buttons = new Dictionary<string, UIButton>();
 			foreach (UIButton b in gallery.GetComponentsInChildren<UIButton>())
 				buttons[b.GetComponentInChildren<UILabel>().text] = b;
 			Assert.True(buttons["ConfirmPopup"].isEnabled);
@@ -188,7 +229,7 @@ public class PopupTests : EngineTest
 			AssertClosed(unlock);
 
 			// Until the random bonus has been the named artifact and a booster of that name.
-			var icons = new System.Collections.Generic.HashSet<string>();
+			var icons = new HashSet<string>();
 			for (int i = 0; i < 200 && !(icons.Contains("HydraulicServoAmplifier") && icons.Contains("BoosterHydraulicServoAmplifier")); i++)
 			{
 				Click(buttons["BonusPopupArtifact"]);
@@ -197,7 +238,49 @@ public class PopupTests : EngineTest
 				Click(bonus.okButton);
 				AssertClosed(bonus);
 			}
-			Assert.Subset(icons, new System.Collections.Generic.HashSet<string> { "HydraulicServoAmplifier", "BoosterHydraulicServoAmplifier" });
+			Assert.Subset(icons, new HashSet<string> { "HydraulicServoAmplifier", "BoosterHydraulicServoAmplifier" });
+
+			// The manager switch refreshes the buttons: with every popup held, each opens its own.
+			foreach (string name in buttons.Keys)
+			{
+				System.Type type = typeof(PopupsTest).Assembly.GetType(name);
+				if (type != null && !PopupManager.PopupExists(type))
+					Bind(Prefab(manager, type));
+			}
+			Click(test.right.GetComponentInChildren<UIButton>());
+			Assert.True(RunFramesUntil(() => Friends.GetFriendsCount() == 7), "no friends");
+			var errors = new List<string>();
+			var failed = new List<string>();
+			Application.LogCallback onLog = (text, trace, kind) => { if ((kind == LogType.Error || kind == LogType.Exception) && text != "scale") errors.Add(text); };
+			Application.logMessageReceived += onLog;
+			foreach (KeyValuePair<string, UIButton> b in buttons)
+			{
+				if (b.Key == "buttonCustom")
+					continue;
+				errors.Clear();
+				Click(b.Value);
+				// The win popup comes after the pre-win splash, which closes itself.
+				System.Type type = b.Key == "PopupBonusPassed" ? typeof(WinLevelPopup) : typeof(PopupsTest).Assembly.GetType(b.Key);
+				IngamePopupGeneral opened = null;
+				EngineHost.RunUntil(() => (opened = IngamePopupGeneral.popups.Find(p => p != null && p.GetType() == type && p.IsActive())) != null, 150);
+				// Shown is still up after its opening frames.
+				EngineHost.RunFrames(30);
+				bool shown = opened != null && opened.IsActive();
+				if (shown)
+					opened.Close();
+				if (!b.Value.isEnabled || !shown || !EngineHost.RunUntil(() => opened == null || !opened.IsActive(), 60) || errors.Count > 0)
+					failed.Add(b.Key + (shown ? "" : " not shown") + ": " + string.Join("; ", errors));
+				// What its closing opens in turn (the win popup's world map) is closed as well.
+				for (int quiet = 0; quiet < 90; quiet++, EngineHost.Frame())
+					foreach (IngamePopupGeneral p in IngamePopupGeneral.popups.ToArray())
+						if (p != null && p.IsActive())
+						{
+							p.Close();
+							quiet = 0;
+						}
+			}
+			Application.logMessageReceived -= onLog;
+			Assert.True(failed.Count == 0, string.Join("\n", failed));
 		}
 	}
 
