@@ -10,9 +10,10 @@ public class CampaignUnlockPopup : LevelUnlockPopup
 	public static void ShowPopup(Campaign campaign, Action unlockAction, Action onClose, bool canUnlock)
 	{
 		List<LevelConfigAbstract> levels = The.campaigns.GetLevels(campaign);
-		LevelConfigAbstract first = levels.Count > 0 ? levels[0] : new LevelConfigTest();
-		if (levels.Count == 0)
+		LevelConfigAbstract first = levels.Count > 0 ? levels[0] : null;
+		if (first == null)
 		{
+			first = new LevelConfigTest();
 			first.SetCampaignIndex(campaign, 1);
 		}
 		Show(typeof(CampaignUnlockPopup), first, unlockAction, onClose, canUnlock);
