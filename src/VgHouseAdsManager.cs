@@ -93,6 +93,7 @@ public class VgHouseAdsManager : MonoBehaviour
                     info.rewardReceived = true;
                     Auth.loginData.bonuses.Add(BonusResponse.GetAsBonusResponse(new OneTimeBonus("vgBannerGiven" + info.packageName, new Reward(RewardType.RUBIES, info.reward))));
                     Integration.ShowGiftsAndBonusesPopup();
+                    new Reward(RewardType.RUBIES, info.reward).Process();
                 }
             }
         }

@@ -187,6 +187,7 @@ public class VgInterstitialNGUI : MonoBehaviour
                     {
                         Auth.loginData.bonuses.Add(BonusResponse.GetAsBonusResponse(new OneTimeBonus("vgBannerGiven" + packageName, new Reward(RewardType.RUBIES, info.reward))));
                         Integration.ShowGiftsAndBonusesPopup();
+                        new Reward(RewardType.RUBIES, info.reward).Process();
                     }
                 }
                 StartCoroutine(LoadBanner(startPoint + 1));

@@ -217,12 +217,15 @@ public class AdsStatisticsTests : EngineTest
 			return UnityEngine.Object.FindObjectOfType<BonusPopupRuby>();
 		};
 		Assert.Null(atMenu());
+		int rubies = Wealth.Get(WealthType.RUBIES);
 		Environment.SetEnvironmentVariable("DEVICE_INSTALLED_PACKAGES", "com.example.game1");
 		BonusPopupRuby reward = atMenu();
 		Assert.Contains("5", reward.text.text);
+		Assert.Equal(rubies + 5, Wealth.Get(WealthType.RUBIES));
 		Click(reward.okButton);
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<BonusPopupRuby>() == null, 60), "reward popup not closed");
 		Assert.Null(atMenu());
+		Assert.Equal(rubies + 5, Wealth.Get(WealthType.RUBIES));
 	}
 
 	[Fact]
