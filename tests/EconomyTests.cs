@@ -143,14 +143,19 @@ public class EconomyTests : EngineTest
 		template.buyButton = NewPriceButton(template.gameObject);
 		shop.itemButtonPrefab = template;
 
+		GlobalLogic.AddBoosterCount(SpellKind.Killer, 1 - GlobalLogic.GetBoosterCount(SpellKind.Killer));
 		PopupManager.OpenShop(ShopFocusType.Ruby);
 		BuyScreenItemButton killer = Shown<BuyScreenNew>().GetComponentsInChildren<BuyScreenItemButton>()
 			.First(b => b.icon.spriteName == "BoosterKiller");
+		Assert.Equal("Hammer", killer.headerLabel.text);
+		Assert.Equal("Destroys one piece of your choice", killer.descrLabel.text);
+		Assert.Equal("You have 1 Hammer", killer.itemCountDescr.text);
 		int owned = GlobalLogic.GetBoosterCount(SpellKind.Killer);
 		Click(killer.buyButton.button);
 		Assert.Equal(20 - The.rubySetup.GetBoosterPrice(SpellKind.Killer), Wealth.Get(WealthType.RUBIES));
 		Assert.Equal(owned + The.rubySetup.GetBoosterCount(SpellKind.Killer), GlobalLogic.GetBoosterCount(SpellKind.Killer));
 		Assert.Equal(GlobalLogic.GetBoosterCount(SpellKind.Killer).ToString(), killer.itemCountSmall.text);
+		Assert.Equal("You have 4 Hammers", killer.itemCountDescr.text);
 
 		// Too few rubies for another: the ruby shop opens over it.
 		Click(killer.buyButton.button);
@@ -235,9 +240,20 @@ public class EconomyTests : EngineTest
 	public void FirstFacebookSignInPaysRegistrationAndDailyBonusOnceADay()
 	{
 		SignIn();
+		// The menu's bonus popups, with the scene's popup for rubies.
+		IntegrationCallbacks.ShowGiftsAndBonusesPopup = GlobalLogic.ShowGiftsAndBonusesPopup;
+		GameObject prefab = EngineHost.NewPrefab("BonusPopupRuby");
+		prefab.AddComponent<UIPanel>();
+		var rubyPopup = prefab.AddComponent<BonusPopupRuby>();
+		rubyPopup.text = Child<UILabel>(prefab, "Text");
+		rubyPopup.okButton = Child<UIButton>(prefab, "Ok");
+		PopupManager manager = GuiBase.GetPopupParent().GetComponent<PopupManager>();
+		manager.popups.Add(rubyPopup);
+		manager.ManualAwake();
 		int rubies = Wealth.Get(WealthType.RUBIES);
 		Integration.SwitchPaymentSystem(PartnerKind.Facebook);
 		Assert.True(RunFramesUntil(() => Wealth.Get(WealthType.RUBIES) == rubies + 11), "no registration and day-1 bonus");
+		Assert.Equal("10 rubies", Shown<BonusPopupRuby>().text.text);
 
 		// The game starts again the same day and signs in with Facebook again.
 		EngineHost.Reset();

@@ -72,6 +72,7 @@ public class LevelTests : EngineTest
 		rescue.priceButton.label = NewChild<UILabel>(rescue.priceButton.gameObject, "Label");
 		rescue.priceButton.price = NewChild<UILabel>(rescue.priceButton.gameObject, "Price");
 		rescue.lostLabel = NewChild<UILabel>(rescue.gameObject, "Lost");
+		rescue.spellName = NewChild<UILabel>(rescue.gameObject, "Name");
 		var liveLost = NewPopup<LiveLostPopup>();
 		liveLost.CloseButton = NewChild<UIButton>(liveLost.gameObject, "Close");
 		manager.ManualAwake();
@@ -180,6 +181,7 @@ public class LevelTests : EngineTest
 		logic.moves = 20;
 		Assert.True(RunFramesUntil(() => Shown<PreLoseSpellPopup>() != null), "no rescue offer");
 		Assert.Equal("Out of moves\nYou did not score 1000 points", Shown<PreLoseSpellPopup>().lostLabel.text);
+		Assert.Equal("Extra moves booster", Shown<PreLoseSpellPopup>().spellName.text);
 		Click(Shown<PreLoseSpellPopup>().priceButton.button);
 		Assert.True(RunFramesUntil(() => Shown<PreLoseSpellPopup>() == null), "the offer stayed");
 		Assert.Equal(25, (int)logic.MoveLimit);

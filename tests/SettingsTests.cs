@@ -91,6 +91,22 @@ public class SettingsTests : EngineTest
 		Assert.Equal(new[] { 0.6f, 0.3f }, Array.ConvertAll(sliders, s => s.GetSlider().value));
 	}
 
+	// The keys that booster, reward and star texts build from enum names.
+	[Fact]
+	public void EveryBoosterRewardAndStarTextIsInTheTable()
+	{
+		var keys = new List<string> { "FirstStar", "SecondStar", "ThirdStar" };
+		foreach (SpellKind spell in Enum.GetValues(typeof(SpellKind)))
+			if (spell != SpellKind.None)
+				keys.AddRange(new[] { spell + "Nom", spell + "Gen", spell + "Plu", spell + "Descr" });
+		foreach (RewardType reward in Enum.GetValues(typeof(RewardType)))
+			keys.Add(reward.ToString());
+		foreach (ArtifactKind artifact in Enum.GetValues(typeof(ArtifactKind)))
+			if (artifact != ArtifactKind.None)
+				keys.Add(artifact.ToString());
+		Assert.Empty(keys.FindAll(key => !Localization.Exists(key)));
+	}
+
 	[Fact]
 	public void PickedLanguageRelabelsAndBeatsTheSystemLanguageAfterRestart()
 	{
