@@ -51,11 +51,12 @@ class AmazonPaymentService : ProxyPaymentService
     /// <summary>
     /// Restore the wrapped service as the global one before destroying this component, so
     /// The.paymentService never refers to a removed integration. The login buttons are refreshed
-    /// afterwards so they read the fallback.
+    /// afterwards so they read the fallback. The restored store is started, so the game goes on with it.
     /// </summary>
     private void DeactivateIntegration()
     {
         The.paymentService = this.paymentService;
+        The.paymentService.Init(string.Empty);
         UnityEngine.Object.Destroy(this);
         IntegrationCallbacks.SyncAllLoginButtons();
     }
@@ -68,6 +69,8 @@ class AmazonPaymentService : ProxyPaymentService
         var authInfo = new AuthorizationInfo(string.Empty, "AMAZON");
         // Any non-empty stored auth info counts as a prior login.
         this.SetAuthorizationInfo(authInfo.Serialize());
+        // The wrapped store starts once this login is stored, so it skips its own ad-id sign-in.
+        this.paymentService.Init(string.Empty);
         AmazonPlugin.RequestFriends(FriendsReceivedCallback);
     }
 

@@ -99,6 +99,12 @@ public class KakaoPaymentServiceUnity : ProxyPaymentService
 	public override void Init(string userid)
 	{
 		base.Init(userid);
+		// In the Kakao build this service wraps a new store, started here; a Kakao login in another
+		// build wraps that build's store, already started.
+		if (The.partnerSetup.partner == PartnerKind.Kakao)
+		{
+			paymentService.Init(userid);
+		}
 
 		Debug.Log("Kakao init");
 

@@ -186,6 +186,33 @@ public class EconomyTests : EngineTest
 		Assert.Equal(rubies + 120 + 5, Wealth.Get(WealthType.RUBIES));
 	}
 
+	// The Amazon and Kakao builds buy through the Play store that their sign-in wraps.
+	[Theory]
+	[InlineData(PartnerKind.Amazon, "AMAZON")]
+	[InlineData(PartnerKind.Kakao, "KAKAO")]
+	public void PartnerBuildBuysThroughItsWrappedStoreAndKeepsItsAccount(PartnerKind partner, string account)
+	{
+		The.partnerSetup.partner = partner;
+		SignIn();
+		Assert.True(RunFramesUntil(() => Auth.HasLogedInWithPartner()), "no partner sign-in");
+		int rubies = Wealth.Get(WealthType.RUBIES);
+		bool failed = false;
+		Application.LogCallback onLog = (text, stack, type) => failed |= text == "Purchase failed: purchase_120_rubies_playstore";
+		Application.logMessageReceived += onLog;
+		Payments.Purchase(PurchaseKind.purchase_120_rubies_playstore);
+		Application.logMessageReceived -= onLog;
+		Assert.True(failed, "the billing did not answer");
+		Assert.Equal(rubies, Wealth.Get(WealthType.RUBIES));
+
+		Unibiller.TestPurchasesSucceed = true;
+		try { Payments.Purchase(PurchaseKind.purchase_120_rubies_playstore); }
+		finally { Unibiller.TestPurchasesSucceed = false; }
+		Assert.Equal(rubies + 120, Wealth.Get(WealthType.RUBIES));
+		EngineHost.RunFrames(30);
+		Assert.Equal(account, server.accounts.Values.Single().partner);
+		Assert.Equal(partner, Auth.GetAuthorizationInfo().GetPartnerKind());
+	}
+
 	[Fact]
 	public void TransactionThatFailsToSendIsQueuedAndRetried()
 	{
