@@ -91,9 +91,8 @@ public class VgHouseAdsManager : MonoBehaviour
                 if (Auth.loginData != null)
                 {
                     info.rewardReceived = true;
-                    Auth.loginData.bonuses.Add(BonusResponse.GetAsBonusResponse(new OneTimeBonus("vgBannerGiven" + info.packageName, new Reward(RewardType.RUBIES, info.reward))));
-                    Integration.ShowGiftsAndBonusesPopup();
-                    new Reward(RewardType.RUBIES, info.reward).Process();
+                    // Queued, shown and granted, as a client-side bonus is.
+                    new OneTimeBonus("vgBannerGiven" + info.packageName, new Reward(RewardType.RUBIES, info.reward)).Process(null);
                 }
             }
         }

@@ -185,9 +185,8 @@ public class VgInterstitialNGUI : MonoBehaviour
                     PlayerPrefs.Save();
                     if (Auth.loginData != null)
                     {
-                        Auth.loginData.bonuses.Add(BonusResponse.GetAsBonusResponse(new OneTimeBonus("vgBannerGiven" + packageName, new Reward(RewardType.RUBIES, info.reward))));
-                        Integration.ShowGiftsAndBonusesPopup();
-                        new Reward(RewardType.RUBIES, info.reward).Process();
+                        // Queued, shown and granted, as a client-side bonus is.
+                        new OneTimeBonus("vgBannerGiven" + packageName, new Reward(RewardType.RUBIES, info.reward)).Process(null);
                     }
                 }
                 StartCoroutine(LoadBanner(startPoint + 1));
