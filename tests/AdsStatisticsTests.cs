@@ -21,11 +21,6 @@ public class AdsStatisticsTests : EngineTest
 		The.config.logsUrl = server.BaseUrl + "logs";
 		VgHouseAdsManager.baseurl = server.BaseUrl + "houseads";
 		The.gameKind = GameKind.Campaign;
-		The.gameLogicAbstract = null;
-		The.progress = null;
-		OnlineSaves.initialized = false;
-		IngamePopupGeneral.popups.Clear();
-		Auth.loginData = null;
 	}
 
 	public override void Dispose()
@@ -54,16 +49,13 @@ public class AdsStatisticsTests : EngineTest
 	// A confirm-style popup's prefab as the scene's PopupManager holds it.
 	static void AddConfirmPrefab(PopupManager manager, Type type)
 	{
-		GameObject go = EngineHost.NewPrefab(type.Name);
-		go.AddComponent<UIPanel>();
-		var popup = (ConfirmPopup)go.AddComponent(type);
+		var popup = (ConfirmPopup)Prefab(manager, type);
+		GameObject go = popup.gameObject;
 		popup.text = Child<UILabel>(go, "Text");
 		popup.okButton = Child<UIButton>(go, "Ok");
 		popup.okLabel = Child<UILabel>(popup.okButton.gameObject, "Label");
 		popup.cancelButton = Child<UIButton>(go, "Cancel");
 		popup.cancelLabel = Child<UILabel>(popup.cancelButton.gameObject, "Label");
-		manager.popups.Add(popup);
-		manager.ManualAwake();
 	}
 
 	// The Splunk reporter's address: a UDP socket of the test.
@@ -151,9 +143,8 @@ public class AdsStatisticsTests : EngineTest
 	public void MoreGamesPopupTurnsTheHouseAdsIntoBannerButtons()
 	{
 		var manager = new GameObject("PopupManager").AddComponent<PopupManager>();
-		GameObject prefab = EngineHost.NewPrefab("MoreGamesPopup");
-		prefab.AddComponent<UIPanel>();
-		var popup = prefab.AddComponent<MoreGamesPopup>();
+		var popup = Prefab<MoreGamesPopup>(manager);
+		GameObject prefab = popup.gameObject;
 		var grid = new GameObject("Grid");
 		grid.transform.SetParent(prefab.transform, false);
 		var button = new GameObject("Game");
@@ -161,8 +152,6 @@ public class AdsStatisticsTests : EngineTest
 		popup.gameButtonPrefab = button.AddComponent<MoreGamesPopupButton>();
 		popup.gameButtonPrefab.uiTexture = button.AddComponent<UITexture>();
 		popup.gameButtonPrefab.button = button.AddComponent<UIButton>();
-		manager.popups.Add(popup);
-		manager.ManualAwake();
 
 		MoreGamesPopup.ShowPopup();
 		MoreGamesPopupButton[] games = null;
@@ -175,17 +164,14 @@ public class AdsStatisticsTests : EngineTest
 	public void ExitPopupShowsABannerOfTheHouseAds()
 	{
 		var manager = new GameObject("PopupManager").AddComponent<PopupManager>();
-		GameObject prefab = EngineHost.NewPrefab("ZenmerexPopupGameExit");
-		prefab.AddComponent<UIPanel>();
-		var popup = prefab.AddComponent<ZenmerexPopupGameExit>();
+		var popup = Prefab<ZenmerexPopupGameExit>(manager);
+		GameObject prefab = popup.gameObject;
 		popup.BannerImage = Child<UITexture>(prefab, "Banner");
 		popup.Flashe = Child<TweenAlpha>(prefab, "Flash");
 		popup.LoadingPrefab = EngineHost.NewPrefab("Loading");
 		popup.MoreGamesButton = Child<UIButton>(prefab, "MoreGames");
 		popup.YesButton = Child<UIButton>(prefab, "Yes");
 		popup.NoButton = Child<UIButton>(prefab, "No");
-		manager.popups.Add(popup);
-		manager.ManualAwake();
 
 		ZenmerexPopupGameExit.ShowPopup();
 		UITexture banner = Shown<ZenmerexPopupGameExit>().BannerImage;

@@ -19,7 +19,6 @@ public class EconomyTests : EngineTest
 		The.partnerSetup.partner = PartnerKind.PlaystoreAndroid;
 		GlobalSetup.cheats = GlobalSetup.fakePurchases = false;
 		AllLevels.InitializeLevels();
-		ForgetSession();
 	}
 
 	// What a new start of the game process does not keep.
@@ -49,11 +48,7 @@ public class EconomyTests : EngineTest
 		Assert.True(RunFramesUntil(() => SignedIn && The.progress != null), "not signed in");
 		GameObject root = GuiBase.GetPopupParent();
 		PopupManager manager = root.AddComponent<PopupManager>();
-		GameObject shop = EngineHost.NewPrefab("BuyScreenNew");
-		shop.AddComponent<UIPanel>();
-		manager.popups.Add(shop.AddComponent<BuyScreenNew>());
-		manager.ManualAwake();
-		return shop.GetComponent<BuyScreenNew>();
+		return Prefab<BuyScreenNew>(manager);
 	}
 
 	static PriceButton NewPriceButton(GameObject parent)
@@ -269,14 +264,9 @@ public class EconomyTests : EngineTest
 		SignIn();
 		// The menu's bonus popups, with the scene's popup for rubies.
 		IntegrationCallbacks.ShowGiftsAndBonusesPopup = GlobalLogic.ShowGiftsAndBonusesPopup;
-		GameObject prefab = EngineHost.NewPrefab("BonusPopupRuby");
-		prefab.AddComponent<UIPanel>();
-		var rubyPopup = prefab.AddComponent<BonusPopupRuby>();
-		rubyPopup.text = Child<UILabel>(prefab, "Text");
-		rubyPopup.okButton = Child<UIButton>(prefab, "Ok");
-		PopupManager manager = GuiBase.GetPopupParent().GetComponent<PopupManager>();
-		manager.popups.Add(rubyPopup);
-		manager.ManualAwake();
+		var rubyPopup = Prefab<BonusPopupRuby>(GuiBase.GetPopupParent().GetComponent<PopupManager>());
+		rubyPopup.text = Child<UILabel>(rubyPopup.gameObject, "Text");
+		rubyPopup.okButton = Child<UIButton>(rubyPopup.gameObject, "Ok");
 		int rubies = Wealth.Get(WealthType.RUBIES);
 		Integration.SwitchPaymentSystem(PartnerKind.Facebook);
 		Assert.True(RunFramesUntil(() => Wealth.Get(WealthType.RUBIES) == rubies + 11), "no registration and day-1 bonus");

@@ -12,8 +12,14 @@ public abstract class EngineTest : IDisposable
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 		EngineHost.Reset();
-		// The game's statics outlive a scene: a session, an unfinished scene load, open popups.
+		// The game's statics outlive a scene: a session, the progress and the services, an unfinished
+		// scene load, open popups.
 		Auth.currentAuth = null;
+		Auth.loginData = null;
+		The.progress = null;
+		The.gameLogicAbstract = null;
+		The.paymentService = null;
+		OnlineSaves.initialized = false;
 		typeof(ScenesLogic).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		IngamePopupGeneral.popups.Clear();
 		Clear(typeof(Wealth), "incomeMap");
@@ -54,6 +60,23 @@ public abstract class EngineTest : IDisposable
 	protected static void Click(Component c)
 	{
 		UICamera.Notify(c.gameObject, "OnClick", null);
+	}
+
+	// The popup's prefab as the scene's PopupManager holds it: a UIPanel on the root and the
+	// widgets its fields bind.
+	protected static T Prefab<T>(PopupManager manager) where T : IngamePopupGeneral
+	{
+		return (T)Prefab(manager, typeof(T));
+	}
+
+	protected static IngamePopupGeneral Prefab(PopupManager manager, Type type)
+	{
+		GameObject go = EngineHost.NewPrefab(type.Name);
+		go.AddComponent<UIPanel>();
+		var popup = (IngamePopupGeneral)go.AddComponent(type);
+		manager.popups.Add(popup);
+		manager.ManualAwake();
+		return popup;
 	}
 
 	// The popup of that kind on screen, after its opening frames.

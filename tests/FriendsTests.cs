@@ -19,15 +19,9 @@ public class FriendsTests : EngineTest
 	{
 		The.config.serverUrl = server.BaseUrl;
 		The.partnerSetup.partner = PartnerKind.PlaystoreAndroid;
-		The.paymentService = null;
-		The.progress = null;
-		OnlineSaves.initialized = false;
-		IngamePopupGeneral.popups.Clear();
 		Friends.UpdateFriends(null);
-		Friends.currentGifts.Clear();
 		AllLevels.InitializeLevels();
 		manager = GuiBase.GetPopupParent().AddComponent<PopupManager>();
-		Auth.loginData = null;
 		Environment.SetEnvironmentVariable("SIGNIN_PLAYER_ID", "fb-me");
 		Environment.SetEnvironmentVariable("SIGNIN_PLAYER_NAME", "Me");
 		Environment.SetEnvironmentVariable("SIGNIN_FRIENDS", "fb-ann:Ann,fb-bob:Bob,fb-cid:Cid");
@@ -56,42 +50,33 @@ public class FriendsTests : EngineTest
 		return popup;
 	}
 
-	T Popup<T>() where T : IngamePopupGeneral
-	{
-		GameObject go = EngineHost.NewPrefab(typeof(T).Name);
-		go.AddComponent<UIPanel>();
-		T popup = go.AddComponent<T>();
-		manager.popups.Add(popup);
-		return popup;
-	}
-
 	// The menu scene: its GUI root with the popups' prefabs, then its root component, which signs in.
 	void StartMenu()
 	{
-		SmallItemPopup confirm = Popup<SmallItemPopup>();
+		SmallItemPopup confirm = Prefab<SmallItemPopup>(manager);
 		confirm.text = Child<UILabel>(confirm.gameObject, "Text");
 		confirm.okButton = Child<UIButton>(confirm.gameObject, "Ok");
 		confirm.cancelButton = Child<UIButton>(confirm.gameObject, "Cancel");
-		SendGiftPopup send = Popup<SendGiftPopup>();
+		SendGiftPopup send = Prefab<SendGiftPopup>(manager);
 		send.Loading = Child<UISprite>(send.gameObject, "Loading");
 		send.PhotoTexture = Child<UITexture>(send.gameObject, "Photo");
 		send.FriendNameLabel = Child<UILabel>(send.gameObject, "Name");
 		send.SendGiftButton = Child<UIButton>(send.gameObject, "Send");
-		ReceivedGiftPopup received = Popup<ReceivedGiftPopup>();
+		ReceivedGiftPopup received = Prefab<ReceivedGiftPopup>(manager);
 		received.Loading = Child<UISprite>(received.gameObject, "Loading");
 		received.PhotoTexture = Child<UITexture>(received.gameObject, "Photo");
 		received.PopupName = Child<UILabel>(received.gameObject, "Title");
 		received.PopupDescr = Child<UILabel>(received.gameObject, "Text");
 		received.GiftBackButton = Child<UIButton>(received.gameObject, "GiftBack");
 		received.CloseButton = Child<UIButton>(received.gameObject, "Close");
-		RequestGiftPopup request = Popup<RequestGiftPopup>();
+		RequestGiftPopup request = Prefab<RequestGiftPopup>(manager);
 		request.Loading = Child<UISprite>(request.gameObject, "Loading");
 		request.PhotoTexture = Child<UITexture>(request.gameObject, "Photo");
 		request.FriendNameLabel = Child<UILabel>(request.gameObject, "Name");
 		request.PopupDescription = Child<UILabel>(request.gameObject, "Text");
 		EventDelegate.Set(Child<UIButton>(request.gameObject, "Accept").onClick, request.AcceptRequest);
 		EventDelegate.Set(Child<UIButton>(request.gameObject, "Decline").onClick, request.DeclineRequest);
-		MailBoxPopup mail = Popup<MailBoxPopup>();
+		MailBoxPopup mail = Prefab<MailBoxPopup>(manager);
 		mail.panel = Child<UIWidget>(mail.gameObject, "Panel").gameObject;
 		mail.buttonPrefab = Child<MailBoxButton>(mail.gameObject, "Row");
 		mail.buttonPrefab.textLabel = Child<UILabel>(mail.buttonPrefab.gameObject, "Text");
@@ -249,7 +234,7 @@ public class FriendsTests : EngineTest
 		game.SetActive(false);
 		The.gameLogicAbstract = game.AddComponent<GameLogic>();
 		The.gameLogicAbstract.score = 2000;
-		WinLevelPopup win = Popup<WinLevelPopup>();
+		WinLevelPopup win = Prefab<WinLevelPopup>(manager);
 		win.PlayButton = Child<UIButton>(win.gameObject, "Replay");
 		win.NextButton = Child<UIButton>(win.gameObject, "Next");
 		win.QuitButton = Child<UIButton>(win.gameObject, "Quit");
@@ -283,7 +268,7 @@ public class FriendsTests : EngineTest
 		Integration.SwitchPaymentSystem(PartnerKind.GooglePlus);
 		Assert.True(RunFramesUntil(Integration.EnabledLeaderboards), "Play Games not signed in");
 		The.levelAbstract = ProgressLogic.GetLevelConfig(Campaign.FirstCampaign, 2);
-		WinLevelPopup win = Popup<WinLevelPopup>();
+		WinLevelPopup win = Prefab<WinLevelPopup>(manager);
 		win.PlayButton = Child<UIButton>(win.gameObject, "Replay");
 		win.NextButton = Child<UIButton>(win.gameObject, "Next");
 		win.QuitButton = Child<UIButton>(win.gameObject, "Quit");
@@ -310,13 +295,13 @@ public class FriendsTests : EngineTest
 	[Fact]
 	public void AskButtonAsksTheFriendsForLivesOncePerPause()
 	{
-		AskMassGiftPopup ask = Popup<AskMassGiftPopup>();
+		AskMassGiftPopup ask = Prefab<AskMassGiftPopup>(manager);
 		ask.existingFriendsPanel = Child<UIWidget>(ask.gameObject, "Friends").gameObject;
 		ask.sendGiftsButton = Child<UIButton>(ask.gameObject, "Send");
 		FriendButton pick = ask.extistingFriendButtonPrefab = Child<FriendButton>(ask.gameObject, "Pick");
 		pick.checkbox = Child<UIToggle>(pick.gameObject, "Check");
-		Popup<MultipleGiftSentPopup>();
-		Popup<GiftNotSentTimerPopup>();
+		Prefab<MultipleGiftSentPopup>(manager);
+		Prefab<GiftNotSentTimerPopup>(manager);
 		SignInWithFacebook();
 		var go = new GameObject("AskLives");
 		go.SetActive(false);

@@ -17,10 +17,6 @@ public class LevelTests : EngineTest
 		The.partnerSetup.partner = PartnerKind.PlaystoreAndroid;
 		The.gameKind = GameKind.Campaign;
 		The.scenesLogic = new ScenesLogic();
-		The.gameLogicAbstract = null;
-		IngamePopupGeneral.popups.Clear();
-		The.progress = null;
-		OnlineSaves.initialized = false;
 		AllLevels.InitializeLevels();
 		EngineHost.RegisterScene((int)Scenes.Game, "Game", BuildGameScene);
 		// The menu's start on a fresh install: sign-in with this server and the progress.
@@ -40,87 +36,71 @@ public class LevelTests : EngineTest
 		var root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
 		manager = root.AddComponent<PopupManager>();
-		var win = NewPopup<WinLevelPopup>();
-		win.PlayButton = NewChild<UIButton>(win.gameObject, "Replay");
-		win.NextButton = NewChild<UIButton>(win.gameObject, "Next");
-		win.QuitButton = NewChild<UIButton>(win.gameObject, "Quit");
-		win.starsWidget = NewChild<StarsWidget>(win.gameObject, "Stars");
+		var win = Prefab<WinLevelPopup>(manager);
+		win.PlayButton = Child<UIButton>(win.gameObject, "Replay");
+		win.NextButton = Child<UIButton>(win.gameObject, "Next");
+		win.QuitButton = Child<UIButton>(win.gameObject, "Quit");
+		win.starsWidget = Child<StarsWidget>(win.gameObject, "Stars");
 		for (int i = 0; i < 3; i++)
-			win.starsWidget.stars.Add(NewChild<UISprite>(win.starsWidget.gameObject, "Star" + i));
-		var lose = NewPopup<LoseLevelPopup>();
-		lose.PlayButton = NewChild<UIButton>(lose.gameObject, "Retry");
-		lose.ToMapButton = NewChild<UIButton>(lose.gameObject, "ToMap");
-		var mission = NewPopup<MissionPopup>();
-		mission.text = NewChild<UILabel>(mission.gameObject, "Goal");
-		mission.winConditionPanel = NewChild<WinConditionPanel>(mission.gameObject, "Goals");
-		var goal = NewChild<DestroyAllJellyPanel>(mission.winConditionPanel.gameObject, "Jelly");
-		goal.count = NewChild<UILabel>(goal.gameObject, "Count");
-		NewChild<DestroyAllCremePanel>(mission.winConditionPanel.gameObject, "Creme");
-		var spell = NewPopup<SpellPopup>();
-		spell.spellUseButton = NewChild<UIButton>(spell.gameObject, "Use");
-		spell.spellCount = NewChild<UILabel>(spell.gameObject, "Count");
-		spell.spellCountSmall = NewChild<UILabel>(spell.gameObject, "CountSmall");
-		spell.tutorialButton = NewChild<TutorialButton>(spell.gameObject, "Tutorial");
-		spell.tutorialButton.hintFinger = NewChild<UISprite>(spell.tutorialButton.gameObject, "Finger").gameObject;
-		var rescue = NewPopup<PreLoseSpellPopup>();
-		rescue.spellCount = NewChild<UILabel>(rescue.gameObject, "Count");
-		rescue.spellCountSmall = NewChild<UILabel>(rescue.gameObject, "CountSmall");
-		rescue.spellUseButton = NewChild<UIButton>(rescue.gameObject, "Use");
-		rescue.CloseButton = NewChild<UIButton>(rescue.gameObject, "Close");
-		rescue.priceButton = NewChild<PriceButton>(rescue.gameObject, "Buy");
+			win.starsWidget.stars.Add(Child<UISprite>(win.starsWidget.gameObject, "Star" + i));
+		var lose = Prefab<LoseLevelPopup>(manager);
+		lose.PlayButton = Child<UIButton>(lose.gameObject, "Retry");
+		lose.ToMapButton = Child<UIButton>(lose.gameObject, "ToMap");
+		var mission = Prefab<MissionPopup>(manager);
+		mission.text = Child<UILabel>(mission.gameObject, "Goal");
+		mission.winConditionPanel = Child<WinConditionPanel>(mission.gameObject, "Goals");
+		var goal = Child<DestroyAllJellyPanel>(mission.winConditionPanel.gameObject, "Jelly");
+		goal.count = Child<UILabel>(goal.gameObject, "Count");
+		Child<DestroyAllCremePanel>(mission.winConditionPanel.gameObject, "Creme");
+		var spell = Prefab<SpellPopup>(manager);
+		spell.spellUseButton = Child<UIButton>(spell.gameObject, "Use");
+		spell.spellCount = Child<UILabel>(spell.gameObject, "Count");
+		spell.spellCountSmall = Child<UILabel>(spell.gameObject, "CountSmall");
+		spell.tutorialButton = Child<TutorialButton>(spell.gameObject, "Tutorial");
+		spell.tutorialButton.hintFinger = Child<UISprite>(spell.tutorialButton.gameObject, "Finger").gameObject;
+		var rescue = Prefab<PreLoseSpellPopup>(manager);
+		rescue.spellCount = Child<UILabel>(rescue.gameObject, "Count");
+		rescue.spellCountSmall = Child<UILabel>(rescue.gameObject, "CountSmall");
+		rescue.spellUseButton = Child<UIButton>(rescue.gameObject, "Use");
+		rescue.CloseButton = Child<UIButton>(rescue.gameObject, "Close");
+		rescue.priceButton = Child<PriceButton>(rescue.gameObject, "Buy");
 		rescue.priceButton.button = rescue.priceButton.gameObject.AddComponent<UIButton>();
-		rescue.priceButton.label = NewChild<UILabel>(rescue.priceButton.gameObject, "Label");
-		rescue.priceButton.price = NewChild<UILabel>(rescue.priceButton.gameObject, "Price");
-		rescue.lostLabel = NewChild<UILabel>(rescue.gameObject, "Lost");
-		rescue.spellName = NewChild<UILabel>(rescue.gameObject, "Name");
-		var liveLost = NewPopup<LiveLostPopup>();
-		liveLost.CloseButton = NewChild<UIButton>(liveLost.gameObject, "Close");
+		rescue.priceButton.label = Child<UILabel>(rescue.priceButton.gameObject, "Label");
+		rescue.priceButton.price = Child<UILabel>(rescue.priceButton.gameObject, "Price");
+		rescue.lostLabel = Child<UILabel>(rescue.gameObject, "Lost");
+		rescue.spellName = Child<UILabel>(rescue.gameObject, "Name");
+		var liveLost = Prefab<LiveLostPopup>(manager);
+		liveLost.CloseButton = Child<UIButton>(liveLost.gameObject, "Close");
 		manager.ManualAwake();
 
 		// The tutorial screen prefab with its booster part, and the boosters panel.
 		GameObject tutorial = EngineHost.NewPrefab("TutorialScreen");
 		var screen = tutorial.AddComponent<TutorialScreenUniversal>();
-		NewChild<PanelBorder>(tutorial, "Border");
-		screen.prefabs = new List<TutorialPrefabConfig> { new TutorialPrefabConfig { kind = TutorialKind.Booster, prefab = NewChild<UILabel>(tutorial, "Booster").gameObject } };
+		Child<PanelBorder>(tutorial, "Border");
+		screen.prefabs = new List<TutorialPrefabConfig> { new TutorialPrefabConfig { kind = TutorialKind.Booster, prefab = Child<UILabel>(tutorial, "Booster").gameObject } };
 		new GameObject("GamePrefabs").AddComponent<GamePrefabsAbstract>().tutorialScreen = screen;
 		var booster = new GameObject("BoosterParent");
 		booster.transform.SetParent(root.transform, false);
 		booster.SetActive(false);
-		var button = NewChild<BoosterButton>(booster, "AddMoves");
+		var button = Child<BoosterButton>(booster, "AddMoves");
 		button.spell = SpellKind.AddMoves;
 		button.button = button.gameObject.AddComponent<UIButton>();
-		button.icon = NewChild<UISprite>(button.gameObject, "Icon");
-		button.activeState = NewChild<UISprite>(button.gameObject, "Active").gameObject;
-		button.highlightedState = NewChild<UISprite>(button.gameObject, "Light").gameObject;
+		button.icon = Child<UISprite>(button.gameObject, "Icon");
+		button.activeState = Child<UISprite>(button.gameObject, "Active").gameObject;
+		button.highlightedState = Child<UISprite>(button.gameObject, "Light").gameObject;
 		booster.AddComponent<BoosterPanel>().boosterButtons = new List<BoosterButton> { button };
 		booster.SetActive(true);
 
-		var scorePanel = NewChild<ScorePanel>(root, "ScorePanel");
-		scorePanel.score = NewChild<UILabel>(scorePanel.gameObject, "Score");
-		scorePanel.star1 = NewChild<UISprite>(scorePanel.gameObject, "Star1");
-		scorePanel.star2 = NewChild<UISprite>(scorePanel.gameObject, "Star2");
-		scorePanel.star3 = NewChild<UISprite>(scorePanel.gameObject, "Star3");
+		var scorePanel = Child<ScorePanel>(root, "ScorePanel");
+		scorePanel.score = Child<UILabel>(scorePanel.gameObject, "Score");
+		scorePanel.star1 = Child<UISprite>(scorePanel.gameObject, "Star1");
+		scorePanel.star2 = Child<UISprite>(scorePanel.gameObject, "Star2");
+		scorePanel.star3 = Child<UISprite>(scorePanel.gameObject, "Star3");
 		scorePanel.starsCurve = new AnimationCurve();
-		var jellies = NewChild<DestroyAllJellyPanel>(root, "DestroyAllJellyPanel");
-		jellies.count = NewChild<UILabel>(jellies.gameObject, "Count");
+		var jellies = Child<DestroyAllJellyPanel>(root, "DestroyAllJellyPanel");
+		jellies.count = Child<UILabel>(jellies.gameObject, "Count");
 
 		new GameObject("GameLogic").AddComponent<GameLogic>();
-	}
-
-	T NewPopup<T>() where T : IngamePopupGeneral
-	{
-		GameObject prefab = EngineHost.NewPrefab(typeof(T).Name);
-		prefab.AddComponent<UIPanel>();
-		T popup = prefab.AddComponent<T>();
-		manager.popups.Add(popup);
-		return popup;
-	}
-
-	static T NewChild<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
 	}
 
 	static LevelConfigAbstract Level(int index)
@@ -250,7 +230,7 @@ public class LevelTests : EngineTest
 		new GameObject("UI Root").AddComponent<UIRoot>();
 		GameObject prefab = EngineHost.NewPrefab("Comix");
 		LevelComix comix = prefab.AddComponent<LevelComix>();
-		comix.comixPages = new List<GameObject> { NewChild<UIWidget>(prefab, "Page1").gameObject, NewChild<UIWidget>(prefab, "Page2").gameObject };
+		comix.comixPages = new List<GameObject> { Child<UIWidget>(prefab, "Page1").gameObject, Child<UIWidget>(prefab, "Page2").gameObject };
 		comix.comixFrames = new UIWidget[0];
 		comix.comixFramesPanels = new List<UIPanel>();
 		comix.dialogBaloons = new List<GameObject>();
@@ -300,7 +280,7 @@ public class LevelTests : EngineTest
 		go.transform.SetParent(parent.transform, false);
 		var bubble = go.AddComponent<RubyTutorialBubble>();
 		bubble.widget = go.AddComponent<UIWidget>();
-		bubble.button = NewChild<UIButton>(go, "Button");
+		bubble.button = Child<UIButton>(go, "Button");
 		go.SetActive(true);
 		return bubble;
 	}
@@ -311,7 +291,7 @@ public class LevelTests : EngineTest
 		var root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
 		manager = root.AddComponent<PopupManager>();
-		NewPopup<BuyScreenNew>();
+		Prefab<BuyScreenNew>(manager);
 		manager.ManualAwake();
 		RubyTutorialBubble bubble = NewBubble(root);
 		EngineHost.Frame();

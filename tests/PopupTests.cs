@@ -14,23 +14,6 @@ public class PopupTests : EngineTest
 		base.Dispose();
 	}
 
-	// The popup's prefab as the scene's PopupManager holds it: a UIPanel on the root and the
-	// widgets its fields bind.
-	static T Prefab<T>(PopupManager manager) where T : IngamePopupGeneral
-	{
-		return (T)Prefab(manager, typeof(T));
-	}
-
-	static IngamePopupGeneral Prefab(PopupManager manager, System.Type type)
-	{
-		GameObject go = EngineHost.NewPrefab(type.Name);
-		go.AddComponent<UIPanel>();
-		var popup = (IngamePopupGeneral)go.AddComponent(type);
-		manager.popups.Add(popup);
-		manager.ManualAwake();
-		return popup;
-	}
-
 	static PopupManager NewManager()
 	{
 		return new GameObject("PopupManager").AddComponent<PopupManager>();

@@ -12,9 +12,7 @@ public class ProgressTests : EngineTest
 	public ProgressTests()
 	{
 		The.config.serverUrl = server.BaseUrl;
-		The.progress = null;
 		The.gameKind = GameKind.Campaign;
-		OnlineSaves.initialized = false;
 		Saves.isReady = false;
 		AllLevels.InitializeLevels();
 	}

@@ -14,10 +14,6 @@ public class ServerTests : EngineTest
 	{
 		The.config.serverUrl = server.BaseUrl;
 		The.partnerSetup.partner = PartnerKind.PlaystoreAndroid;
-		The.paymentService = null;
-		The.progress = null;
-		OnlineSaves.initialized = false;
-		IngamePopupGeneral.popups.Clear();
 		Auth.isReady = false;
 		AllLevels.InitializeLevels();
 		IntegrationCallbacks.OnLoginFailed = message => loginFailed = message;
@@ -129,14 +125,11 @@ public class ServerTests : EngineTest
 	static void BuildMenuScene()
 	{
 		var manager = new GameObject("PopupManager").AddComponent<PopupManager>();
-		GameObject prefabObject = EngineHost.NewPrefab("SmallItemPopup");
-		prefabObject.AddComponent<UIPanel>();
-		SmallItemPopup prefab = prefabObject.AddComponent<SmallItemPopup>();
+		SmallItemPopup prefab = Prefab<SmallItemPopup>(manager);
+		GameObject prefabObject = prefab.gameObject;
 		prefab.text = Child<UILabel>(prefabObject, "Text");
 		prefab.okButton = Child<UIButton>(prefabObject, "Ok");
 		prefab.cancelButton = Child<UIButton>(prefabObject, "Cancel");
-		manager.popups.Add(prefab);
-		manager.ManualAwake();
 
 		var go = new GameObject("LoginButtons");
 		go.SetActive(false);

@@ -16,17 +16,6 @@ public class SettingsTests : EngineTest
 		return go;
 	}
 
-	// A popup prefab as the scene's PopupManager holds it.
-	static T Prefab<T>(PopupManager manager) where T : IngamePopupGeneral
-	{
-		GameObject go = EngineHost.NewPrefab(typeof(T).Name);
-		go.AddComponent<UIPanel>();
-		T popup = go.AddComponent<T>();
-		manager.popups.Add(popup);
-		manager.ManualAwake();
-		return popup;
-	}
-
 	static ConfigPanel NewConfigPanel(GameObject root)
 	{
 		ConfigPanel panel = root.AddComponent<ConfigPanel>();
