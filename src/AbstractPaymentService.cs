@@ -92,7 +92,7 @@ public abstract class AbstractPaymentService :  MonoBehaviour
 
     public virtual string GetCurrencySymbol()
     {
-        return ASCIIEncoding.Default.GetString(new byte[] {(byte)128});
+        return "\u20AC";
     }
 
     /// <summary>
@@ -186,7 +186,9 @@ public abstract class AbstractPaymentService :  MonoBehaviour
                     if (loginToken != null) {
                         global::Auth.currentAuth = new AuthData(loginToken.loginToken);
                         global::Auth.loginData = new LoginData(loginToken);
-                        AllLevels.instance.OnConnectedToServer();
+                        if (AllLevels.instance != null) {
+                            AllLevels.instance.OnConnectedToServer();
+                        }
                         OnAuthorized();
                         StartCoroutine("PingCoroutine");
                         FCMBridge.Register();							
