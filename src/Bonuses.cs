@@ -110,10 +110,10 @@ static class Bonuses
                     return true;
                 }
                 // A gap of exactly one day is also available. This check only decides whether the
-                // history is updated first.
+                // history is adjusted first.
                 if (history.chainedUse > ((ChainedBonus)bonus).days)
                 {
-                    UpdateBonusData(bonus, historyHolder);
+                    history.chainedUse = 0;
                     return true;
                 }
                 return true;
@@ -171,7 +171,7 @@ static class Bonuses
                     else if (daysFromNow - daysFromUsed > 1)
                     {
                         history.lastUsed = DateTime.UtcNow;
-                        history.chainedUse++;
+                        history.chainedUse = 0;
                     }
                     else if (daysFromNow == daysFromUsed)
                     {
