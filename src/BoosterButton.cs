@@ -402,7 +402,7 @@ public class BoosterButton : MonoBehaviour
             return isSpellAvailableInLevelLocal;
         }
         
-        if(The.progress == null)
+        if(The.progress == null || The.gameLogicAbstract == null)
         {
             Debug.Log("Progress is null for booster check!");
             isSpellAvailableInLevelLocal = false;
@@ -586,6 +586,11 @@ public class BoosterButton : MonoBehaviour
             if(progress.value < f) {
                 TweenSliderValue.Begin (progress.gameObject, 0.4f, f, null, null);
             }else {
+                TweenSliderValue running = progress.GetComponent<TweenSliderValue>();
+                if(running != null)
+                {
+                    running.enabled = false;
+                }
                 progress.value = f;
             }
         }
@@ -593,6 +598,11 @@ public class BoosterButton : MonoBehaviour
             if(progressSprite.fillAmount < f) {
                 TweenSliderValue.Begin (progressSprite.gameObject, 0.4f, f, null, null);
             }else {
+                TweenSliderValue running = progressSprite.GetComponent<TweenSliderValue>();
+                if(running != null)
+                {
+                    running.enabled = false;
+                }
                 progressSprite.fillAmount = f;
             }
         }
