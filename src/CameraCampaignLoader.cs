@@ -104,9 +104,9 @@ public class CameraCampaignLoader : MonoBehaviour {
         async = null;
         Debug.Log(">> Scene: " + sceneName + " background load start <<");
 
-        // LoadSceneAsync with the default single mode replaces the loaded scenes once activation
+        // LoadSceneAsync in additive mode adds the section beside the loaded scenes once activation
         // is allowed.
-        async = SceneManager.LoadSceneAsync(sceneName);
+        async = SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
         async.allowSceneActivation = false;
 
         sceneLoadedInBackground = true;
@@ -123,24 +123,24 @@ public class CameraCampaignLoader : MonoBehaviour {
     public void LoadAnimationsOnWorldMap()
     {
 
-        // The tested window reaches half of orthographicSize on each side of the camera. Example:
-        // y 50 with size 10 gives 45 to 55.
+        // The tested window reaches orthographicSize on each side of the camera. Example:
+        // y 50 with size 10 gives 40 to 60.
         cameraSize = gameObject.GetComponent<Camera>().orthographicSize;
 
-        cameraLowerBound = transform.position.y - cameraSize/2;
-        cameraUpperBound = transform.position.y + cameraSize/2;
-        cameraLeftBound = transform.position.x - cameraSize/2;
-        cameraRightBound = transform.position.x + cameraSize/2;
+        cameraLowerBound = transform.position.y - cameraSize;
+        cameraUpperBound = transform.position.y + cameraSize;
+        cameraLeftBound = transform.position.x - cameraSize;
+        cameraRightBound = transform.position.x + cameraSize;
 
         for (int sceneNumberX = 0; sceneNumberX < SceneDevisionAmountX; sceneNumberX++) {
             for (int sceneNumberY = 0; sceneNumberY < SceneDevisionAmountY; sceneNumberY++) {
 
-                // Lower and left edges add the map minimum; upper and right edges do not. Example:
-                // with sceneSizeY 40 and min.y -40, row 1 spans 0 to 80.
+                // All edges add the map minimum. Example:
+                // with sceneSizeY 40 and min.y -40, row 1 spans 0 to 40.
                 float sceneLowerYBound = sceneNumberY * sceneSizeY + map.GetBounds().min.y;
-                float sceneUpperYBound = ((sceneNumberY + 1) * sceneSizeY);
+                float sceneUpperYBound = ((sceneNumberY + 1) * sceneSizeY) + map.GetBounds().min.y;
                 float sceneLeftXBound = sceneNumberX * sceneSizeX + map.GetBounds().min.x;
-                float sceneRightXBound = (sceneNumberX + 1) * sceneSizeX;
+                float sceneRightXBound = (sceneNumberX + 1) * sceneSizeX + map.GetBounds().min.x;
 
                 // Single column: a section loads once it overlaps the camera, with its lower edge
                 // pulled down by loadStartOffset. Single row (next branch): the camera must lie

@@ -4,6 +4,7 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal int sceneIndex;
+		internal bool additive;
 
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }

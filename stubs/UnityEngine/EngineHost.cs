@@ -100,7 +100,7 @@ namespace UnityEngine
 			else if (op.allowSceneActivation)
 			{
 				sceneLoads.RemoveAt(0);
-				SceneManager.LoadNow(op.sceneIndex);
+				SceneManager.LoadNow(op.sceneIndex, op.additive);
 				op.progress = 1f;
 				op.isDone = true;
 			}

@@ -18,6 +18,8 @@ namespace UnityEngine.SceneManagement
 		public bool isLoaded { get { return handle == DontDestroyOnLoadHandle || handle == SceneManager.activeHandle; } }
 	}
 
+	public enum LoadSceneMode { Single, Additive }
+
 	public static class SceneManager
 	{
 		internal static int activeHandle = 1;
@@ -55,6 +57,14 @@ namespace UnityEngine.SceneManagement
 			return LoadSceneAsync(index);
 		}
 
+		// An additive load builds the scene's content beside the loaded scenes; the active scene stays.
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+		{
+			AsyncOperation op = LoadSceneAsync(sceneName);
+			if (op != null) op.additive = mode == LoadSceneMode.Additive;
+			return op;
+		}
+
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
 		{
 			if (!EngineHost.scenes.ContainsKey(sceneBuildIndex))
@@ -68,8 +78,13 @@ namespace UnityEngine.SceneManagement
 		}
 
 		// Unloads every object that is not kept, makes the scene active and builds its content.
-		internal static void LoadNow(int buildIndex)
+		internal static void LoadNow(int buildIndex, bool additive = false)
 		{
+			if (additive)
+			{
+				EngineHost.scenes[buildIndex].Value?.Invoke();
+				return;
+			}
 			foreach (GameObject go in EngineHost.Roots())
 				if (go.sceneHandle != Scene.DontDestroyOnLoadHandle) EngineHost.DestroyNow(go);
 			buildIndexOfHandle.Remove(activeHandle);
