@@ -659,6 +659,7 @@ public class CampaignMapUnity : MonoBehaviour
                 if(lb.currentLevel == null)
                 {
                     Debug.LogError("Null level: "+lb.levelIndex);
+                    pressed = false;
                     return;
                 }
                 if (OnSelectLevel != null)
