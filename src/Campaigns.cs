@@ -71,7 +71,7 @@ public class Campaigns {
         List<LevelConfigAbstract> list = GetCampaign(campaign);
         foreach (var levelConfigAbstract in list)
         {
-            if (levelConfigAbstract.levelParameters.index == index)
+            if (levelConfigAbstract != null && levelConfigAbstract.levelParameters.index == index)
                 return levelConfigAbstract;
         }
         if (assert)
