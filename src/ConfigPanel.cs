@@ -299,7 +299,7 @@ public class ConfigPanel : MonoBehaviour
             float radialOffset = ((float)radial.y * Mathf.PI) / 180;
             // theta = offset + (count / (n - 1)) * span. For 3 buttons, span 90 and size 205 this
             // gives 0°, 45° and 90°, at about (0, 205), (145, 145) and (205, 0).
-            float theta = ((float)count / (list.Count - 1)) * (Mathf.PI / radialMultiplier) + radialOffset;
+            float theta = ((float)count / Mathf.Max(1, list.Count - 1)) * (Mathf.PI / radialMultiplier) + radialOffset;
             float x = buttonSize.x * Mathf.Sin(theta);
             float y = buttonSize.y * Mathf.Cos(theta);
             item.localPosition = new Vector3(
