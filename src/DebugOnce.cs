@@ -87,11 +87,11 @@ class DebugOnce
                 Debug.LogError(message, context);
                 break;
             case LogType.Exception:
-                // A message that is not an Exception becomes null here. Anything
+                // A message that is not an Exception is wrapped in one here. Anything
                 // Debug.LogException throws is swallowed.
                 try
                 {
-                    Debug.LogException(message as Exception, context);
+                    Debug.LogException(message as Exception ?? new Exception(message.ToString()), context);
                 }
                 catch (Exception)
                 {
