@@ -98,8 +98,8 @@ if ( requestDataObject != null )
     o.requestData = new Dictionary<GiftType, long>();
     foreach ( var item in requestDataObject )
     {
-        // LIFE is the key used when the decoded key is blank or Enum.Parse throws; the exception
-        // is logged and not rethrown, so loading continues.
+        // LIFE is the key used when the decoded key is blank. If Enum.Parse throws, the exception
+        // is logged and not rethrown, the entry is skipped, and loading continues.
         var itemKey = GiftType.LIFE;
         try
         {
@@ -112,6 +112,7 @@ if ( requestDataObject != null )
         catch ( Exception ex )
         {
             UnityEngine.Debug.LogError("Enum parse error " + ex);
+            continue;
         }
         var itemValue = item.Value.Long;
         o.requestData.Add(itemKey, itemValue);
@@ -331,6 +332,7 @@ return o;
         else
         {
             // успешно запросили, что не пользователь
+            additionalDataCallback = additionalCallback;
             GetFriendInfoCallback(null, debug);
             if (debug)
                 BigConfirmPopup.ShowPopup("Null uid" + GetFullName());
@@ -387,6 +389,7 @@ return o;
         if (www.error != null)
         {
             Debug.Log(www.error);
+            www.Dispose();
             SetFallBackTexture(loading, photoTexture, photoW, photoH, fallBackFace);
         }
         else
