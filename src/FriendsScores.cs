@@ -34,8 +34,8 @@ public class FriendsScores : MonoBehaviour
 	public bool moveInviteButtonToScrollView;
 
 	/// <summary>
-	/// Rebuilt in AddPlayers. friendsScoresOnPanel below is not cleared there, so a later load for
-	/// the same uid reuses its existing entry.
+	/// Rebuilt in AddPlayers. friendsScoresOnPanel below is cleared there too, and its old entries
+	/// are destroyed.
 	/// </summary>
 	private Dictionary<string, FriendInfo> friendInfosOnPanel = new Dictionary<string, FriendInfo>();
 	//not sorted
@@ -70,14 +70,22 @@ public class FriendsScores : MonoBehaviour
 	void AddPlayers()
 	{
 		friendInfosOnPanel = new Dictionary<string, FriendInfo>();
+		foreach (FriendScore oldScore in friendsScoresOnPanel.Values){
+			if (oldScore != null){
+				NGUITools.Destroy(oldScore.gameObject);
+			}
+		}
+		friendsScoresOnPanel.Clear();
 		friendScoresButtonCount = 0;
 
-		NGUITools.SetActiveSelf(noFriendsLabel.gameObject, false);
+		if (noFriendsLabel != null){
+			NGUITools.SetActiveSelf(noFriendsLabel.gameObject, false);
+		}
 
 		if (loadingFriends != null)
 		{
 			NGUITools.SetActiveSelf(loadingFriends, true);
-		}else{
+		}else if (noFriendsLabel != null){
 			NGUITools.SetActiveSelf(noFriendsLabel.gameObject, true);
 		}
 
