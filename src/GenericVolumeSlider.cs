@@ -40,6 +40,8 @@ public class GenericVolumeSlider : AbstractVolumeSlider
     }
     protected override void SetVolume(float volume)
     {
+        if (VolumeSettings.Instance && VolumeSettings.Instance.GetSoundVolume() > 0f)
+            volume = Mathf.Clamp01(volume / VolumeSettings.Instance.GetSoundVolume());
         SoundUtils.SetSoundsVolume(volume);
     }
     protected override void SyncIcon()
