@@ -54,8 +54,8 @@ public class GetStarsResponse {
 		if (starsObject != null) {
 			result.stars = new Dictionary<Campaign, Dictionary<int, int>>();
 			foreach (KeyValuePair<string, JSONValue> keyValuePair in starsObject) {
-				// Empty or unparsable campaign keys fall back to Campaign.None after logging; two
-				// such keys would collide on None, and the Add below would throw.
+				// Empty or unparsable campaign keys fall back to Campaign.None after logging; when
+				// several keys map to the same campaign, only the first one is kept.
 				Campaign campaign = Campaign.None;
 				try {
 					string campaignJSON = Utils.DecodeEncodedNonAsciiCharacters(keyValuePair.Key);
@@ -74,7 +74,8 @@ public class GetStarsResponse {
 					int stars = (int)nestedPair.Value.Long;
 					nested.Add(levelIndex, stars);
 				}
-				result.stars.Add(campaign, nested);
+				if (!result.stars.ContainsKey(campaign))
+					result.stars.Add(campaign, nested);
 			}
 		}
 		return result;
