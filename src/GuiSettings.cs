@@ -282,7 +282,7 @@ public class GuiSettings : MonoBehaviour
 
     private bool IsMainThread()
     {
-        bool b = mainThread.Equals(Thread.CurrentThread);
+        bool b = mainThread != null && mainThread.Equals(Thread.CurrentThread);
         return b;
     }
 
@@ -430,8 +430,8 @@ public class GuiSettings : MonoBehaviour
     private static void ApplyTextHorizontalPerspectiveDeformation(BetterList<Vector3> verts, float deformationValue, float bottom, float right)
     {
 
-        // Limited to the height so the top and bottom edges never cross.
-        deformationValue = Mathf.Clamp(deformationValue, -bottom + 0f, bottom + 0f);
+        // Limited to half the height so the top and bottom edges never cross.
+        deformationValue = Mathf.Clamp(deformationValue, -bottom / 2 + 0f, bottom / 2 + 0f);
         Vector2 topLeft, topRight, bottomRight, bottomLeft;
         if (deformationValue >= 0)
         {
@@ -944,11 +944,11 @@ public class GuiSettings : MonoBehaviour
                 {
                     return gs.atlasForChildren;
                 }
-                else if (gs.atlasForChildren2.GetSprite(spriteName) != null)
+                else if (gs.atlasForChildren2 != null && gs.atlasForChildren2.GetSprite(spriteName) != null)
                 {
                     return gs.atlasForChildren2;
                 }
-                else if (gs.atlasForChildren3.GetSprite(spriteName) != null)
+                else if (gs.atlasForChildren3 != null && gs.atlasForChildren3.GetSprite(spriteName) != null)
                 {
                     return gs.atlasForChildren3;
                 }
