@@ -187,7 +187,8 @@ public static class GuiTestUtils
 
         foreach (GiftType giftType in Enum.GetValues(typeof(GiftType)))
         {
-            while (counter < UnityEngine.Random.Range(1, 4))
+            var giftCount = UnityEngine.Random.Range(1, 4);
+            for (var i = 0; i < giftCount; i++)
                 result.Add(RandomGiftResponse(giftType, "id " + counter++));
         }
 
