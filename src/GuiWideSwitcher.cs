@@ -32,9 +32,9 @@ public class GuiWideSwitcher : MonoBehaviour
 		{
 			if(ScreenSizeListener.IsWide())
 			{
-				// Toggles only when the wanted layout is not already active, so the switch and its
+				// Toggles only when the layouts are not already in the wanted state, so the switch and its
 				// log happen once per change.
-				if(!WideUI.activeSelf)
+				if(!WideUI.activeSelf || TallUI.activeSelf)
 				{
 					NGUITools.SetActiveSelf(WideUI, true);
 					NGUITools.SetActiveSelf(TallUI, false);
@@ -43,7 +43,7 @@ public class GuiWideSwitcher : MonoBehaviour
 			}
 			else
 			{
-				if(!TallUI.activeSelf)
+				if(!TallUI.activeSelf || WideUI.activeSelf)
 				{
 				    NGUITools.SetActiveSelf(WideUI, false);
 				    NGUITools.SetActiveSelf(TallUI, true);
