@@ -15,8 +15,8 @@ public class IngamePopupGeneral : MonoBehaviour
     public static event OnPopupCountChange onPopupCountChange;
 
     /// <summary>
-    /// Shared by all popups in registration order. The last entry is treated as the top one by the
-    /// back key and GetLastVisiblePopup.
+    /// Shared by all popups in registration order. The last entry is treated as the top one by
+    /// GetLastVisiblePopup, and the last shown entry by the back key.
     /// </summary>
     public static List<IngamePopupGeneral> popups = new List<IngamePopupGeneral>();
 
@@ -57,6 +57,7 @@ public class IngamePopupGeneral : MonoBehaviour
     /// </summary>
     private int MaxTickCount = 4;
     private System.Action onEscAction;
+    private static int lastBackFrame = -1;
     #region Unity
 
 
@@ -67,10 +68,11 @@ public class IngamePopupGeneral : MonoBehaviour
 
 	protected void Update()
     {
-		// CloseLast is static and acts on the last registered popup, whichever instance sees the
-		// key.
-		if(Utils.BackButtonWasPressed())
+		// CloseLast is static and acts on the last shown popup, once per frame, whichever instance
+		// sees the key.
+		if(Utils.BackButtonWasPressed() && lastBackFrame != Time.frameCount)
         {
+            lastBackFrame = Time.frameCount;
             CloseLast();
         }
         if(popupShown)
@@ -204,7 +206,7 @@ public class IngamePopupGeneral : MonoBehaviour
     protected void Pause()
     {
         // Pauses only if the game is not already paused. The flag records that this popup owns the
-        // pause, so only this popup will unpause it.
+        // pause; it passes to a visible popup if this one closes first.
         if(!GlobalLogic.IsPaused() && !wasPausedByPopup)
         {
             GlobalLogic.Pause();
@@ -226,6 +228,11 @@ public class IngamePopupGeneral : MonoBehaviour
         }
         else
         {
+            if (wasPausedByPopup && GetVisiblePopupCount() > 0)
+            {
+                popups.Find(p => p.popupShown).wasPausedByPopup = true;
+                wasPausedByPopup = false;
+            }
         }
     }
     #endregion
@@ -248,7 +255,7 @@ public class IngamePopupGeneral : MonoBehaviour
         // this == null uses Unity's equality, which is true for a destroyed component.
         if (this == null || gameObject == null)
         {
-            Debug.LogWarning("GameObject || this = null for " + this.name);
+            Debug.LogWarning("GameObject || this = null for " + GetType().Name);
             return null;
         }
         return this.gameObject;
@@ -341,6 +348,7 @@ public class IngamePopupGeneral : MonoBehaviour
         PrepareDepth();
         if (MaxTickCount != 0)
         {
+            tickCount = 0;
             tickEnabled = true;
             tickPassed = false;
         }
@@ -666,9 +674,8 @@ public class IngamePopupGeneral : MonoBehaviour
     {
         if(popups.Count > 0)
         {
-            // GetLastVisiblePopup returns the last entry whether shown or not; the popupShown
-            // check lets only a shown one react.
-            IngamePopupGeneral lastPopup = GetLastVisiblePopup();
+            // Takes the last shown entry; the popupShown check lets only a shown one react.
+            IngamePopupGeneral lastPopup = popups.FindLast(p => p.popupShown);
             if (lastPopup != null && lastPopup.popupShown)
             {
                 lastPopup.OnEscape();
@@ -745,7 +752,7 @@ public class IngamePopupGeneral : MonoBehaviour
     
     public static IngamePopupGeneral GetLastVisiblePopup()
     {
-        // Assumes a non-empty list; CloseLast checks the count first.
+        // Assumes a non-empty list.
         return popups[popups.Count - 1];
     }
 
@@ -795,30 +802,11 @@ public class IngamePopupGeneral : MonoBehaviour
 
     private bool IsInFocus()
     {
-        // With tiles on, only the first list entry decides: the result is true only when that
-        // entry is this popup and active for move. With tiles off, it is always true.
+        // With tiles on, only the last popup active for move is in focus, the one whose side panel
+        // ResetPopupPositions keeps. With tiles off, it is always true.
         if (GuiSettings.EnabledPopupTiles())
         {
-            int i = 0;
-            foreach (var popup in popups)
-            {
-                if (popup.IsActiveForMove())
-                {
-                    if (popup == this
-                        && i == 0)
-                    {
-                        return true;
-                    }
-                    else
-                    {
-                        return false;
-                    }
-                }
-                else
-                {
-                    return false;
-                }
-            }
+            return popups.FindLast(p => p.IsActiveForMove()) == this;
         }
         return true;
     }
