@@ -45,9 +45,8 @@ public static class IntegrationUtils
         catch (Exception ex)
         {
             Debug.LogWarning(ex);
-            // On a decode error the decoder runs again on the same JSON. A second throw propagates
-            // to the caller.
-            return decoder(json);
+            // On a decode error the decoder runs again on an empty string.
+            return decoder(string.Empty);
         }
     }
 
