@@ -716,7 +716,7 @@ public class KakaoPaymentServiceUnity : ProxyPaymentService
 				default:
 					{
 						requestAction(friendInfo);
-						return;
+						continue;
 					}
 			}
 			FriendInfo friend1 = friendInfo;
