@@ -102,8 +102,14 @@ public class LeaderboardAchievementService : MonoBehaviour
             return;
         }
 
+        string achievementId = instance.GetAchievementId(campaign, index);
+        if (string.IsNullOrEmpty(achievementId)) {
+            Debug.Log("No id found for achievement - " + campaign + " " + index);
+            return;
+        }
+
         // The Social API takes progress as a percentage, so 100 marks the achievement complete.
-        ReportAchievement(instance.GetAchievementId(campaign, index), 100.0f);
+        ReportAchievement(achievementId, 100.0f);
     }
 
     #region Reporting
