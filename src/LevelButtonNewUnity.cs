@@ -256,6 +256,7 @@ public class LevelButtonNewUnity : LevelButtonNew
 
         } else
         {
+            levelIndex = index;
             levelLabel.SetText(CampaignLevelIndex.GetLevelNumber(campaign, index, !Application.isPlaying));
             bool addDots = true;
                 bool addDistance = true;
@@ -268,6 +269,7 @@ public class LevelButtonNewUnity : LevelButtonNew
                 // layout passes adjust the count instead of stacking new dots.
                 foreach (Transform dot in dots)
                 {
+                    if (dot.name == "Line") continue;
                     i++;
                     dot.name = "Dot-" + i;
                     existDotsAlready.Add(dot);
@@ -455,6 +457,7 @@ public class LevelButtonNewUnity : LevelButtonNew
 			SpriteRenderer[] sprites = dots.GetComponentsInChildren<SpriteRenderer>();
 			foreach (SpriteRenderer tmp in sprites)
 			{
+				if (tmp.name == "Line") continue;
 				tmp.sprite = GetRedMapDot();
 			}
 		}
@@ -467,6 +470,7 @@ public class LevelButtonNewUnity : LevelButtonNew
 			SpriteRenderer[] sprites = dots.GetComponentsInChildren<SpriteRenderer>();
 			foreach (SpriteRenderer tmp in sprites)
 			{
+				if (tmp.name == "Line") continue;
 				tmp.sprite = GetBlueMapDot();
 			}
 		}
