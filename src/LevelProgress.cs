@@ -97,7 +97,7 @@ public class LevelProgress {
 		PintHelper.PushMemberName("stars");
 		if (stars != null) {
 			PintHelper.PushMemberName("stars");
-			if (stars != 0 || stars == null)
+			if (stars.HasValue)
 				result.Add("stars", (long)stars.Value);
 			PintHelper.PopMemberName();
 		}
