@@ -323,6 +323,7 @@ public class LoaderWithLogo : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("Downloading error:" + www.error);
+            www.Dispose();
             if (background != null && background.material.mainTexture != null)
             {
                 Debug.Log("setting fallback");
