@@ -58,7 +58,7 @@ public static class Logger
 	}
 	public static void d(string s)
 	{
-		AddError(s, ErrorKind.Warning);
+		AddError(s, ErrorKind.Debug);
 		UnityEngine.Debug.Log(s);
 	}
 	public static void w(string s)
@@ -106,16 +106,16 @@ public static class Logger
             case LogType.Assert:
             case LogType.Exception:
             case LogType.Error:
-                UnityEngine.Debug.LogError(logString);
+                AddError(logString, ErrorKind.Error);
                 break;
             case LogType.Warning:
-                UnityEngine.Debug.LogWarning(logString);
+                AddError(logString, ErrorKind.Warning);
                 break;
             case LogType.Log:
-                UnityEngine.Debug.Log(logString);
+                AddError(logString, ErrorKind.Debug);
                 break;
             default:
-                UnityEngine.Debug.LogError(logString);
+                AddError(logString, ErrorKind.Error);
                 break;
         }
     }
