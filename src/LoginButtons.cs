@@ -372,8 +372,9 @@ public class LoginButtons : MonoBehaviour
     }
 
     /// <summary>
-    /// The fields are cleared even when ConvertButton skipped a button because it already had a
-    /// PartnerLoginButton, so each button is synced once, through partnerButtons.
+    /// The fields are cleared even when a button already had a PartnerLoginButton, since
+    /// ConvertButton then adds that component to the list, so each button is synced once, through
+    /// partnerButtons.
     /// </summary>
     public void ConvertButtons()
     {
@@ -393,10 +394,14 @@ public class LoginButtons : MonoBehaviour
     /// </summary>
     void ConvertButton(UIButton button)
     {
-        if (button != null && button.GetComponent<PartnerLoginButton>() == null)
+        if (button != null)
         {
-            var convertedButton = button.gameObject.AddComponent<PartnerLoginButton>();
-            convertedButton.ManualAwake();
+            var convertedButton = button.GetComponent<PartnerLoginButton>();
+            if (convertedButton == null)
+            {
+                convertedButton = button.gameObject.AddComponent<PartnerLoginButton>();
+                convertedButton.ManualAwake();
+            }
             if (!partnerButtons.Contains(convertedButton))
             {
                 partnerButtons.Add(convertedButton);
