@@ -45,7 +45,6 @@ public class LogoScene : Script
 
 	void Awake ()
 	{
-        NGUITools.SetActiveSelf(gameObject, false);
         if (Auth.GetCurrentPartnerKind() != PartnerKind.Nopay)
         {
             NGUITools.SetActiveSelf(gameObject, false);
@@ -103,6 +102,7 @@ public class LogoScene : Script
 		if (www.error != null)
         {
             Debug.Log(www.error);
+            www.Dispose ();
             if (fallbackTexture != null)
             {
                 SetTexture(fallbackTexture);
