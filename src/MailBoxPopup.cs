@@ -85,9 +85,14 @@ public class MailBoxPopup : IngamePopup, IResourcesListener
             }
 
             NGUITools.SetActive(noMessagesObject, false);
+            UIUtils.SetEnabled(acceptButton, true);
         }
         else
         {
+            items.ForEach(button => {
+                NGUITools.Destroy(button.gameObject);
+            });
+            items = new List<MailBoxButton>();
             NGUITools.SetActive(noMessagesObject, true);
             DisableButton();
         }
@@ -128,15 +133,15 @@ public class MailBoxPopup : IngamePopup, IResourcesListener
                 cannotAccept = true;
             }
         }
+        if (acceptedItems > 0)
+        {
+            GuiBase.UpdateResourceListeners(ResourceType.Mail, "We removed " + acceptedItems + " items in mail box");
+        }
         if (cannotAccept)
         {
             ConfirmPopup.ShowPopup(Localization.Get("LivesAlreadyFull"));
         }
         else {
-            if (acceptedItems > 0)
-            {
-                GuiBase.UpdateResourceListeners(ResourceType.Mail, "We removed " + acceptedItems + " items in mail box");
-            }
             Close();
         }
     }
