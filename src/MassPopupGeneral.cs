@@ -137,11 +137,18 @@ public class MassPopupGeneral : IngamePopup
         if (friendButtonsList != null && friendButtonsList.Count > 0)
         {
             Debug.Log("friend list not empty!");
+            checkedFriends.Clear();
             foreach (FriendButton friend in friendButtonsList)
             {
-                friend.SetFriendInfo(GetRandomFriend(), MonsterKind.None, 100, 100);
+                FriendInfo info = GetRandomFriend();
+                friend.SetFriendInfo(info, MonsterKind.None, 100, 100);
                 friend.ManualStart();
                 friend.Reset();
+                if (info != null)
+                {
+                    CheckboxCallback(info, true);
+                }
+                friend.CheckboxCheck(checkedFriends);
             }
         }
         else {
