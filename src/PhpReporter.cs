@@ -21,8 +21,10 @@ public class PhpReporter : AbstractStatisticReporter
 
     private static IEnumerator SendRequest(string request)
     {
-        var www = new WWW(request);
-        yield return www;
+        using (var www = new WWW(request))
+        {
+            yield return www;
+        }
     }
 
     public override void Init()
