@@ -46,7 +46,7 @@ public class Progress : ProgressAbstract
 				{
 					// Keys are decoded before enum parsing. An empty or unparsable key logs an
 					// error and falls back to SpellKind.None. Two such keys both map to None, and
-					// Dictionary.Add then throws on the duplicate.
+					// only the first one is kept.
 					string keyValue = Utils.DecodeEncodedNonAsciiCharacters (each.Key);
 					
 					if (keyValue != string.Empty)
@@ -60,7 +60,8 @@ public class Progress : ProgressAbstract
 				// Booster counts are written with EncryptForSave and read back through pint.Parse.
 				var value = pint.Parse (each.Value);
 					PintHelper.PopMemberName ();
-				progress.Boosters.Add (key, value);
+				if (!progress.Boosters.ContainsKey (key))
+					progress.Boosters.Add (key, value);
 			}
 		}
 			PintHelper.PopMemberName ();
@@ -87,7 +88,8 @@ public class Progress : ProgressAbstract
 					PintHelper.PushMemberName (key.ToString ());
 				var value = CampaignProgress.DeserializeJson (each.Value.Obj);
 					PintHelper.PopMemberName ();
-				progress.ProgressByCampaign.Add (key, value);
+				if (!progress.ProgressByCampaign.ContainsKey (key))
+					progress.ProgressByCampaign.Add (key, value);
 			}
 		}
 			PintHelper.PopMemberName ();
@@ -124,20 +126,22 @@ public class Progress : ProgressAbstract
 			progress.RewardStatus = new Dictionary<BonusKind, RewardsStatus> ();
 			foreach (var each in RewardStatus)
 			{
-				// The fallback here is VipBonusRubies, not a None value, so an unknown reward key
-				// is stored under that kind.
+				// BonusKind has no None value, so an empty or unknown reward key is skipped rather
+				// than stored under a real kind.
 				var key = BonusKind.VipBonusRubies;
 				
 				try
 				{
 					string keyValue = Utils.DecodeEncodedNonAsciiCharacters (each.Key);
 					
-					if (keyValue != string.Empty)
+					if (keyValue == string.Empty)
+						continue;
 					key = (BonusKind)Enum.Parse (typeof(BonusKind), keyValue);
 				}
 				catch (Exception ex)
 				{
 					UnityEngine.Debug.LogError ("Enum parse error " + ex);
+					continue;
 				}
 					PintHelper.PushMemberName (key.ToString ());
 				var value = RewardsStatus.DeserializeJson (each.Value.Obj);
