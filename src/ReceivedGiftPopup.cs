@@ -111,6 +111,7 @@ public class ReceivedGiftPopup : IngamePopup
 		}
 		
 		giftsFromOtherFriends = 0;
+		friendInfos.Clear();
 		
 		// The shown gift is skipped by id so it is not counted twice. A sender who cannot be found
 		// is still counted but is left out of the send list.
