@@ -63,6 +63,8 @@ public class RequestGiftPopup : IngamePopup
 					Debug.LogError("FriendInfo is null, while mass accepting!");
 				}
 			}
+			Friends.AcceptGiftRequest(new List<FriendInfo>(){this.friendInfo}, this.giftResponse.id);
+			The.progress.mailbox.RemoveByGiftResponse(this.giftResponse);
 		}
 		else
 		{
@@ -95,6 +97,8 @@ public class RequestGiftPopup : IngamePopup
 					Debug.LogError("FriendInfo is null, while mass declining!");
 				}
 			}
+			Friends.RejectGiftRequest(new List<FriendInfo>(){this.friendInfo}, this.giftResponse.id);
+			The.progress.mailbox.RemoveByGiftResponse(this.giftResponse);
 		}
 		else
 		{
@@ -114,6 +118,7 @@ public class RequestGiftPopup : IngamePopup
 		}
 		
 		giftsFromOtherFriends = 0;
+		friendGifts.Clear();
 		
 		// Same-type requests other than the shown one are collected for the mass accept or
 		// decline.
