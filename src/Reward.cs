@@ -29,7 +29,7 @@ public class Reward
 
     public Reward(RewardType rewardType, int amount, SpellKind boosterType)
     {
-        this.rewardType = RewardType.BOOSTER;
+        this.rewardType = rewardType;
         this.amount = amount;
         this.boosterType = boosterType;
     }
