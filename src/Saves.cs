@@ -70,7 +70,7 @@ internal static class Saves {
 
             if (postOnServer) {
                 OnlineSaves.instance.SaveProgress(localSaveText, localSaveDescription, localHash, true, CurrentSaveFormatVersion);
-                enqueOnlineSave = true;
+                enqueOnlineSave = false;
             }
         } catch (Exception e) {
             Debug.Log(e.ToString());
@@ -339,7 +339,7 @@ internal static class Saves {
         var data = PlayerPrefs.GetString(saveFileData);
         var hash = PlayerPrefs.GetString(saveFileHash);
 
-        Debug.LogError("SAVE: Copy " + saveFileData + " (" + LoadDescription(a) + ") to default (" + LoadDescription(string.Empty) + ")");
+        Debug.LogError("SAVE: Copy " + saveFileData + " (" + name + ") to default (" + LoadDescription(string.Empty) + ")");
         SaveToPrefsRaw(name, data, hash, string.Empty);
 
         // The source slot is deleted only if default data exists after the copy.
@@ -352,7 +352,7 @@ internal static class Saves {
         var saveFileName = SaveFileName(string.Empty, authPrefix);
         var saveFileData = SaveFileData(string.Empty, authPrefix);
         var saveFileHash = SaveFileHash(string.Empty, authPrefix);
-        Debug.LogError("SAVE: Deleting old format save " + saveFileData + " (" + LoadDescription(authPrefix) + ")");
+        Debug.LogError("SAVE: Deleting old format save " + saveFileData + " (" + PlayerPrefs.GetString(saveFileName) + ")");
         PlayerPrefs.DeleteKey(saveFileName);
         PlayerPrefs.DeleteKey(saveFileData);
         PlayerPrefs.DeleteKey(saveFileHash);
