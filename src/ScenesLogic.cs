@@ -149,7 +149,10 @@ public class ScenesLogic
         }
 
         if (async == null)
+        {
+            loading = false;
             yield break;
+        }
 
         async.allowSceneActivation = false;
 
