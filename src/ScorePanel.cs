@@ -418,7 +418,8 @@ public class ScorePanel: MonoBehaviour {
 	/// Minutes and seconds, so 125.4 seconds shows "2:05".
 	/// </summary>
 	private static string ConvertTime(float time) {
-		return string.Format("{0:0}:{1:00}", Mathf.Floor(time / 60), time % 60);
+		int totalSeconds = Mathf.RoundToInt(time);
+		return string.Format("{0:0}:{1:00}", totalSeconds / 60, totalSeconds % 60);
 	}
 
 	/// <summary>
