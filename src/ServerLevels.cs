@@ -88,8 +88,9 @@ public static class ServerLevels {
         SmallItemPopup.ShowPopup(Icons.Warning, Localization.Get("NoRandomLevels"), The.scenesLogic.QuitGame);
       }
     } catch (Exception e) {
-      UnityEngine.Object.Destroy(go);
       Debug.LogError(e);
+    } finally {
+      UnityEngine.Object.Destroy(go);
     }
   }
   #endregion
