@@ -49,8 +49,8 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
             retval.Resources = new Dictionary<WealthType, pint>();
             foreach (System.Collections.Generic.KeyValuePair<string, JSONValue> kv in tempResources97)
             {
-                // A key that cannot be parsed falls back to RUBIES. Two keys decoding to the same
-                // type make Dictionary.Add throw ArgumentException.
+                // A key that cannot be parsed is skipped; an empty key falls back to RUBIES. Two keys
+                // decoding to the same type make Dictionary.Add throw ArgumentException.
                 WealthType decodedKey = WealthType.RUBIES;
                 try {
                     string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(kv.Key);
@@ -60,6 +60,7 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                 }
                 catch(Exception ex) {
                     UnityEngine.Debug.LogError("Enum parse error " + ex);
+                    continue;
                 }
                 PintHelper.PushMemberName(decodedKey.ToString());
                 pint tempValue98 = pint.Parse(kv.Value);
@@ -73,16 +74,20 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         if(tempEnchants99 != null) {
             retval.enchants = new HashSet<WealthType>();
             foreach (JSONValue el in tempEnchants99) {
-                // An unparseable name also becomes RUBIES. Duplicates collapse in the HashSet.
+                // An empty or unparseable name is skipped. Duplicates collapse in the HashSet.
                 WealthType decodedEl = WealthType.RUBIES;
                 try {
                     string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(el.Str);
                     if (encodedValue != string.Empty) {
                         decodedEl = (WealthType)System.Enum.Parse(typeof(WealthType), encodedValue);
                     }
+                    else {
+                        continue;
+                    }
                 }
                 catch(Exception ex) {
                     UnityEngine.Debug.LogError("Enum parse error " + ex);
+                    continue;
                 }
                 retval.enchants.Add(decodedEl);
             }
@@ -93,7 +98,8 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         if(tempEnchantsDict115 != null) {
             retval.enchantsDict = new Dictionary<WealthType, WealthEnchant>();
             foreach (System.Collections.Generic.KeyValuePair<string, JSONValue> kv in tempEnchantsDict115) {
-                // Same RUBIES fallback as Resources. A repeated decoded key makes Add throw.
+                // An unparseable key is skipped; an empty key falls back to RUBIES. A repeated decoded
+                // key makes Add throw.
                 WealthType decodedKey = WealthType.RUBIES;
                 try {
                     string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(kv.Key);
@@ -103,6 +109,7 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                 }
                 catch(Exception ex) {
                     UnityEngine.Debug.LogError("Enum parse error " + ex);
+                    continue;
                 }
                 PintHelper.PushMemberName(decodedKey.ToString());
                 var tempValue116 = WealthEnchant.DeserializeJson(kv.Value.Obj);
