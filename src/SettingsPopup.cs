@@ -97,7 +97,10 @@ public class SettingsPopup : IngamePopup
     
     private void SyncBlockedMessagesFunction()
     {
-        recieveMessagesToggle.value = KakaoPaymentServiceUnity.MessagesEnabledByKakao();
+        if (recieveMessagesToggle != null)
+        {
+            recieveMessagesToggle.value = KakaoPaymentServiceUnity.MessagesEnabledByKakao();
+        }
     }
     
     private void ToggleNotifications()
