@@ -35,6 +35,14 @@ public static class NGUITools
 		if (go != null && go.activeSelf != state) go.SetActive(state);
 	}
 
+	// Each direct child of go is made active or inactive; go itself keeps its state.
+	public static void SetActiveChildren(GameObject go, bool state)
+	{
+		if (go == null) return;
+		Transform t = go.transform;
+		for (int i = 0; i < t.childCount; i++) t.GetChild(i).gameObject.SetActive(state);
+	}
+
 	// An object leaves its parent at once, so layouts stop counting it before it is gone.
 	public static void Destroy(Object obj)
 	{
