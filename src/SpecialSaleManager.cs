@@ -384,6 +384,7 @@ public class SpecialSaleManager : MonoBehaviour
             yield return www;
             if ( www.error != null ) {
                 Debug.Log( www.error );
+                www.Dispose();
             } else {
                 offer.Image = www.texture;
                 www.Dispose();
