@@ -21,7 +21,10 @@ public class TextureByLanguage : MonoBehaviour
     /// </summary>
     void Start()
     {
-        logoObject = transform.GetComponent<UITexture>();
+        if (logoObject == null)
+        {
+            logoObject = transform.GetComponent<UITexture>();
+        }
 
         UpdateLanguage();
     }
