@@ -43,6 +43,7 @@ public class ToastButton : SimpleButton
 			if (www.error != null)
 			{
 				Debug.Log(www.error);
+				www.Dispose();
 
 				Disable();
 			}
