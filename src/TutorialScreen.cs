@@ -29,7 +29,7 @@ public class TutorialScreen : MonoBehaviour
     /// </summary>
     public static bool ShowPopup(TutorialKind tutorialKind, Vector3 offset, System.Action onClose = null)
     {
-        UIWidget.Pivot pivot = NGUIMath.GetPivot(Camera.main.WorldToScreenPoint(offset));
+        UIWidget.Pivot pivot = NGUIMath.GetPivot(Camera.main.WorldToViewportPoint(offset));
         return ShowPopup(tutorialKind, pivot, onClose);
     }
 

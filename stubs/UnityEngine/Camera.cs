@@ -41,6 +41,13 @@ namespace UnityEngine
 				p.y + (local.y / orthographicSize + 1f) / 2f * p.height, local.z);
 		}
 
+		// 0..1 across the camera's part of the screen from its bottom left; z is the depth.
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			return new Vector3((local.x / (orthographicSize * aspect) + 1f) / 2f, (local.y / orthographicSize + 1f) / 2f, local.z);
+		}
+
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.rotation * new Vector3(0f, 0f, 1f));
