@@ -85,11 +85,10 @@ public class VgHouseAdsManager : MonoBehaviour
             Debug.Log("Process reward:" + info);
             if (instance.isAppInstalled(info.packageName) && info.reward > 0 && PlayerPrefs.GetInt("vgBannerShown" + info.packageName, 0) == 1 && PlayerPrefs.GetInt("vgBannerGiven" + info.packageName, 0) == 0)
             {
-                PlayerPrefs.SetInt("vgBannerGiven" + info.packageName, 1);
-                PlayerPrefs.Save();
-
                 if (Auth.loginData != null)
                 {
+                    PlayerPrefs.SetInt("vgBannerGiven" + info.packageName, 1);
+                    PlayerPrefs.Save();
                     info.rewardReceived = true;
                     // Queued, shown and granted, as a client-side bonus is.
                     new OneTimeBonus("vgBannerGiven" + info.packageName, new Reward(RewardType.RUBIES, info.reward)).Process(null);
@@ -241,6 +240,12 @@ public class VgHouseAdsManager : MonoBehaviour
         {
             Debug.Log("App not installed exception: " + ex.Message);
         }
+
+        if (launchIntent != null)
+            launchIntent.Dispose();
+        packageManager.Dispose();
+        ca.Dispose();
+        up.Dispose();
 
         if (launchIntent == null)
             return false;
