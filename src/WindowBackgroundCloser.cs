@@ -55,7 +55,8 @@ public class WindowBackgroundCloser : WindowBackgroundCloserGeneral
 		// Removes colliders until one is left across this object and its children.
 		while (gameObject.GetComponentsInChildren<BoxCollider>().Length > 1)
 		{
-			DestroyImmediate(gameObject.GetComponentInChildren<BoxCollider>());
+			BoxCollider[] colliders = gameObject.GetComponentsInChildren<BoxCollider>();
+			DestroyImmediate(colliders[colliders.Length - 1]);
 		}
 	}
 
