@@ -51,9 +51,17 @@ public class WindowBackgroundCloserUGUI : WindowBackgroundCloserGeneral
 
         // DestroyImmediate is needed here: with Destroy the count would not drop until frame end
         // and the loop would never finish. Stops once one Button remains.
+        Button ownButton = gameObject.GetComponent<Button>();
         while (gameObject.GetComponentsInChildren<Button>().Length > 1)
         {
-            DestroyImmediate(gameObject.GetComponentInChildren<Button>());
+            foreach (Button childButton in gameObject.GetComponentsInChildren<Button>())
+            {
+                if (childButton != ownButton)
+                {
+                    DestroyImmediate(childButton);
+                    break;
+                }
+            }
         }
     }
 
