@@ -203,25 +203,27 @@ public class ZenmerexHelper : MonoBehaviour
 
     public bool IsApplicationInstalled(string packageName)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
-
-        AndroidJavaObject launchIntent = null;
-        try
+        using (AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager"))
         {
-            launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", packageName);
-        }
-        catch (UnityException e)
-        {
-            Debug.Log("App not found:" + packageName);
-            Debug.Log("exception" + e.Message);
-        }
+            AndroidJavaObject launchIntent = null;
+            try
+            {
+                launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", packageName);
+            }
+            catch (UnityException e)
+            {
+                Debug.Log("App not found:" + packageName);
+                Debug.Log("exception" + e.Message);
+            }
 
-        if (launchIntent == null)
-            return false;
+            if (launchIntent == null)
+                return false;
 
-        return true;
+            launchIntent.Dispose();
+            return true;
+        }
     }
 
 
