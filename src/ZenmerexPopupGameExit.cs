@@ -92,7 +92,7 @@ public class ZenmerexPopupGameExit : IngamePopup
             return;
         }
 
-        else if (info != null)
+        else
         {
             alreadyDone = true;
             CleanLoader();
@@ -112,7 +112,7 @@ public class ZenmerexPopupGameExit : IngamePopup
 
     void UpdateBanner()
     {
-        if (gamesSmall != null)
+        if (gamesSmall != null && gamesSmall.Count > 0)
         {
             LoadGame(gamesSmall[0].Key, BannerImage);
             Flashe.ResetToBeginning();
