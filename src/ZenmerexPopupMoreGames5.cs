@@ -135,8 +135,8 @@ public class ZenmerexPopupMoreGames5 : IngamePopup
 				return;
 			}
 		}
-		if(info== null) return;
 		{
+			// Reached when the chain ends or both lists are full.
 			// Marks the static cache ready, which also lets PinTapped start responding.
 			alreadyDone=true;
 
@@ -297,6 +297,10 @@ public class ZenmerexPopupMoreGames5 : IngamePopup
 		// gamesSmall[0]. The landing button always uses the current pin.
 		if(UI_button!=LandingButton)
 			index = UI_button.transform.GetSiblingIndex()+1;
+		if(index == 0 && (currentPin < 0 || currentPin >= gamesLanding.Count))
+			return;
+		if(index > gamesSmall.Count)
+			return;
 
 		switch(index)
 		{
@@ -346,8 +350,10 @@ public class ZenmerexPopupMoreGames5 : IngamePopup
 			"&bid=" + info.packageName +
 			"&deviceid=" + FCMBridge.googleAdId; 
 		
-		WWW www = new WWW(url);
-		yield return www;
+		using(WWW www = new WWW(url))
+		{
+			yield return www;
+		}
 		
 		Application.OpenURL(info.blink);
 
