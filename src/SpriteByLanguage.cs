@@ -23,7 +23,10 @@ public class SpriteByLanguage : MonoBehaviour
     /// </summary>
     void Start()
     {
-        SetSpriteRenderers(gameObject);
+        if (logoObject == null && logoObjectUI == null)
+        {
+            SetSpriteRenderers(gameObject);
+        }
 
         UpdateLanguage();
     }
