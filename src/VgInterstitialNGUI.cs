@@ -115,8 +115,10 @@ public class VgInterstitialNGUI : MonoBehaviour
     IEnumerator MakeClick()
     {
         String url = VgHouseAdsManager.baseurl + "/loadbanner.php?clicked=1&spotid=" + spotid + "&adid=" + adId + "&bid=" + bundleId + "&deviceid=" + FCMBridge.googleAdId;
-        WWW www = new WWW(url);
-        yield return www;
+        using (WWW www = new WWW(url))
+        {
+            yield return www;
+        }
 
         Application.OpenURL(blink);
         CloseNow();
@@ -181,10 +183,10 @@ public class VgInterstitialNGUI : MonoBehaviour
             {
                 if (info.reward > 0 && PlayerPrefs.GetInt("vgBannerShown" + packageName, 0) == 1 && PlayerPrefs.GetInt("vgBannerGiven" + packageName, 0) == 0)
                 {
-                    PlayerPrefs.SetInt("vgBannerGiven" + packageName, 1);
-                    PlayerPrefs.Save();
                     if (Auth.loginData != null)
                     {
+                        PlayerPrefs.SetInt("vgBannerGiven" + packageName, 1);
+                        PlayerPrefs.Save();
                         // Queued, shown and granted, as a client-side bonus is.
                         new OneTimeBonus("vgBannerGiven" + packageName, new Reward(RewardType.RUBIES, info.reward)).Process(null);
                     }
