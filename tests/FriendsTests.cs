@@ -221,6 +221,22 @@ public class FriendsTests : EngineTest
 		Assert.Empty(server.accounts["FACEBOOK:fb-bob"].gifts);
 	}
 
+	// With two requests pending, the shown popup accepts both, its own one too.
+	[Fact]
+	public void AcceptingARequestWithAnotherPendingAcceptsBoth()
+	{
+		SignInWithFacebook();
+		FriendSends("ann", "GIFT");
+		FriendSends("bob", "GIFT");
+		RequestGiftPopup request = Shown<RequestGiftPopup>();
+		Assert.True(RunFramesUntil(() => The.progress.mailbox.Count() == 2), "the second request did not arrive");
+
+		Click(request.transform.Find("Accept"));
+
+		Assert.True(RunFramesUntil(() => server.Requests("friends/gift").Count(r => r.body.Contains("ACCEPT")) == 2), "not both requests were accepted");
+		Assert.Equal(0, The.progress.mailbox.Count());
+	}
+
 	[Fact]
 	public void WinShowsTheLevelsFriendScoresSortedWithPlaces()
 	{

@@ -28,6 +28,23 @@ public class JsonSdkTests : EngineTest
 		Assert.Equal(friend.requestData, friendBack.requestData);
 	}
 
+	// Saves and server answers from another version hold keys that this one does not know; the
+	// rest of the record still loads, and a star count of 0 is kept.
+	[Fact]
+	public void RecordsWithKeysThisVersionDoesNotKnowKeepTheRest()
+	{
+		Progress progress = Progress.Deserialize("{\"RewardStatus\":{\"OldBonus\":{\"state\":\"None\"},\"VipBonusRubies\":{\"state\":\"Received\"}},"
+			+ "\"ProgressByCampaign\":{\"Moon\":{},\"Mars\":{}}}");
+		Assert.True(progress.RewardStatus[BonusKind.VipBonusRubies].IsReceived());
+
+		ServerSynchronizedWealth wealth = ServerSynchronizedWealth.Deserialize("{\"Resources\":{\"GEMS\":99,\"RUBIES\":10},\"enchants\":[\"GEMS\"],\"enchantsDict\":{\"GEMS\":{}}}");
+		Assert.Equal((10, false), (wealth.Get(WealthType.RUBIES), wealth.HasEnchant(WealthType.RUBIES)));
+
+		Assert.Equal(1L, FriendInfo.Deserialize("{\"_t\":\"FriendInfo\",\"uid\":\"a\",\"requestData\":{\"LIFE\":1,\"SUPER\":2}}").requestData[GiftType.LIFE]);
+		Assert.Equal(3, GetStarsResponse.Deserialize("{\"stars\":{\"FirstCampaign\":{\"1\":3},\"Moon\":{\"1\":2},\"Mars\":{\"2\":1}}}").stars[Campaign.FirstCampaign][1]);
+		Assert.Equal(0, LevelProgress.Deserialize(new LevelProgress(100, 0).Serialize()).stars);
+	}
+
 	[Fact]
 	public void MailboxReadsTheRewardsMessageAndSenderFromAGiftsData()
 	{

@@ -80,6 +80,31 @@ public class PopupTests : EngineTest
 		Assert.Equal(1, cancel);
 	}
 
+	// The popup that paused the game closes first; the pause ends with the last one.
+	[Fact]
+	public void PauseEndsWithTheLastPopupWhicheverClosesFirst()
+	{
+		GlobalLogic.ResetPause();
+		PopupManager manager = NewManager();
+		BindConfirm(Prefab<ConfirmPopup>(manager));
+		SmallItemPopup prefab = Prefab<SmallItemPopup>(manager);
+		BindConfirm(prefab);
+		prefab.icon = Child<UISprite>(prefab.gameObject, "Icon");
+		prefab.header = Child<UILabel>(prefab.gameObject, "Header");
+		ConfirmPopup.ShowPopup("Exit to menu?", "Exit", () => { }, () => { });
+		ConfirmPopup first = Shown<ConfirmPopup>();
+		SmallItemPopup.ShowPopup(Icons.Warning, "You have to accept rules first!", () => { });
+		SmallItemPopup second = Shown<SmallItemPopup>();
+
+		Click(first.okButton);
+		Assert.True(EngineHost.RunUntil(() => first == null, 60), "the first popup did not close");
+		Assert.True(GlobalLogic.IsPaused());
+		Click(second.okButton);
+		AssertClosed(second);
+
+		Assert.False(GlobalLogic.IsPaused());
+	}
+
 	[Fact]
 	public void LevelButtonOpensTheStartPopupWhosePlaySpendsALifeAndLoadsTheLevel()
 	{

@@ -148,6 +148,19 @@ public class ProgressTests : EngineTest
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PreloadScreen>() == null, 300), "the preload screen stayed up");
 	}
 
+	// A scene missing from the build refuses its load, and the next load still goes through.
+	[Fact]
+	public void ALoadOfAMissingSceneDoesNotBlockTheNext()
+	{
+		EngineHost.RegisterScene(3, "WorldMap", () => new GameObject("WorldMapRoot"));
+		The.scenesLogic.LoadScene(p => { }, "NoSuchScene");
+		EngineHost.RunFrames(5);
+
+		The.scenesLogic.LoadScene(p => { }, null, 3);
+
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("WorldMapRoot") != null, 300), "the second load was refused");
+	}
+
 	[Fact]
 	public void MapButtonsShowStateAndStarsAndAPickedLevelStarts()
 	{
