@@ -208,7 +208,7 @@ public static class ProgressLogic
 		LevelConfigAbstract levelConfig = null;
 		var camp = GetMaxUnlockedCampaign();
 		foreach(var lvl in The.campaigns.GetLevels(camp)) {
-			if (IsLevelUnlocked(lvl) && !IsLevelCompleted(lvl)) {
+			if (lvl != null && IsLevelUnlocked(lvl) && !IsLevelCompleted(lvl)) {
 				levelConfig = lvl;
 			}
 		}
@@ -278,7 +278,7 @@ public static class ProgressLogic
                 
             foreach (var level in The.campaigns.GetLevels(campaign))
             {
-                if (GetStars(level) < 3)
+                if (level != null && GetStars(level) < 3)
                 {
                     Debug.Log("Min incomplete found:" + index);
                     return CampaignLevelIndex.ConstructValidLevelIndex(level.levelParameters.campaign, level.levelParameters.index);
