@@ -36,11 +36,13 @@ public class MusicVolumeSlider : AbstractVolumeSlider
         }
     }
     /// <summary>
-    /// Receives the slider value as given. Unlike the sounds slider shown above, nothing here
-    /// scales it.
+    /// Receives the slider value as shown, scaled by VolumeSettings' music volume (see
+    /// SyncSliderValues), and stores it unscaled.
     /// </summary>
     protected override void SetVolume(float volume)
     {
+        if (VolumeSettings.Instance && VolumeSettings.Instance.GetMusicVolume() > 0f)
+            volume = Mathf.Clamp01(volume / VolumeSettings.Instance.GetMusicVolume());
         SoundUtils.SetMusicVolume(volume);
     }
     public override UIProgressBar GetSlider()
