@@ -282,6 +282,23 @@ public class EconomyTests : EngineTest
 		Assert.Equal(rubies + 11, Wealth.Get(WealthType.RUBIES));
 	}
 
+	// A day skipped breaks the streak: the next claim pays the first day's reward again.
+	[Fact]
+	public void DailyBonusAfterASkippedDayStartsTheChainAgain()
+	{
+		SignIn();
+		IntegrationCallbacks.ShowGiftsAndBonusesPopup = GlobalLogic.ShowGiftsAndBonusesPopup;
+		var holder = new BonusHistoryHolder();
+		holder.AddHistory("dailyBonus", new BonusHistory(DateTime.UtcNow.AddDays(-3), 3));
+		Bonuses.SetHistoryInPrefs(holder);
+		int rubies = Wealth.Get(WealthType.RUBIES);
+
+		Bonuses.GrantChainedBonusIfAvailable();
+
+		Assert.Equal(rubies + 1, Wealth.Get(WealthType.RUBIES));
+		Assert.Equal(1, Bonuses.GetBonusHistory().GetHistory("dailyBonus").chainedUse);
+	}
+
 	[Fact]
 	public void SaleOpensInItsZoneCountsDownAndEndsWhenBought()
 	{
