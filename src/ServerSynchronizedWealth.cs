@@ -42,12 +42,12 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         // Every PushMemberName is matched by a PopMemberName, including the nested per-key ones.
         // Keep them paired when adding members.
         PintHelper.PushMemberName("Resources");
-        var tempResources97 = source.GetObject("Resources");
-        if(tempResources97 != null) {
+        var resourcesJson = source.GetObject("Resources");
+        if(resourcesJson != null) {
             // A present "Resources" object replaces the starting values entirely. A resource
             // missing from the JSON then reads as 0 through Get.
             retval.Resources = new Dictionary<WealthType, pint>();
-            foreach (System.Collections.Generic.KeyValuePair<string, JSONValue> kv in tempResources97)
+            foreach (System.Collections.Generic.KeyValuePair<string, JSONValue> kv in resourcesJson)
             {
                 // A key that cannot be parsed is skipped; an empty key falls back to RUBIES. Two keys
                 // decoding to the same type make Dictionary.Add throw ArgumentException.
@@ -63,17 +63,17 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                     continue;
                 }
                 PintHelper.PushMemberName(decodedKey.ToString());
-                pint tempValue98 = pint.Parse(kv.Value);
+                pint amount = pint.Parse(kv.Value);
                 PintHelper.PopMemberName();
-                retval.Resources.Add(decodedKey, tempValue98);
+                retval.Resources.Add(decodedKey, amount);
             }
         }
         PintHelper.PopMemberName();
         PintHelper.PushMemberName("enchants");
-        var tempEnchants99 = source.GetArray("enchants");
-        if(tempEnchants99 != null) {
+        var enchantsJson = source.GetArray("enchants");
+        if(enchantsJson != null) {
             retval.enchants = new HashSet<WealthType>();
-            foreach (JSONValue el in tempEnchants99) {
+            foreach (JSONValue el in enchantsJson) {
                 // An empty or unparseable name is skipped. Duplicates collapse in the HashSet.
                 WealthType decodedEl = WealthType.RUBIES;
                 try {
@@ -94,10 +94,10 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         }
         PintHelper.PopMemberName();
         PintHelper.PushMemberName("enchantsDict");
-        var tempEnchantsDict115 = source.GetObject("enchantsDict");
-        if(tempEnchantsDict115 != null) {
+        var enchantsDictJson = source.GetObject("enchantsDict");
+        if(enchantsDictJson != null) {
             retval.enchantsDict = new Dictionary<WealthType, WealthEnchant>();
-            foreach (System.Collections.Generic.KeyValuePair<string, JSONValue> kv in tempEnchantsDict115) {
+            foreach (System.Collections.Generic.KeyValuePair<string, JSONValue> kv in enchantsDictJson) {
                 // An unparseable key is skipped; an empty key falls back to RUBIES. A repeated decoded
                 // key makes Add throw.
                 WealthType decodedKey = WealthType.RUBIES;
@@ -112,9 +112,9 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                     continue;
                 }
                 PintHelper.PushMemberName(decodedKey.ToString());
-                var tempValue116 = WealthEnchant.DeserializeJson(kv.Value.Obj);
+                var enchant = WealthEnchant.DeserializeJson(kv.Value.Obj);
                 PintHelper.PopMemberName();
-                retval.enchantsDict.Add(decodedKey, tempValue116);
+                retval.enchantsDict.Add(decodedKey, enchant);
             }
         }
         PintHelper.PopMemberName();
@@ -157,37 +157,37 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
         retval.Add("_t", "ServerSynchronizedWealth");
         PintHelper.PushMemberName("Resources");
         if (Resources != null) {
-            JsonObject tempDictionaryResources178 = new JsonObject();
+            JsonObject resourcesJson = new JsonObject();
             foreach (System.Collections.Generic.KeyValuePair<WealthType, pint> kv in Resources) {
                 PintHelper.PushMemberName(kv.Key.ToString());
                 // Values are stored in EncryptForSave form, not as plain numbers.
-                tempDictionaryResources178.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
+                resourcesJson.Add(kv.Key.ToString(), kv.Value.EncryptForSave());
                 PintHelper.PopMemberName();
             }
-            retval.Add("Resources", tempDictionaryResources178);
+            retval.Add("Resources", resourcesJson);
         }
         PintHelper.PopMemberName();
         PintHelper.PushMemberName("enchants");
         if (enchants != null) {
-            JSONArray tempArrayEnchants124 = new JSONArray();
+            JSONArray enchantsJson = new JSONArray();
             foreach (WealthType el in enchants) {
-                tempArrayEnchants124.Add(el.ToString());
+                enchantsJson.Add(el.ToString());
             }
-            retval.Add("enchants", tempArrayEnchants124);
+            retval.Add("enchants", enchantsJson);
         }
         PintHelper.PopMemberName();
         PintHelper.PushMemberName("enchantsDict");
         if (enchantsDict != null) {
-            JsonObject tempDictionaryEnchantsDict125 = new JsonObject();
+            JsonObject enchantsDictJson = new JsonObject();
             foreach (System.Collections.Generic.KeyValuePair<WealthType, WealthEnchant> kv in enchantsDict) {
                 PintHelper.PushMemberName(kv.Key.ToString());
                 // A null enchant is dropped, so its key disappears from the saved object.
                 if (kv.Value != null) {
-                    tempDictionaryEnchantsDict125.Add(kv.Key.ToString(), kv.Value.SerializeJson());
+                    enchantsDictJson.Add(kv.Key.ToString(), kv.Value.SerializeJson());
                 }
                 PintHelper.PopMemberName();
             }
-            retval.Add("enchantsDict", tempDictionaryEnchantsDict125);
+            retval.Add("enchantsDict", enchantsDictJson);
         }
         PintHelper.PopMemberName();
         PintHelper.PushMemberName("lastHeartIncrease");
