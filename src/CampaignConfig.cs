@@ -29,9 +29,9 @@ public class CampaignConfig {
         // enum has its own try, so a bad campaign name still lets type be read.
         retval.campaign = Campaign.None;
         try {
-            string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("campaign"));
-            if (encodedValue != string.Empty) {
-                retval.campaign = (Campaign)System.Enum.Parse(typeof(Campaign), encodedValue);
+            string decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("campaign"));
+            if (decodedName != string.Empty) {
+                retval.campaign = (Campaign)System.Enum.Parse(typeof(Campaign), decodedName);
             }
         }
         catch(Exception ex) {
@@ -39,9 +39,9 @@ public class CampaignConfig {
         }
         retval.type = LevelType.Normal;
         try {
-            string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("type"));
-            if (encodedValue != string.Empty) {
-                retval.type = (LevelType)System.Enum.Parse(typeof(LevelType), encodedValue);
+            string decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("type"));
+            if (decodedName != string.Empty) {
+                retval.type = (LevelType)System.Enum.Parse(typeof(LevelType), decodedName);
             }
         }
         catch(Exception ex) {

@@ -24,9 +24,9 @@ public class CampaignToIntPair {
         // logged, not thrown, and "value" is still read.
         retval.key = Campaign.None;
         try {
-            string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("key"));
-            if (encodedValue != string.Empty) {
-                retval.key = (Campaign)System.Enum.Parse(typeof(Campaign), encodedValue);
+            string decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("key"));
+            if (decodedName != string.Empty) {
+                retval.key = (Campaign)System.Enum.Parse(typeof(Campaign), decodedName);
             }
         }
         catch(Exception ex) {

@@ -61,9 +61,9 @@ public class ItemPrice {
         // default type.
         retval.purchaseType = PurchaseType.PAY;
         try {
-            string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("purchaseType"));
-            if (encodedValue != string.Empty) {
-                retval.purchaseType = (PurchaseType)System.Enum.Parse(typeof(PurchaseType), encodedValue);
+            string decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("purchaseType"));
+            if (decodedName != string.Empty) {
+                retval.purchaseType = (PurchaseType)System.Enum.Parse(typeof(PurchaseType), decodedName);
             }
         }
         catch(Exception ex) {

@@ -24,9 +24,9 @@ public class PurchaseItemPricePair {
         // and reading goes on to "value".
         retval.purchaseKind = PurchaseKind.None;
         try {
-            string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("purchaseKind"));
-            if (encodedValue != string.Empty) {
-                retval.purchaseKind = (PurchaseKind)System.Enum.Parse(typeof(PurchaseKind), encodedValue);
+            string decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("purchaseKind"));
+            if (decodedName != string.Empty) {
+                retval.purchaseKind = (PurchaseKind)System.Enum.Parse(typeof(PurchaseKind), decodedName);
             }
         }
         catch(Exception ex) {

@@ -53,9 +53,9 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                 // decoding to the same type make Dictionary.Add throw ArgumentException.
                 WealthType decodedKey = WealthType.RUBIES;
                 try {
-                    string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(kv.Key);
-                    if (encodedValue != string.Empty) {
-                        decodedKey = (WealthType)System.Enum.Parse(typeof(WealthType), encodedValue);
+                    string decodedName = Utils.DecodeEncodedNonAsciiCharacters(kv.Key);
+                    if (decodedName != string.Empty) {
+                        decodedKey = (WealthType)System.Enum.Parse(typeof(WealthType), decodedName);
                     }
                 }
                 catch(Exception ex) {
@@ -77,9 +77,9 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                 // An empty or unparseable name is skipped. Duplicates collapse in the HashSet.
                 WealthType decodedEl = WealthType.RUBIES;
                 try {
-                    string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(el.Str);
-                    if (encodedValue != string.Empty) {
-                        decodedEl = (WealthType)System.Enum.Parse(typeof(WealthType), encodedValue);
+                    string decodedName = Utils.DecodeEncodedNonAsciiCharacters(el.Str);
+                    if (decodedName != string.Empty) {
+                        decodedEl = (WealthType)System.Enum.Parse(typeof(WealthType), decodedName);
                     }
                     else {
                         continue;
@@ -102,9 +102,9 @@ public class ServerSynchronizedWealth : RequestDecoder<ServerSynchronizedWealth>
                 // key makes Add throw.
                 WealthType decodedKey = WealthType.RUBIES;
                 try {
-                    string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(kv.Key);
-                    if (encodedValue != string.Empty) {
-                        decodedKey = (WealthType)System.Enum.Parse(typeof(WealthType), encodedValue);
+                    string decodedName = Utils.DecodeEncodedNonAsciiCharacters(kv.Key);
+                    if (decodedName != string.Empty) {
+                        decodedKey = (WealthType)System.Enum.Parse(typeof(WealthType), decodedName);
                     }
                 }
                 catch(Exception ex) {

@@ -32,9 +32,9 @@ public class SpellAvailability {
         // logged and level is still read.
         retval.spell = SpellKind.None;
         try {
-            string encodedValue = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("spell"));
-            if (encodedValue != string.Empty) {
-                retval.spell = (SpellKind)System.Enum.Parse(typeof(SpellKind), encodedValue);
+            string decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("spell"));
+            if (decodedName != string.Empty) {
+                retval.spell = (SpellKind)System.Enum.Parse(typeof(SpellKind), decodedName);
             }
         }
         catch(Exception ex) {
