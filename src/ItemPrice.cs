@@ -42,16 +42,16 @@ public class ItemPrice {
         }
         ItemPrice retval = new ItemPrice();
         // GetNumber yields a double, and the cast narrows it to float.
-        float tempPrice27 = (float)source.GetNumber("price");
+        float price = (float)source.GetNumber("price");
         // A NaN is not stored, so price keeps its default of 0.
-        if(!float.IsNaN(tempPrice27)) {
-            retval.price = tempPrice27;
+        if(!float.IsNaN(price)) {
+            retval.price = price;
         }
         retval.baseRubies = (int)source.GetLong("baseRubies");
         retval.bonusRubies = (int)source.GetLong("bonusRubies");
-        float tempPriceUsd28 = (float)source.GetNumber("priceUsd");
-        if(!float.IsNaN(tempPriceUsd28)) {
-            retval.priceUsd = tempPriceUsd28;
+        float priceUsd = (float)source.GetNumber("priceUsd");
+        if(!float.IsNaN(priceUsd)) {
+            retval.priceUsd = priceUsd;
         }
         retval.productId = (int)source.GetLong("productId");
         retval.hidden = source.GetBoolean("hidden");

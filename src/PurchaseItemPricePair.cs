@@ -32,11 +32,11 @@ public class PurchaseItemPricePair {
         catch(Exception ex) {
             UnityEngine.Debug.LogError("Enum parse error " + ex);
         }
-        var tempValue126 = source.GetObject("value");
+        var valueJson = source.GetObject("value");
         // Without a "value" object the price stays null, and SerializeJson then leaves "value" out
         // again.
-        if(tempValue126 != null) {
-            retval.value = ItemPrice.DeserializeJson(tempValue126);
+        if(valueJson != null) {
+            retval.value = ItemPrice.DeserializeJson(valueJson);
         }
         return retval;
     }
