@@ -46,11 +46,11 @@ public class BonusHistoryHolder
             return null;
         }
         BonusHistoryHolder object_ = new BonusHistoryHolder();
-        Boomlagoon.JSON.JsonObject tmp_map = source.GetObject("histories");
-        if (tmp_map != null)
+        Boomlagoon.JSON.JsonObject historiesJson = source.GetObject("histories");
+        if (historiesJson != null)
         {
             object_.histories = new Dictionary<string, BonusHistory>();
-            foreach (KeyValuePair<string, Boomlagoon.JSON.JSONValue> entry in tmp_map)
+            foreach (KeyValuePair<string, Boomlagoon.JSON.JSONValue> entry in historiesJson)
             {
                 string k = entry.Key;
                 BonusHistory v = BonusHistory.DeserializeJson(entry.Value.Obj);
@@ -73,17 +73,17 @@ public class BonusHistoryHolder
         tab.Add(("_" + "t"), "BonusHistoryHolder");
         if (this.histories != null)
         {
-            Boomlagoon.JSON.JsonObject historiesT = new Boomlagoon.JSON.JsonObject();
+            Boomlagoon.JSON.JsonObject historiesJson = new Boomlagoon.JSON.JsonObject();
             foreach (KeyValuePair<string, BonusHistory> entry in this.histories)
             {
                 // Null histories are dropped on save, so after a reload they are absent and
                 // GetHistory still returns null for them.
                 if (entry.Value != null)
                 {
-                    historiesT.Add(entry.Key.ToString(), entry.Value.SerializeJson());
+                    historiesJson.Add(entry.Key.ToString(), entry.Value.SerializeJson());
                 }
             }
-            tab.Add("histories", historiesT);
+            tab.Add("histories", historiesJson);
         }
 
         return tab;
