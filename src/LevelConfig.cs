@@ -144,9 +144,9 @@ public class LevelConfig : LevelConfigBoard
         if(ChangelingWeightsJsonElements != null)
         {
             result.ChangelingWeights = new List<CandyWeight>();
-            foreach(var ChangelingWeights1 in ChangelingWeightsJsonElements)
+            foreach(var weightJson in ChangelingWeightsJsonElements)
             {
-                var obj = CandyWeight.DeserializeJson(ChangelingWeights1.Obj);
+                var obj = CandyWeight.DeserializeJson(weightJson.Obj);
                 result.ChangelingWeights.Add(obj);
             }
         }
@@ -157,9 +157,9 @@ public class LevelConfig : LevelConfigBoard
         if(freeBoostersJsonElements != null)
         {
             result.freeBoosters = new List<BoosterCount>();
-            foreach(var freeBoosters1 in freeBoostersJsonElements)
+            foreach(var boosterJson in freeBoostersJsonElements)
             {
-                var obj = BoosterCount.DeserializeJson(freeBoosters1.Obj);
+                var obj = BoosterCount.DeserializeJson(boosterJson.Obj);
                 result.freeBoosters.Add(obj);
             }
         }
@@ -176,9 +176,9 @@ public class LevelConfig : LevelConfigBoard
         if(winTargetsJsonElements != null)
         {
             result.winTargets = new List<WinTarget>();
-            foreach(var winTargets1 in winTargetsJsonElements)
+            foreach(var targetJson in winTargetsJsonElements)
             {
-                var obj = WinTarget.DeserializeJson(winTargets1.Obj);
+                var obj = WinTarget.DeserializeJson(targetJson.Obj);
                 result.winTargets.Add(obj);
             }
         }
@@ -187,9 +187,9 @@ public class LevelConfig : LevelConfigBoard
         if(gateJsonElements != null)
         {
             result.gate = new List<Gate>();
-            foreach(var gate1 in gateJsonElements)
+            foreach(var gateJson in gateJsonElements)
             {
-                var obj = Gate.DeserializeJson(gate1.Obj);
+                var obj = Gate.DeserializeJson(gateJson.Obj);
                 result.gate.Add(obj);
             }
         }
@@ -202,9 +202,9 @@ public class LevelConfig : LevelConfigBoard
         if(checkpointsJsonElements != null)
         {
             result.checkpoints = new List<Checkpoint>();
-            foreach(var checkpoints1 in checkpointsJsonElements)
+            foreach(var checkpointJson in checkpointsJsonElements)
             {
-                var obj = Checkpoint.DeserializeJson(checkpoints1.Obj);
+                var obj = Checkpoint.DeserializeJson(checkpointJson.Obj);
                 result.checkpoints.Add(obj);
             }
         }
@@ -221,9 +221,9 @@ public class LevelConfig : LevelConfigBoard
         if(TargetCandiesJsonElements != null)
         {
             result.TargetCandies = new List<ItemCount>();
-            foreach(var TargetCandies1 in TargetCandiesJsonElements)
+            foreach(var targetCandyJson in TargetCandiesJsonElements)
             {
-                var obj = ItemCount.DeserializeJson(TargetCandies1.Obj);
+                var obj = ItemCount.DeserializeJson(targetCandyJson.Obj);
                 result.TargetCandies.Add(obj);
             }
         }
@@ -232,9 +232,9 @@ public class LevelConfig : LevelConfigBoard
         if(ItemGeneratorJsonElements != null)
         {
             result.ItemGenerator = new List<ItemGeneratorConfig>();
-            foreach(var ItemGenerator1 in ItemGeneratorJsonElements)
+            foreach(var generatorJson in ItemGeneratorJsonElements)
             {
-                var obj = ItemGeneratorConfig.DeserializeJson(ItemGenerator1.Obj);
+                var obj = ItemGeneratorConfig.DeserializeJson(generatorJson.Obj);
                 result.ItemGenerator.Add(obj);
             }
         }
@@ -243,9 +243,9 @@ public class LevelConfig : LevelConfigBoard
         if(tutorialJsonElements != null)
         {
             result.tutorial = new List<TutorialStep>();
-            foreach(var tutorial1 in tutorialJsonElements)
+            foreach(var stepJson in tutorialJsonElements)
             {
-                var obj = TutorialStep.DeserializeJson(tutorial1.Obj);
+                var obj = TutorialStep.DeserializeJson(stepJson.Obj);
                 result.tutorial.Add(obj);
             }
         }
@@ -314,9 +314,9 @@ public class LevelConfig : LevelConfigBoard
         if(rewardsJsonElements != null)
         {
             result.rewards = new List<Reward>();
-            foreach(var rewards1 in rewardsJsonElements)
+            foreach(var rewardJson in rewardsJsonElements)
             {
-                var obj = Reward.DeserializeJson(rewards1.Obj);
+                var obj = Reward.DeserializeJson(rewardJson.Obj);
                 result.rewards.Add(obj);
             }
         }
@@ -438,11 +438,11 @@ public class LevelConfig : LevelConfigBoard
         if(rows != null)
         {
             var rowsJsonElements = new JSONArray();
-            foreach(var rows1 in rows)
+            foreach(var row in rows)
             {
-                if(rows1 != null)
+                if(row != null)
                 {
-                    rowsJsonElements.Add(rows1.SerializeJson());
+                    rowsJsonElements.Add(row.SerializeJson());
                 }
                 else
                 {
@@ -467,11 +467,11 @@ public class LevelConfig : LevelConfigBoard
         if(ChangelingWeights != null)
         {
             var ChangelingWeightsJsonElements = new JSONArray();
-            foreach(var ChangelingWeights1 in ChangelingWeights)
+            foreach(var weight in ChangelingWeights)
             {
-                if(ChangelingWeights1 != null)
+                if(weight != null)
                 {
-                    ChangelingWeightsJsonElements.Add(ChangelingWeights1.SerializeJson());
+                    ChangelingWeightsJsonElements.Add(weight.SerializeJson());
                 }
                 else
                 {
@@ -489,11 +489,11 @@ public class LevelConfig : LevelConfigBoard
         if(freeBoosters != null)
         {
             var freeBoostersJsonElements = new JSONArray();
-            foreach(var freeBoosters1 in freeBoosters)
+            foreach(var booster in freeBoosters)
             {
-                if(freeBoosters1 != null)
+                if(booster != null)
                 {
-                    freeBoostersJsonElements.Add(freeBoosters1.SerializeJson());
+                    freeBoostersJsonElements.Add(booster.SerializeJson());
                 }
                 else
                 {
@@ -512,11 +512,11 @@ public class LevelConfig : LevelConfigBoard
         if(winTargets != null)
         {
             var winTargetsJsonElements = new JSONArray();
-            foreach(var winTargets1 in winTargets)
+            foreach(var target in winTargets)
             {
-                if(winTargets1 != null)
+                if(target != null)
                 {
-                    winTargetsJsonElements.Add(winTargets1.SerializeJson());
+                    winTargetsJsonElements.Add(target.SerializeJson());
                 }
                 else
                 {
@@ -529,11 +529,11 @@ public class LevelConfig : LevelConfigBoard
         if(gate != null)
         {
             var gateJsonElements = new JSONArray();
-            foreach(var gate1 in gate)
+            foreach(var gateEntry in gate)
             {
-                if(gate1 != null)
+                if(gateEntry != null)
                 {
-                    gateJsonElements.Add(gate1.SerializeJson());
+                    gateJsonElements.Add(gateEntry.SerializeJson());
                 }
                 else
                 {
@@ -556,11 +556,11 @@ public class LevelConfig : LevelConfigBoard
         if(checkpoints != null)
         {
             var checkpointsJsonElements = new JSONArray();
-            foreach(var checkpoints1 in checkpoints)
+            foreach(var checkpoint in checkpoints)
             {
-                if(checkpoints1 != null)
+                if(checkpoint != null)
                 {
-                    checkpointsJsonElements.Add(checkpoints1.SerializeJson());
+                    checkpointsJsonElements.Add(checkpoint.SerializeJson());
                 }
                 else
                 {
@@ -583,11 +583,11 @@ public class LevelConfig : LevelConfigBoard
         if(TargetCandies != null)
         {
             var TargetCandiesJsonElements = new JSONArray();
-            foreach(var TargetCandies1 in TargetCandies)
+            foreach(var targetCandy in TargetCandies)
             {
-                if(TargetCandies1 != null)
+                if(targetCandy != null)
                 {
-                    TargetCandiesJsonElements.Add(TargetCandies1.SerializeJson());
+                    TargetCandiesJsonElements.Add(targetCandy.SerializeJson());
                 }
                 else
                 {
@@ -600,11 +600,11 @@ public class LevelConfig : LevelConfigBoard
         if(ItemGenerator != null)
         {
             var ItemGeneratorJsonElements = new JSONArray();
-            foreach(var ItemGenerator1 in ItemGenerator)
+            foreach(var generator in ItemGenerator)
             {
-                if(ItemGenerator1 != null)
+                if(generator != null)
                 {
-                    ItemGeneratorJsonElements.Add(ItemGenerator1.SerializeJson());
+                    ItemGeneratorJsonElements.Add(generator.SerializeJson());
                 }
                 else
                 {
@@ -617,11 +617,11 @@ public class LevelConfig : LevelConfigBoard
         if(tutorial != null)
         {
             var tutorialJsonElements = new JSONArray();
-            foreach(var tutorial1 in tutorial)
+            foreach(var step in tutorial)
             {
-                if(tutorial1 != null)
+                if(step != null)
                 {
-                    tutorialJsonElements.Add(tutorial1.SerializeJson());
+                    tutorialJsonElements.Add(step.SerializeJson());
                 }
                 else
                 {
@@ -673,11 +673,11 @@ public class LevelConfig : LevelConfigBoard
         if(rewards != null)
         {
             var rewardsJsonElements = new JSONArray();
-            foreach(var rewards1 in rewards)
+            foreach(var reward in rewards)
             {
-                if(rewards1 != null)
+                if(reward != null)
                 {
-                    rewardsJsonElements.Add(rewards1.SerializeJson());
+                    rewardsJsonElements.Add(reward.SerializeJson());
                 }
                 else
                 {

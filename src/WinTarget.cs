@@ -18,9 +18,9 @@ public class WinTarget
 		var TargetCandiesJsonElements = source.GetArray("TargetCandies");
 		if (TargetCandiesJsonElements != null)
 		{
-			foreach (var TargetCandies1 in TargetCandiesJsonElements)
+			foreach (var targetCandyJson in TargetCandiesJsonElements)
 			{
-				result.TargetCandies.Add(ItemCount.DeserializeJson(TargetCandies1.Obj));
+				result.TargetCandies.Add(ItemCount.DeserializeJson(targetCandyJson.Obj));
 			}
 		}
 		return result;
@@ -38,11 +38,11 @@ public class WinTarget
 		if (TargetCandies != null)
 		{
 			var TargetCandiesJsonElements = new JSONArray();
-			foreach (var TargetCandies1 in TargetCandies)
+			foreach (var targetCandy in TargetCandies)
 			{
-				if (TargetCandies1 != null)
+				if (targetCandy != null)
 				{
-					TargetCandiesJsonElements.Add(TargetCandies1.SerializeJson());
+					TargetCandiesJsonElements.Add(targetCandy.SerializeJson());
 				}
 				else
 				{
