@@ -115,13 +115,13 @@ public class LevelConfig : LevelConfigBoard
 
         // When the number reads as NaN, nothing is assigned and result keeps whatever value it had
         // before.
-        var addTimeForEveryMoveTmp = (float)source.GetNumber("addTimeForEveryMove");
-        if(!Single.IsNaN(addTimeForEveryMoveTmp)) {result.addTimeForEveryMove = addTimeForEveryMoveTmp;}
+        var addTimeForEveryMove = (float)source.GetNumber("addTimeForEveryMove");
+        if(!Single.IsNaN(addTimeForEveryMove)) {result.addTimeForEveryMove = addTimeForEveryMove;}
 
         result.ignoreComboOnMove = source.GetBoolean("ignoreComboOnMove");
 
-        var ChocolateSpawnDelayTmp = (float)source.GetNumber("ChocolateSpawnDelay");
-        if(!Single.IsNaN(ChocolateSpawnDelayTmp)) {result.ChocolateSpawnDelay = ChocolateSpawnDelayTmp;}
+        var chocolateSpawnDelay = (float)source.GetNumber("ChocolateSpawnDelay");
+        if(!Single.IsNaN(chocolateSpawnDelay)) {result.ChocolateSpawnDelay = chocolateSpawnDelay;}
 
         var rowsJsonElements = source.GetArray("rows");
         if(rowsJsonElements != null)
@@ -211,11 +211,11 @@ public class LevelConfig : LevelConfigBoard
 
         // From here on the fields belong to the base class, but they are stored as plain keys in
         // the same JSON object.
-        var secondStarKoefTmp = (float)source.GetNumber("secondStarKoef");
-        if(!Single.IsNaN(secondStarKoefTmp)) {result.secondStarKoef = secondStarKoefTmp;}
+        var secondStarKoef = (float)source.GetNumber("secondStarKoef");
+        if(!Single.IsNaN(secondStarKoef)) {result.secondStarKoef = secondStarKoef;}
 
-        var thirdStarKoefTmp = (float)source.GetNumber("thirdStarKoef");
-        if(!Single.IsNaN(thirdStarKoefTmp)) {result.thirdStarKoef = thirdStarKoefTmp;}
+        var thirdStarKoef = (float)source.GetNumber("thirdStarKoef");
+        if(!Single.IsNaN(thirdStarKoef)) {result.thirdStarKoef = thirdStarKoef;}
 
         var TargetCandiesJsonElements = source.GetArray("TargetCandies");
         if(TargetCandiesJsonElements != null)
@@ -261,10 +261,10 @@ public class LevelConfig : LevelConfigBoard
         // stays, and the rest of the load continues.
         result.Campaign = Campaign.None;
         try{
-            var EnumTmp = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("Campaign"));
-            if(EnumTmp != String.Empty)
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("Campaign"));
+            if(decodedName != String.Empty)
             {
-                result.Campaign = (Campaign)Enum.Parse(typeof(Campaign), EnumTmp);
+                result.Campaign = (Campaign)Enum.Parse(typeof(Campaign), decodedName);
             }
         } catch(Exception ex) {
             Debug.LogError("Enum parse error "+ex);
@@ -274,10 +274,10 @@ public class LevelConfig : LevelConfigBoard
 
         result.levelType = LevelType.Normal;
         try{
-            var EnumTmp = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("levelType"));
-            if(EnumTmp != String.Empty)
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("levelType"));
+            if(decodedName != String.Empty)
             {
-                result.levelType = (LevelType)Enum.Parse(typeof(LevelType), EnumTmp);
+                result.levelType = (LevelType)Enum.Parse(typeof(LevelType), decodedName);
             }
         } catch(Exception ex) {
             Debug.LogError("Enum parse error "+ex);
@@ -285,10 +285,10 @@ public class LevelConfig : LevelConfigBoard
 
         result.actionAfterLevelKind = ActionAfterLevelKind.NextLevel;
         try{
-            var EnumTmp = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("actionAfterLevelKind"));
-            if(EnumTmp != String.Empty)
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("actionAfterLevelKind"));
+            if(decodedName != String.Empty)
             {
-                result.actionAfterLevelKind = (ActionAfterLevelKind)Enum.Parse(typeof(ActionAfterLevelKind), EnumTmp);
+                result.actionAfterLevelKind = (ActionAfterLevelKind)Enum.Parse(typeof(ActionAfterLevelKind), decodedName);
             }
         } catch(Exception ex) {
             Debug.LogError("Enum parse error "+ex);
@@ -321,18 +321,18 @@ public class LevelConfig : LevelConfigBoard
             }
         }
 
-        var dynamicDifficultyBonusTmp = (float)source.GetNumber("dynamicDifficultyBonus");
-        if(!Single.IsNaN(dynamicDifficultyBonusTmp)) {result.dynamicDifficultyBonus = dynamicDifficultyBonusTmp;}
+        var dynamicDifficultyBonus = (float)source.GetNumber("dynamicDifficultyBonus");
+        if(!Single.IsNaN(dynamicDifficultyBonus)) {result.dynamicDifficultyBonus = dynamicDifficultyBonus;}
 
-        var dynamicDifficultyFailIntervalTmp = (float)source.GetNumber("dynamicDifficultyFailInterval");
-        if(!Single.IsNaN(dynamicDifficultyFailIntervalTmp)) {result.dynamicDifficultyFailInterval = dynamicDifficultyFailIntervalTmp;}
+        var dynamicDifficultyFailInterval = (float)source.GetNumber("dynamicDifficultyFailInterval");
+        if(!Single.IsNaN(dynamicDifficultyFailInterval)) {result.dynamicDifficultyFailInterval = dynamicDifficultyFailInterval;}
 
         result.levelDifficultyCategory = LevelDifficultyCategory.None;
         try{
-            var EnumTmp = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("levelDifficultyCategory"));
-            if(EnumTmp != String.Empty)
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("levelDifficultyCategory"));
+            if(decodedName != String.Empty)
             {
-                result.levelDifficultyCategory = (LevelDifficultyCategory)Enum.Parse(typeof(LevelDifficultyCategory), EnumTmp);
+                result.levelDifficultyCategory = (LevelDifficultyCategory)Enum.Parse(typeof(LevelDifficultyCategory), decodedName);
             }
         } catch(Exception ex) {
             Debug.LogError("Enum parse error "+ex);
@@ -350,10 +350,10 @@ public class LevelConfig : LevelConfigBoard
 
         result.WinCondition = WinCondition.None;
         try{
-            var EnumTmp = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("WinCondition"));
-            if(EnumTmp != String.Empty)
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("WinCondition"));
+            if(decodedName != String.Empty)
             {
-                result.WinCondition = (WinCondition)Enum.Parse(typeof(WinCondition), EnumTmp);
+                result.WinCondition = (WinCondition)Enum.Parse(typeof(WinCondition), decodedName);
             }
         } catch(Exception ex) {
             Debug.LogError("Enum parse error "+ex);
@@ -371,10 +371,10 @@ public class LevelConfig : LevelConfigBoard
 
         result.backgroundKind = BackgroundKind.None;
         try{
-            var EnumTmp = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("backgroundKind"));
-            if(EnumTmp != String.Empty)
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("backgroundKind"));
+            if(decodedName != String.Empty)
             {
-                result.backgroundKind = (BackgroundKind)Enum.Parse(typeof(BackgroundKind), EnumTmp);
+                result.backgroundKind = (BackgroundKind)Enum.Parse(typeof(BackgroundKind), decodedName);
             }
         } catch(Exception ex) {
             Debug.LogError("Enum parse error "+ex);
