@@ -31,7 +31,7 @@ public static class CandyHelper
 	/// </summary>
 	internal static T ReadEnum<T>(JsonObject source, string key, T fallback)
 	{
-		return ParseEnum((String) source.GetString(key), fallback);
+		return ParseEnum(source.GetString(key), fallback);
 	}
 
 	internal static T ParseEnum<T>(string encodedName, T fallback)

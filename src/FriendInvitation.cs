@@ -28,7 +28,7 @@ public class FriendInvitation {
 			return null;
 
 		FriendInvitation result = new FriendInvitation() {
-			invitedOn = (long)source.GetLong("invitedOn"),
+			invitedOn = source.GetLong("invitedOn"),
 			uid = source.GetString("uid"),
 		};
 		return result;

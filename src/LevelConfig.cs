@@ -261,7 +261,7 @@ public class LevelConfig : LevelConfigBoard
         // stays, and the rest of the load continues.
         result.Campaign = Campaign.None;
         try{
-            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("Campaign"));
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("Campaign"));
             if(decodedName != String.Empty)
             {
                 result.Campaign = (Campaign)Enum.Parse(typeof(Campaign), decodedName);
@@ -274,7 +274,7 @@ public class LevelConfig : LevelConfigBoard
 
         result.levelType = LevelType.Normal;
         try{
-            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("levelType"));
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("levelType"));
             if(decodedName != String.Empty)
             {
                 result.levelType = (LevelType)Enum.Parse(typeof(LevelType), decodedName);
@@ -285,7 +285,7 @@ public class LevelConfig : LevelConfigBoard
 
         result.actionAfterLevelKind = ActionAfterLevelKind.NextLevel;
         try{
-            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("actionAfterLevelKind"));
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("actionAfterLevelKind"));
             if(decodedName != String.Empty)
             {
                 result.actionAfterLevelKind = (ActionAfterLevelKind)Enum.Parse(typeof(ActionAfterLevelKind), decodedName);
@@ -329,7 +329,7 @@ public class LevelConfig : LevelConfigBoard
 
         result.levelDifficultyCategory = LevelDifficultyCategory.None;
         try{
-            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("levelDifficultyCategory"));
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("levelDifficultyCategory"));
             if(decodedName != String.Empty)
             {
                 result.levelDifficultyCategory = (LevelDifficultyCategory)Enum.Parse(typeof(LevelDifficultyCategory), decodedName);
@@ -350,7 +350,7 @@ public class LevelConfig : LevelConfigBoard
 
         result.WinCondition = WinCondition.None;
         try{
-            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("WinCondition"));
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("WinCondition"));
             if(decodedName != String.Empty)
             {
                 result.WinCondition = (WinCondition)Enum.Parse(typeof(WinCondition), decodedName);
@@ -371,7 +371,7 @@ public class LevelConfig : LevelConfigBoard
 
         result.backgroundKind = BackgroundKind.None;
         try{
-            var decodedName = Utils.DecodeEncodedNonAsciiCharacters((String) source.GetString("backgroundKind"));
+            var decodedName = Utils.DecodeEncodedNonAsciiCharacters(source.GetString("backgroundKind"));
             if(decodedName != String.Empty)
             {
                 result.backgroundKind = (BackgroundKind)Enum.Parse(typeof(BackgroundKind), decodedName);
@@ -847,7 +847,7 @@ public class LevelConfig : LevelConfigBoard
         test = new Test();
         for (int i = 0; i < rows.Count; i++)
         {
-            var testRow = new TestRow((int)i, rows[i].cells.Count);
+            var testRow = new TestRow(i, rows[i].cells.Count);
             test.rows.Add(testRow);
         }
     }

@@ -32,7 +32,7 @@ public class LevelRequirements {
 			hours = (int)source.GetLong("hours"),
 			keys = (int)source.GetLong("keys"),
 			stars = (int)source.GetLong("stars"),
-			prevLevelCompleted = (bool)source.GetBoolean("prevLevelCompleted"),
+			prevLevelCompleted = source.GetBoolean("prevLevelCompleted"),
 		};
 		return result;
 	}
@@ -52,7 +52,7 @@ public class LevelRequirements {
 		if (stars != 0)
 			result.Add("stars", (long)stars);
 		if (prevLevelCompleted)
-			result.Add("prevLevelCompleted", (bool)prevLevelCompleted);
+			result.Add("prevLevelCompleted", prevLevelCompleted);
 		return result;
 	}
 
