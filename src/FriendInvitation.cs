@@ -15,9 +15,9 @@ public class FriendInvitation {
 	/// <summary>
 	/// Stores ticks in invitedOn unchanged.
 	/// </summary>
-	public FriendInvitation(long ticks, string struid) {
+	public FriendInvitation(long ticks, string uid) {
 		invitedOn = ticks;
-		uid = struid;
+		this.uid = uid;
 	}
 
 	public static new FriendInvitation Deserialize(string s) {
