@@ -267,8 +267,7 @@ namespace com.adjust.sdk
                 // object prints as "{}".
                 if (str.Length > 2)
                     str += ", ";
-                string str1 = str;
-                str = str1 + "\"" + JSONNode.Escape(keyValuePair.Key) + "\":" + keyValuePair.Value.ToString();
+                str = str + "\"" + JSONNode.Escape(keyValuePair.Key) + "\":" + keyValuePair.Value.ToString();
             }
             return str + "}";
         }
@@ -281,8 +280,7 @@ namespace com.adjust.sdk
                 if (str.Length > 3)
                     str += ", ";
                 str = str + "\n" + aPrefix + "   ";
-                string str1 = str;
-                str = str1 + "\"" + JSONNode.Escape(keyValuePair.Key) + "\" : " + keyValuePair.Value.ToString(aPrefix + "   ");
+                str = str + "\"" + JSONNode.Escape(keyValuePair.Key) + "\" : " + keyValuePair.Value.ToString(aPrefix + "   ");
             }
             return str + "\n" + aPrefix + "}";
         }
