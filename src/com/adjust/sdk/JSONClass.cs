@@ -129,7 +129,7 @@ namespace com.adjust.sdk
         {
             // Tag byte 1 marks an array. Then comes the element count as an int, followed by each
             // child in order.
-            aWriter.Write((byte) 1);
+            aWriter.Write((byte)JSONBinaryTag.Array);
             aWriter.Write(this.m_List.Count);
             for (int index = 0; index < this.m_List.Count; ++index)
                 this.m_List[index].Serialize(aWriter);
@@ -289,7 +289,7 @@ namespace com.adjust.sdk
         {
             // Tag byte 2 marks an object. Then comes the pair count, followed by each key as a
             // length-prefixed string and its value.
-            aWriter.Write((byte) 2);
+            aWriter.Write((byte)JSONBinaryTag.Class);
             aWriter.Write(this.m_Dict.Count);
             foreach (string key in this.m_Dict.Keys)
             {
