@@ -25,7 +25,7 @@ namespace com.adjust.sdk
                 // A read outside the range returns a lazy placeholder tied to this array instead
                 // of throwing.
                 if (aIndex < 0 || aIndex >= this.m_List.Count)
-                    return (JSONNode) new JSONLazyCreator((JSONNode) this);
+                    return new JSONLazyCreator(this);
                 else
                     return this.m_List[aIndex];
             }
@@ -46,7 +46,7 @@ namespace com.adjust.sdk
             {
                 // Arrays have no keys, so a read by key always gives a placeholder and a write by
                 // key appends.
-                return (JSONNode) new JSONLazyCreator((JSONNode) this);
+                return new JSONLazyCreator(this);
             }
             set
             {
@@ -70,7 +70,7 @@ namespace com.adjust.sdk
         public override JSONNode Remove(int aIndex)
         {
             if (aIndex < 0 || aIndex >= this.m_List.Count)
-                return (JSONNode) null;
+                return null;
             JSONNode jsonNode = this.m_List[aIndex];
             this.m_List.RemoveAt(aIndex);
             return jsonNode;
@@ -95,7 +95,7 @@ namespace com.adjust.sdk
         public IEnumerator GetEnumerator()
         {
             foreach (JSONNode aNode in this.m_List)
-                yield return (object) aNode;
+                yield return aNode;
         }
 
         public override string ToString()
@@ -154,7 +154,7 @@ namespace com.adjust.sdk
                 if (this.m_Dict.ContainsKey(aKey))
                     return this.m_Dict[aKey];
                 else
-                    return (JSONNode) new JSONLazyCreator((JSONNode) this, aKey);
+                    return new JSONLazyCreator(this, aKey);
             }
             set
             {
@@ -172,16 +172,16 @@ namespace com.adjust.sdk
                 // Positions follow the dictionary's enumeration order, and each lookup walks it
                 // from the start. An index outside the range gives null, not a placeholder.
                 if (aIndex < 0 || aIndex >= this.m_Dict.Count)
-                    return (JSONNode) null;
+                    return null;
                 else
-                    return Enumerable.ElementAt<KeyValuePair<string, JSONNode>>((IEnumerable<KeyValuePair<string, JSONNode>>) this.m_Dict, aIndex).Value;
+                    return Enumerable.ElementAt<KeyValuePair<string, JSONNode>>(this.m_Dict, aIndex).Value;
             }
             set
             {
                 // Writes outside the range are silently ignored.
                 if (aIndex < 0 || aIndex >= this.m_Dict.Count)
                     return;
-                string key = Enumerable.ElementAt<KeyValuePair<string, JSONNode>>((IEnumerable<KeyValuePair<string, JSONNode>>) this.m_Dict, aIndex).Key;
+                string key = Enumerable.ElementAt<KeyValuePair<string, JSONNode>>(this.m_Dict, aIndex).Key;
                 this.m_Dict[key] = value;
             }
         }
@@ -210,7 +210,7 @@ namespace com.adjust.sdk
         public override JSONNode Remove(string aKey)
         {
             if (!this.m_Dict.ContainsKey(aKey))
-                return (JSONNode) null;
+                return null;
             JSONNode jsonNode = this.m_Dict[aKey];
             this.m_Dict.Remove(aKey);
             return jsonNode;
@@ -219,8 +219,8 @@ namespace com.adjust.sdk
         public override JSONNode Remove(int aIndex)
         {
             if (aIndex < 0 || aIndex >= this.m_Dict.Count)
-                return (JSONNode) null;
-            KeyValuePair<string, JSONNode> keyValuePair = Enumerable.ElementAt<KeyValuePair<string, JSONNode>>((IEnumerable<KeyValuePair<string, JSONNode>>) this.m_Dict, aIndex);
+                return null;
+            KeyValuePair<string, JSONNode> keyValuePair = Enumerable.ElementAt<KeyValuePair<string, JSONNode>>(this.m_Dict, aIndex);
             this.m_Dict.Remove(keyValuePair.Key);
             return keyValuePair.Value;
         }
@@ -230,7 +230,7 @@ namespace com.adjust.sdk
             try
             {
                 // First throws when nothing matches, and the catch turns that into a null return.
-                KeyValuePair<string, JSONNode> keyValuePair = Enumerable.First<KeyValuePair<string, JSONNode>>(Enumerable.Where<KeyValuePair<string, JSONNode>>((IEnumerable<KeyValuePair<string, JSONNode>>) this.m_Dict, (Func<KeyValuePair<string, JSONNode>, bool>) (k =>
+                KeyValuePair<string, JSONNode> keyValuePair = Enumerable.First<KeyValuePair<string, JSONNode>>(Enumerable.Where<KeyValuePair<string, JSONNode>>(this.m_Dict, (Func<KeyValuePair<string, JSONNode>, bool>) (k =>
                 {
                     return k.Value == aNode;
                 })));
@@ -239,7 +239,7 @@ namespace com.adjust.sdk
             }
             catch
             {
-                return (JSONNode) null;
+                return null;
             }
         }
 
@@ -255,7 +255,7 @@ namespace com.adjust.sdk
         public IEnumerator GetEnumerator()
         {
             foreach (KeyValuePair<string, JSONNode> N in this.m_Dict)
-                yield return (object) N;
+                yield return N;
         }
 
         public override string ToString()
