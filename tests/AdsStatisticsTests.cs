@@ -10,7 +10,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Ads, house ads, statistics and push (issue 13), against the server stand-in.
+// Ads, house ads, statistics and push, against the server stand-in.
 public class AdsStatisticsTests : EngineTest
 {
 	readonly GameServerStandIn server = new GameServerStandIn();

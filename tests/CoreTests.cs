@@ -130,7 +130,7 @@ public class CoreTests : EngineTest
 		Assert.Equal(0, (int)new PrefsInt("race", 0));
 	}
 
-	// J45: a device that denies the storage permission gets the explanation popup once; its
+	// A device that denies the storage permission gets the explanation popup once; its
 	// proceed button asks the device, and the denial also lets the load go on to the menu.
 	[Fact]
 	public void DeniedPermissionShowsTheExplanationPopupWhoseProceedLetsTheLoadFinish()

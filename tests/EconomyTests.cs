@@ -7,7 +7,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The economy (issue 9): lives, rubies, boosters, the store, sales and bonuses, after the game's own
+// The economy: lives, rubies, boosters, the store, sales and bonuses, after the game's own
 // sign-in (Integration.Init with the build's partner, the Play Store) against the server stand-in.
 public class EconomyTests : EngineTest
 {

@@ -7,7 +7,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Friends, gifts and the mailbox, and the partner sign-ins (issue 10): the menu scene signs in with
+// Friends, gifts and the mailbox, and the partner sign-ins: the menu scene signs in with
 // the build's store, the player logs in with Facebook (the sign-in stand-in gives the player and
 // their friends) and the game server stand-in carries friends, gifts and scores.
 public class FriendsTests : EngineTest

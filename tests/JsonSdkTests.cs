@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using com.adjust.sdk;
 using Xunit;
 
-// The JSON libraries as the game's records use them (issue 4).
+// The JSON libraries as the game's records use them.
 public class JsonSdkTests : EngineTest
 {
 	[Fact]

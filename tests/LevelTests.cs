@@ -4,7 +4,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Playing a level (issue 8): the game scene holds GameLogic, the GUI root with the popups'
+// Playing a level: the game scene holds GameLogic, the GUI root with the popups'
 // prefabs, the boosters, score and goals panels; a level starts the way a map button starts it.
 public class LevelTests : EngineTest
 {

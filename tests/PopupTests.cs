@@ -184,7 +184,7 @@ public class PopupTests : EngineTest
 			}
 	}
 
-	// J52: the gallery scene holds popup managers with the popups' prefabs and a template button;
+	// The gallery scene holds popup managers with the popups' prefabs and a template button;
 	// each popup type gets a button that is enabled only where the current manager has the popup,
 	// and opens that popup (the bonus-passed button opens the win popup). Its bonuses are random
 	// rewards of an artifact it names; its random gifts come from its made-up friends.
@@ -292,7 +292,7 @@ public class PopupTests : EngineTest
 		}
 	}
 
-	// J25/J26: the store's money price, as the no-ads popup's buy button shows it.
+	// The store's money price, as the no-ads popup's buy button shows it.
 	[Fact]
 	public void StorePriceReadsAsMoney()
 	{
