@@ -253,15 +253,15 @@ public class CampaignLevelIndex {
         Campaign campaign = newcampaign;
         int levelIndex = newlevelIndex;
 
-        if ((int)newcampaign == 0 && newlevelIndex == 0)
+        if (newcampaign == Campaign.None && newlevelIndex == 0)
         {
             return null;
         }
 
-        if (levelIndex == 0 && (int)campaign > 0)
+        if (levelIndex == 0 && campaign > Campaign.None)
         {
             campaign = The.campaignSetup.GetPrevCampaign(campaign);
-            if ((int)campaign > 0)
+            if (campaign > Campaign.None)
                 levelIndex = The.campaigns.GetLevelCount(campaign);
         }
 
@@ -272,7 +272,7 @@ public class CampaignLevelIndex {
             levelIndex -= The.campaigns.GetLevelCount(campaign);
             var prvCampaign = campaign;
             campaign = The.campaignSetup.GetNextCampaign(campaign);            
-            if ((int)campaign == 0)
+            if (campaign == Campaign.None)
             {
                 return new CampaignLevelIndex(prvCampaign, The.campaigns.GetLevelCount(prvCampaign));
             }
