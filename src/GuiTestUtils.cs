@@ -46,7 +46,7 @@ public static class GuiTestUtils
 		for (var i = 0; i < size; i++)
 		{
 			var monsterKind = Utils.GetRandomEnum<MonsterKind>();
-			if (!monsters.ContainsKey(monsterKind) && monsterKind != 0)
+			if (!monsters.ContainsKey(monsterKind) && monsterKind != MonsterKind.None)
 			{
 				// Counts run from 1 to 49 because the maximum is exclusive.
 				monsters.Add(monsterKind, UnityEngine.Random.Range(1, 50));
@@ -65,7 +65,7 @@ public static class GuiTestUtils
 		for (var i = 0; i < size; i++)
 		{
 			var spellKind = Utils.GetRandomEnum<SpellKind>();
-			if (!spells.ContainsKey(spellKind) && spellKind != 0)
+			if (!spells.ContainsKey(spellKind) && spellKind != SpellKind.None)
 			{
 				spells.Add(spellKind, UnityEngine.Random.Range(1, 50));
 			}
