@@ -326,12 +326,12 @@ public class FriendsScores : MonoBehaviour
 			buttonsCreated++;
 		}
 
-		List<FriendInfo> friendInfoscoredFriends = new List<FriendInfo>(friendInfosOnPanel.Values);
+		List<FriendInfo> sortedFriends = new List<FriendInfo>(friendInfosOnPanel.Values);
 		// Sorting reads friendInfoResponse scores, not the playerScore passed to SetScore.
-		friendInfoscoredFriends.Sort(new FriendComparable(levelConfig.levelParameters.campaign, levelConfig.levelParameters.index));
+		sortedFriends.Sort(new FriendComparable(levelConfig.levelParameters.campaign, levelConfig.levelParameters.index));
 
 
-		foreach (FriendInfo thisFriendInfo in friendInfoscoredFriends){
+		foreach (FriendInfo thisFriendInfo in sortedFriends){
 
 			FriendScore score;
 			if (friendsScoresOnPanel.TryGetValue(thisFriendInfo.uid, out score)){
@@ -351,7 +351,7 @@ public class FriendsScores : MonoBehaviour
 		}
 
 		if (noFriendsLabel!=null){
-			if(friendInfoscoredFriends.Count > 0){
+			if(sortedFriends.Count > 0){
 				NGUITools.SetActiveSelf(noFriendsLabel.gameObject, false);
 			}else{
 				NGUITools.SetActiveSelf(noFriendsLabel.gameObject, true);
@@ -372,7 +372,7 @@ public class FriendsScores : MonoBehaviour
 
 			Debug.Log("Setting places");
 			int count = 0;
-			foreach (FriendInfo thisFriendInfo in friendInfoscoredFriends)
+			foreach (FriendInfo thisFriendInfo in sortedFriends)
 			{
 				Debug.Log("Friend:"+thisFriendInfo);
 				count++;
