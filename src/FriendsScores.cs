@@ -224,7 +224,7 @@ public class FriendsScores : MonoBehaviour
 			
 		}else{
 			Debug.LogWarning("Friend list on panel already contains value"+thisFriendInfo.GetFullName());
-			b = (FriendScore) friendsScoresOnPanel[thisFriendInfo.uid];
+			b = friendsScoresOnPanel[thisFriendInfo.uid];
 		}
 		
 		// After this, GetScore returns the new score instead of the previous one.
