@@ -263,7 +263,7 @@ public static class Friends
             }
             
             // Server values only fill gaps. A photo or name already set and a nonzero rating are
-            // never overwritten. The rating is cast to int, so any fraction is dropped.
+            // never overwritten.
             if (string.IsNullOrEmpty(friendInfo.photo))
             {
                 friendInfo.photo = playerInfoResponse.photo;
@@ -278,7 +278,7 @@ public static class Friends
 
             if (friendInfo.friendInfoResponse.rating == 0)
             {
-                friendInfo.friendInfoResponse.rating = (int)playerInfoResponse.rating;
+                friendInfo.friendInfoResponse.rating = playerInfoResponse.rating;
             }
         }
     }
