@@ -287,8 +287,7 @@ public static class Friends
     {
         if (FriendExists(friendUid))
         {
-            var cachedFriendInfo = ourFriends[friendUid];
-            return cachedFriendInfo;
+            return ourFriends[friendUid];
         }
 
         return null;
