@@ -296,7 +296,7 @@ public class ConfigPanel : MonoBehaviour
         {
             // With radial.x = 0 this is infinite, and every button lands at the start angle.
             float radialMultiplier = 180 / radial.x;
-            float radialOffset = ((float)radial.y * Mathf.PI) / 180;
+            float radialOffset = (radial.y * Mathf.PI) / 180;
             // theta = offset + (count / (n - 1)) * span. For 3 buttons, span 90 and size 205 this
             // gives 0°, 45° and 90°, at about (0, 205), (145, 145) and (205, 0).
             float theta = ((float)count / Mathf.Max(1, list.Count - 1)) * (Mathf.PI / radialMultiplier) + radialOffset;
