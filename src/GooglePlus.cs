@@ -87,7 +87,7 @@ public class GooglePlus : ProxyPaymentService
 
     private void AuthorizationSuccess()
     {
-        string user = (Social.localUser as IUserProfile).id;
+        string user = Social.localUser.id;
         Debug.Log("Google play platform authenticated, user: " + user);
         SocialPlaltformAuthenticated = true;
         uid = user;
