@@ -284,7 +284,7 @@ public class SpecialSaleManager : MonoBehaviour
     }
 
     private void ActivateOffer() {
-        activeOffer = (OfferData)offers.GetValue();
+        activeOffer = offers.GetValue();
         PlayerPrefs.SetString( PREFS_OFFER, activeOffer.Serialize() );
     }
     
