@@ -68,7 +68,6 @@ public class CameraHelper : ScreenSizeListener
         float newY       = cameraSize - cameraHeight;
         float koef       = Screen.height / cameraSize;
 
-        float botPx      = newY * koef;
-	    return botPx;
+	    return newY * koef;
     }
 }

@@ -102,9 +102,7 @@ internal class FacebookPlugin : ProxyPaymentService {
     /// response.
     /// </summary>
     public override AuthRequest GetAuthRequest() {
-        AuthRequest request = new FbAuthRequest(uid, "fba", data, GlobalSetup.gameId);
-
-        return request;
+        return new FbAuthRequest(uid, "fba", data, GlobalSetup.gameId);
     }
 
     public override string GetClientId() {

@@ -17,15 +17,13 @@ public class GetStarsRequest : AbstractRequest {
 	public static new GetStarsRequest DeserializeJson(JsonObject source) {
 		if (source == null)
 			return null;
-		GetStarsRequest result = new GetStarsRequest();
-		return result;
+		return new GetStarsRequest();
 	}
 	public override string Serialize() {
 		return SerializeJson().ToString();
 	}
 	public JsonObject SerializeJson() {
-		JsonObject result = new JsonObject() { { "_t", "GetStarsRequest" }, };
-		return result;
+		return new JsonObject() { { "_t", "GetStarsRequest" }, };
 	}
 
 	public override string url { get { return "game/getStars"; } }

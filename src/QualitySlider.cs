@@ -110,8 +110,7 @@ public class QualitySlider : MonoBehaviour
     {
         int cnt = qualityNames.Count - 1;
         int x = qualityNamesQualityToNumbMap[value];
-        float res = x*1f / cnt;
-        return res;
+        return x*1f / cnt;
     }
 
     private void UpdateQualityLevelName()

@@ -29,8 +29,7 @@ public class ReportTransactionsRequest : AbstractRequest
             return null;
         }
         // No fields are read, so any JSON object yields the same empty request.
-        ReportTransactionsRequest result = new ReportTransactionsRequest();
-        return result;
+        return new ReportTransactionsRequest();
     }
 
     public override string Serialize()

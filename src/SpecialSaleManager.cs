@@ -85,8 +85,7 @@ public class SpecialSaleManager : MonoBehaviour
         if ( !GetLowestProduct( out product ) ) {
             return 0;
         }
-        float coinBuyPrice = (float)Payments.GetItemValue( offer.originProductId ) * Payments.GetItemPriceReal( product.Key ) / (float)product.Value.GetValue();
-        return coinBuyPrice;
+        return (float)Payments.GetItemValue( offer.originProductId ) * Payments.GetItemPriceReal( product.Key ) / (float)product.Value.GetValue();
     }
 
     public static int GetOfferValue(OfferData offer) {

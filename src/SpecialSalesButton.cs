@@ -58,8 +58,7 @@ public class SpecialSalesButton : MonoBehaviour
 
     private bool IsOfferActive()
     {
-        bool isOfferActive = (SpecialSaleManager.ActiveOffer() != null);
-        return isOfferActive;
+        return (SpecialSaleManager.ActiveOffer() != null);
     }
 
     private void ReSyncTimer()

@@ -200,8 +200,7 @@ public static class Wealth
         DateTimeTimer sum;
         if (incomeMap.TryGetValue(type, out sum))
         {
-            var left = sum.Left();
-            return left;
+            return sum.Left();
         }
         // No timer scheduled reads as zero seconds left.
         return 0f;
@@ -518,8 +517,7 @@ public static class Wealth
 
     public static int GetMaxLives()
     {
-        int maxLives = The.rubySetup.MaxLives;
-        return maxLives;
+        return The.rubySetup.MaxLives;
     }
 
     public static bool IsLivesFull(bool addFakeLive = false)
