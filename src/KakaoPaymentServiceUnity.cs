@@ -719,7 +719,6 @@ public class KakaoPaymentServiceUnity : ProxyPaymentService
 						continue;
 					}
 			}
-			FriendInfo friend1 = friendInfo;
 			InviteEventButton.SyncAll();
 			GuiBase.UpdateResourceListeners(ResourceType.Gift,
 				"New friends with timers reveived");
@@ -732,16 +731,16 @@ public class KakaoPaymentServiceUnity : ProxyPaymentService
 				Localization.Get("ConfirmButtonSend"), 
 				()=>
 				{
-					friend1.DenyRequest = true;
+					friendInfo.DenyRequest = true;
 					InviteEventButton.SyncAll();
-					if (friend1.AllowMessages)
+					if (friendInfo.AllowMessages)
 					{
-						The.paymentService.NotifyRequestType(new List<FriendInfo> { friend1 },
+						The.paymentService.NotifyRequestType(new List<FriendInfo> { friendInfo },
 							giftType, data, requestAction);
 					}
 					else
 					{
-						requestAction(friend1);
+						requestAction(friendInfo);
 					}
 				},
 				Localization.Get("ConfirmButtonCancel"),
