@@ -19,7 +19,7 @@ public class PopupsTest : MonoBehaviour {
 	private Vector3 position;
  
 	private Dictionary<Type, System.Action> actions;
-	private Dictionary<Type, UIButton> buttonList;
+	private Dictionary<Type, UIButton> buttonsByPopupType;
 
 	/// <summary>
 	/// Order matters. Globals and fake login are set first, callbacks before Integration.Init, and
@@ -72,7 +72,7 @@ public class PopupsTest : MonoBehaviour {
 		The.partnerSetup.currentPartnerConfig.realMoneyPurchaseDisabled = false;
         
 		actions = new Dictionary<Type, System.Action>();
-		buttonList = new Dictionary<Type, UIButton>();
+		buttonsByPopupType = new Dictionary<Type, UIButton>();
 
 		actions.Add(typeof(ZenmerexPopupPermissionRequest), () => ZenmerexPopupPermissionRequest.ShowPopup(null));
 		actions.Add(typeof(ZenmerexPopupGameExit), () => ZenmerexPopupGameExit.ShowPopup());
@@ -171,7 +171,7 @@ public class PopupsTest : MonoBehaviour {
 			Type type = pair.Key;
 			UIButton b = NGUITools.AddChild(gameObject, button.gameObject).GetComponent<UIButton>();
 			NGUITools.SetActiveSelf(b.gameObject, true);
-			buttonList.Add(type, b);
+			buttonsByPopupType.Add(type, b);
 			// Concatenation gives the type's full name, including any namespace.
 			string s = type + "";
 			b.GetComponentInChildren<UILabel>().text = s;
@@ -182,9 +182,9 @@ public class PopupsTest : MonoBehaviour {
         
 		UIButton bCustom = NGUITools.AddChild(gameObject, button.gameObject).GetComponent<UIButton>();
 		NGUITools.SetActiveSelf(bCustom.gameObject, true);
-		// Registered under typeof(GuiBasePrefabs) in buttonList only. SetPopupManager iterates
-		// actions, so it never enables, disables or relabels this button.
-		buttonList.Add(typeof(GuiBasePrefabs), bCustom);
+		// Registered under typeof(GuiBasePrefabs) in buttonsByPopupType only. SetPopupManager
+		// iterates actions, so it never enables, disables or relabels this button.
+		buttonsByPopupType.Add(typeof(GuiBasePrefabs), bCustom);
 		bCustom.GetComponentInChildren<UILabel>().text = "buttonCustom";
 		// Starts a timeout of 10000 with an empty callback, so only the timeout display itself is
 		// previewed.
@@ -256,7 +256,7 @@ public class PopupsTest : MonoBehaviour {
 		popupManager.ManualAwake();
 		foreach (KeyValuePair<Type, System.Action> pair in actions) {
 			Type type = pair.Key;
-			UIButton b = buttonList[type];
+			UIButton b = buttonsByPopupType[type];
 			UILabel versionLabel = b.transform.FindChild("Version").GetComponent<UILabel>();
 			GameObject focusLabel = b.transform.FindChild("NoAutoFocus").gameObject;
 
