@@ -41,8 +41,8 @@ public class BuySpellList : MonoBehaviour {
 	/// </summary>
 	private void AfterReposition() {
 		if (makeAnimation) {
-			foreach (var gaga in GetButtonList()) {
-				NGUITools.SetActiveSelf(gaga, false);
+			foreach (var buttonObject in GetButtonList()) {
+				NGUITools.SetActiveSelf(buttonObject, false);
 			}
 		}
 		StartButtonAnimation();
