@@ -6,7 +6,6 @@ static class Auth
     public static AuthData currentAuth;
     public static LoginData loginData;
     public static bool isReady = false;
-    private static System.Action aga;
     private static bool wasWarning;
     /// <summary>
     /// Returns an empty string when there is no payment service. The warning is logged only once
