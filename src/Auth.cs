@@ -131,9 +131,9 @@ static class Auth
         Saves.ResetAccount();
         Wealth.playerWealth = new ServerSynchronizedWealth();
         Wealth.SaveCurrentState();
-        CampaignLevelIndex gg = ProgressLogic.GetMaxUnlockedLevelAndCampaign();
+        CampaignLevelIndex maxUnlockedLevel = ProgressLogic.GetMaxUnlockedLevelAndCampaign();
         // With no unlocked level, 0 is reported as the level index.
-        UnregisterStat.ReportUnregisterStat(gg != null ? gg.GetTotalIndex() : 0, Wealth.Get(WealthType.RUBIES));
+        UnregisterStat.ReportUnregisterStat(maxUnlockedLevel != null ? maxUnlockedLevel.GetTotalIndex() : 0, Wealth.Get(WealthType.RUBIES));
         Server.SendPostRequest(DeleteDataRequest.CreateRequest(),null);
         The.paymentService.Unregister(delegate
         {
