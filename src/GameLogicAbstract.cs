@@ -214,8 +214,8 @@ public abstract class GameLogicAbstract : MonoBehaviour
         if (levelConfigSource != null)
         {
             // A copy is created, so Check and play-time changes do not touch the source prefab.
-            GameObject vko = (GameObject)Instantiate(levelConfigSource.gameObject);
-            The.levelAbstract = vko.GetComponent<LevelConfig>();
+            GameObject levelConfigCopy = (GameObject)Instantiate(levelConfigSource.gameObject);
+            The.levelAbstract = levelConfigCopy.GetComponent<LevelConfig>();
             The.levelAbstract.Check();
             MoveLimit = The.levelAbstract.GetMoveLimit();
             TimeLimit = (float)The.levelAbstract.GetTimeLimit();
