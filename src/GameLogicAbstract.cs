@@ -218,7 +218,7 @@ public abstract class GameLogicAbstract : MonoBehaviour
             The.levelAbstract = levelConfigCopy.GetComponent<LevelConfig>();
             The.levelAbstract.Check();
             MoveLimit = The.levelAbstract.GetMoveLimit();
-            TimeLimit = (float)The.levelAbstract.GetTimeLimit();
+            TimeLimit = The.levelAbstract.GetTimeLimit();
 
             StatisticCollector.SendEventHit("Levels", CampaignLevelIndex.GetLevelNumber(The.level).ToString(), "Start");
         }
