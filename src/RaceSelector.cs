@@ -89,21 +89,21 @@ public class RaceSelector : MonoBehaviour
     private void NextRace()
     {
         int race = (int)currentRace;
-        int newracec = race + 1;
-        if (newracec >= allowedRaces.Count)
-            newracec = 0;
+        int newRace = race + 1;
+        if (newRace >= allowedRaces.Count)
+            newRace = 0;
         
-        SetRace((Race)newracec);
+        SetRace((Race)newRace);
     }
 
     private void PrevRace()
     {
         int race = (int)currentRace;
-        int newracec = race - 1;
-        if (newracec < 0)
-            newracec = allowedRaces.Count - 1;
+        int newRace = race - 1;
+        if (newRace < 0)
+            newRace = allowedRaces.Count - 1;
 
-        SetRace((Race)newracec);
+        SetRace((Race)newRace);
     }
 
     private void SetTextureForRace(Race race)
