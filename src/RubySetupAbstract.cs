@@ -25,8 +25,8 @@ public abstract class RubySetupAbstract
     {
         get
         {
-            var obscenelyLong = 60*30;
-            return Integration.FastRefillActive() ? (int) (obscenelyLong*LifeRefillMultiplier) : obscenelyLong;
+            var refillSeconds = 60*30;
+            return Integration.FastRefillActive() ? (int) (refillSeconds*LifeRefillMultiplier) : refillSeconds;
         }
     }
 
