@@ -160,9 +160,9 @@ public class BuyItemObjectSpell : BuyItemObject
     private Action ReInitAction;
     private Action closePopupAction;
 
-    public static BuyItemObjectSpell Convert(SpellKind spellKind1)
+    public static BuyItemObjectSpell Convert(SpellKind spellKind)
     {
-        return new BuyItemObjectSpell {spellKind = spellKind1};
+        return new BuyItemObjectSpell {spellKind = spellKind};
     }
 
     private string GetSpriteName()
