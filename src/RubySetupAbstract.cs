@@ -266,9 +266,7 @@ public class BuyItemObjectSpell : BuyItemObject
 
     public override int GetPrice()
     {
-        var price = The.rubySetup.GetBoosterPrice(spellKind);
-
-        return price;
+        return The.rubySetup.GetBoosterPrice(spellKind);
     }
 
     public override string GetPriceText()
