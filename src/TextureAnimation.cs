@@ -17,14 +17,14 @@ public class TextureAnimation : MonoBehaviour
     private float lastUpdate;
     private Renderer thisRenderer;
 
-    private Material renderer2;
+    private Material material;
 
     void Awake()
     {
         thisRenderer = GetComponent<Renderer>();
         // Reading .material gives this renderer its own material instance, so changing frames does
         // not affect other objects sharing the material.
-        renderer2 = thisRenderer.material;
+        material = thisRenderer.material;
 
     }
 
@@ -35,9 +35,9 @@ public class TextureAnimation : MonoBehaviour
             return;
         }
 
-        if (renderer2 == null && thisRenderer != null)
+        if (material == null && thisRenderer != null)
         {
-            renderer2 = thisRenderer.material;
+            material = thisRenderer.material;
         }
 
         // Frames advance at most once per Update, so a delay shorter than a frame runs at the
@@ -55,12 +55,12 @@ public class TextureAnimation : MonoBehaviour
             }
             frameSet = false;
         }
-        if (!frameSet && renderer2 != null)
+        if (!frameSet && material != null)
         {
             var newTexture = textures[currentFrame];
             if (newTexture != null)
             {
-                renderer2.SetTexture("_MainTex", newTexture);
+                material.SetTexture("_MainTex", newTexture);
             }
             frameSet = true;
         }
