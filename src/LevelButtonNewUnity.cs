@@ -79,13 +79,13 @@ public class LevelButtonNewUnity : LevelButtonNew
 			return;
 		}
 
-		CampaignMapUnity cmu = CampaignMapUnity.GetInstance();
+		CampaignMapUnity campaignMap = CampaignMapUnity.GetInstance();
 		// The 2D map hands the click to the campaign map itself, while both 3D variants open the
 		// difficulty selector for this level.
-		switch(cmu.mapVolume)
+		switch(campaignMap.mapVolume)
 		{
 		case MapVolume._2D:
-			cmu.OnMouseDown();
+			campaignMap.OnMouseDown();
 			break;
 		case MapVolume._3DMap:
 		case MapVolume._3D:
