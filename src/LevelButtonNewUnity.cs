@@ -315,7 +315,7 @@ public class LevelButtonNewUnity : LevelButtonNew
                         existDotsAlready[i].position = suppPos;
                     }
                 }
-                else if ((int)campaign > 1 && levelIndex > 1)
+                else if (campaign > Campaign.FirstCampaign && levelIndex > 1)
                 {
                     Debug.Log("Not found prev for adding dots:" + campaign + " " + levelIndex + " " + subLevelIndex);
                 }
@@ -364,7 +364,7 @@ public class LevelButtonNewUnity : LevelButtonNew
                     line.localRotation = Quaternion.Euler(0, 0, angle);
 
                 }
-                else if ((int)campaign > 1 && levelIndex > 1)
+                else if (campaign > Campaign.FirstCampaign && levelIndex > 1)
                 {
                     Debug.Log("Not found prev for adding lines:" + campaign + " " + levelIndex + " " + subLevelIndex);
                 }
