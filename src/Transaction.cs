@@ -19,11 +19,11 @@ public class Transaction : AbstractRequest
     {
     }
 
-    public Transaction(WealthType type1, int value, int balance1, TransactionType txType)
+    public Transaction(WealthType type, int delta, int balance, TransactionType txType)
     {
-        this.type = type1;
-        this.delta = value;
-        this.balance = balance1;
+        this.type = type;
+        this.delta = delta;
+        this.balance = balance;
         this.txType = txType.ToString();
     }
 
