@@ -42,16 +42,16 @@ public class BuyScreenButton : MonoBehaviour {
 	/// index -1 picks label 0. An empty list would still fail, so Init only calls this when there
 	/// are at least two labels.
 	/// </summary>
-	private void CheckObjects(int buttIndex) {
-		if (productLabels.Count <= buttIndex) {
-			Debug.LogWarning("Not found product label for " + buttIndex);
-			buttIndex = productLabels.Count - 1;
+	private void CheckObjects(int labelIndex) {
+		if (productLabels.Count <= labelIndex) {
+			Debug.LogWarning("Not found product label for " + labelIndex);
+			labelIndex = productLabels.Count - 1;
 		}
-		if (buttIndex < 0) {
-			Debug.LogWarning("Not found product label for " + buttIndex);
-			buttIndex = 0;
+		if (labelIndex < 0) {
+			Debug.LogWarning("Not found product label for " + labelIndex);
+			labelIndex = 0;
 		}
-		UILabel productLabel = productLabels[buttIndex];
+		UILabel productLabel = productLabels[labelIndex];
 		NGUITools.SetActive(productLabel.gameObject, true);
 		this.productLabel = productLabel;			
 	}
