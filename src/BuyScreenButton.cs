@@ -67,7 +67,7 @@ public class BuyScreenButton : MonoBehaviour {
 		}			
 	}
 
-	public void Init(PurchaseKind itemType, int btnIndex = 0, int ii = 0, float lowestRatio = 0f, int total = 0, int popularId = 2, int additionalBadgeId = -1, int additionalBonus2Id = -1, bool horizontalButtons = false) {
+	public void Init(PurchaseKind itemType, int btnIndex = 0, int position = 0, float lowestRatio = 0f, int total = 0, int popularId = 2, int additionalBadgeId = -1, int additionalBonus2Id = -1, bool horizontalButtons = false) {
 
 		this.currentItemType = itemType;
 		if (productLabels.Count>1) {
@@ -153,13 +153,13 @@ public class BuyScreenButton : MonoBehaviour {
 			}			
 		}
 
-		// ii is this button's position in the list. Each badge goes to the button whose position
+		// position is this button's index in the list. Each badge goes to the button whose position
 		// equals its id, so the -1 defaults match no button. The red badge goes to the last
-		// button: with total 5, that is ii 4.
-		bool show2AddBadge = additionalBonus2Id == ii;
-		bool showPopularBadge = popularId == ii;
-		bool showAddBadge = additionalBadgeId == ii;
-		bool showDiscountBadge = total - 1 == ii;
+		// button: with total 5, that is position 4.
+		bool show2AddBadge = additionalBonus2Id == position;
+		bool showPopularBadge = popularId == position;
+		bool showAddBadge = additionalBadgeId == position;
+		bool showDiscountBadge = total - 1 == position;
 
 		if (additionalBonusLabel2 != null) {
 			if (show2AddBadge) {
@@ -240,11 +240,11 @@ public class BuyScreenButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Horizontal layout fills rows left to right. With 3 per row, ii 4 lands in column 1, row 1,
+	/// Horizontal layout fills rows left to right. With 3 per row, position 4 lands in column 1, row 1,
 	/// at (260, -290). A count of 0 picks 3 or 2 per row from the popup's wideScreen flag. Vertical
-	/// layout centres the list on y 0: with total 5, ii 0 sits at 180 and ii 4 at -180.
+	/// layout centres the list on y 0: with total 5, position 0 sits at 180 and position 4 at -180.
 	/// </summary>
-	internal void SetPosition(int ii, int total, bool horizontalButtons = false, int horizontalButtonsCountPerRow = 0) {
+	internal void SetPosition(int position, int total, bool horizontalButtons = false, int horizontalButtonsCountPerRow = 0) {
 		if (horizontalButtons) {
 			var buttonsPerRow = horizontalButtonsCountPerRow;
 			if (buttonsPerRow == 0) {
@@ -254,9 +254,9 @@ public class BuyScreenButton : MonoBehaviour {
 					buttonsPerRow = 2;
 				}
 			}
-			transform.localPosition = new Vector3(ii % buttonsPerRow * horizontalWidth, -(ii / buttonsPerRow * horizontalHeight));
+			transform.localPosition = new Vector3(position % buttonsPerRow * horizontalWidth, -(position / buttonsPerRow * horizontalHeight));
 		} else {
-			transform.localPosition = new Vector3(0, -(ii - ((total - 1) / 2f)) * 90);
+			transform.localPosition = new Vector3(0, -(position - ((total - 1) / 2f)) * 90);
 		}
 
 	}
