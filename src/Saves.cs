@@ -296,26 +296,26 @@ internal static class Saves {
         var devold = "cd9e459ea708a948d5c2f5a6ca8838cf";
         // string.Empty forces the empty prefix, and false turns off the dev fallback, so each slot
         // is read on its own.
-        var p0 = LoadProgressRaw(string.Empty, string.Empty, false);
-        var p1 = LoadProgressRaw(string.Empty, dev, false);
-        var p2 = LoadProgressRaw(string.Empty, devold, false);
+        var defaultSlot = LoadProgressRaw(string.Empty, string.Empty, false);
+        var clientUidSlot = LoadProgressRaw(string.Empty, dev, false);
+        var legacySlot = LoadProgressRaw(string.Empty, devold, false);
 
-        if (p0 != null) {
-            Debug.Log("SAVE: p0 is " + p0.GetDescription());
+        if (defaultSlot != null) {
+            Debug.Log("SAVE: p0 is " + defaultSlot.GetDescription());
         }
-        if (p1 != null) {
-            Debug.Log("SAVE: p1 is " + p1.GetDescription());
+        if (clientUidSlot != null) {
+            Debug.Log("SAVE: p1 is " + clientUidSlot.GetDescription());
         }
-        if (p2 != null) {
-            Debug.Log("SAVE: p2 is " + p2.GetDescription());
+        if (legacySlot != null) {
+            Debug.Log("SAVE: p2 is " + legacySlot.GetDescription());
         }
 
-        var best = p0;
-        if (best == null || (p1 != null && p1.IsBetterThan(best))) {
-            best = p1;
+        var best = defaultSlot;
+        if (best == null || (clientUidSlot != null && clientUidSlot.IsBetterThan(best))) {
+            best = clientUidSlot;
         }
-        if (best == null || (p2 != null && p2.IsBetterThan(best))) {
-            best = p2;
+        if (best == null || (legacySlot != null && legacySlot.IsBetterThan(best))) {
+            best = legacySlot;
         }
         if (best != null) {
             Debug.Log("SAVE: best is " + best.GetDescription());
@@ -323,9 +323,9 @@ internal static class Saves {
 
         // Copies only when an old-format slot wins. A winning default slot leaves the others
         // untouched.
-        if (p1 != null && best == p1) {
+        if (clientUidSlot != null && best == clientUidSlot) {
             MoveSaveToDefault(dev);
-        } else if (p2 != null && best == p2) {
+        } else if (legacySlot != null && best == legacySlot) {
             MoveSaveToDefault(devold);
         }
     }
