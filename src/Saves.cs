@@ -330,10 +330,10 @@ internal static class Saves {
         }
     }
 
-    static void MoveSaveToDefault(string a) {
-        var saveFileName = SaveFileName(string.Empty, a);
-        var saveFileData = SaveFileData(string.Empty, a);
-        var saveFileHash = SaveFileHash(string.Empty, a);
+    static void MoveSaveToDefault(string slotPrefix) {
+        var saveFileName = SaveFileName(string.Empty, slotPrefix);
+        var saveFileData = SaveFileData(string.Empty, slotPrefix);
+        var saveFileHash = SaveFileHash(string.Empty, slotPrefix);
 
         var name = PlayerPrefs.GetString(saveFileName);
         var data = PlayerPrefs.GetString(saveFileData);
@@ -344,7 +344,7 @@ internal static class Saves {
 
         // The source slot is deleted only if default data exists after the copy.
         if (PlayerPrefs.HasKey(SaveFileData(string.Empty, null))) {
-            DeleteSave(a);
+            DeleteSave(slotPrefix);
         }
     }
 
