@@ -101,8 +101,7 @@ internal static class Saves {
         // given. For example, forcePrefix "dev" with type "Data" and an empty prefix gives
         // "Savedev_Data".
         var authPrefix = forcePrefix ?? GetAuthPrefix();
-        var key = string.Format("Save{0}_{1}{2}", authPrefix, prefix, type);
-        return key;
+        return string.Format("Save{0}_{1}{2}", authPrefix, prefix, type);
     }
 
     /// <summary>
@@ -187,8 +186,7 @@ internal static class Saves {
         try {
             PintHelper.SaveRandom = 0;
             PintHelper.CheckSave = true;
-            var progress = The.setup.DeserializeProgress(plainSaveData);
-            return progress;
+            return The.setup.DeserializeProgress(plainSaveData);
         } catch (Exception e) {
             Debug.LogError("Exception while parsing save, MemberPathNew: " + PintHelper.MemberPath + ". Exception: " + e);
             // The member path is cleared before rethrowing, so the next parse starts with an empty
