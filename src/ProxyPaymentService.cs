@@ -20,9 +20,9 @@ public class ProxyPaymentService : AbstractPaymentService
     /// <summary>
     /// Can be replaced at any time; later calls go to the new service.
     /// </summary>
-    public void SetPaymentService(AbstractPaymentService paymentService1)
+    public void SetPaymentService(AbstractPaymentService paymentService)
     {
-        this.paymentService = paymentService1;
+        this.paymentService = paymentService;
     }
 
     public override void ProcessGift(GiftResponse giftResponse)

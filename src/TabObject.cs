@@ -31,9 +31,9 @@ public class TabObject : MonoBehaviour
     /// <summary>
     /// Also registers with the control, which skips the tab if its GameObject is already listed.
     /// </summary>
-    public void SetTabControl(TabControl tabControl1)
+    public void SetTabControl(TabControl tabControl)
     {
-        tabControl = tabControl1;
+        this.tabControl = tabControl;
         tabControl.AddTab(this);
     }
 
