@@ -147,9 +147,9 @@ public class IngamePopup : IngamePopupGeneral
 		}
 	}
 	
-	protected internal override void ApplyDepth(Transform trans1)
+	protected internal override void ApplyDepth(Transform subtree)
 	{
-		foreach(UIPanel panel in trans1.GetComponentsInChildren<UIPanel>())
+		foreach(UIPanel panel in subtree.GetComponentsInChildren<UIPanel>())
 		{
 			// Only untracked panels get the main panel's depth added, so calling this again does
 			// not add it twice.

@@ -429,7 +429,7 @@ public class IngamePopupGeneral : MonoBehaviour
         
     }
     
-    protected internal virtual void ApplyDepth(Transform trans1)
+    protected internal virtual void ApplyDepth(Transform subtree)
     {
        
     }

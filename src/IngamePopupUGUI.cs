@@ -150,9 +150,9 @@ public class IngamePopupUGUI : IngamePopupGeneral
 		}
 	}
 	
-	protected internal override void ApplyDepth(Transform trans1)
+	protected internal override void ApplyDepth(Transform subtree)
 	{
-		foreach(CanvasGroup pan in trans1.GetComponentsInChildren<CanvasGroup>())
+		foreach(CanvasGroup pan in subtree.GetComponentsInChildren<CanvasGroup>())
 		{
 			if(!panels.Contains(pan))
 			{
