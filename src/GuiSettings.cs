@@ -832,11 +832,11 @@ public class GuiSettings : MonoBehaviour
     /// Places the popup off screen on the pivot side. For the Top pivot and root height 1280 it
     /// starts at y=1280. z is always set to 0.
     /// </summary>
-    public static void SetStartPosition(Transform transform1, MainPanel mainPanelForAnimation = null, Vector3 positionOffset = default(Vector3))
+    public static void SetStartPosition(Transform target, MainPanel mainPanelForAnimation = null, Vector3 positionOffset = default(Vector3))
     {
         Vector3 localPosition = -new Vector3(positionOffset.x + GetShowHidePositionX(), positionOffset.y + GetShowHidePositionY());
 
-        transform1.localPosition = localPosition;
+        target.localPosition = localPosition;
     }
 
     /// <summary>
