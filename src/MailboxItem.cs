@@ -51,12 +51,12 @@ public class MailboxItem
 	/// With empty data the gift is one reward of its own type with amount 1. Data that decodes to
 	/// null leaves an empty list.
 	/// </summary>
-	private void ParseData(string data1)
+	private void ParseData(string json)
 	{
-		if (!string.IsNullOrEmpty(data1))
+		if (!string.IsNullOrEmpty(json))
 		{
 			items = new List<BonusItem>();
-			var dataObj = (System.Collections.Hashtable)JSON.JsonDecode(data1);
+			var dataObj = (System.Collections.Hashtable)JSON.JsonDecode(json);
 			if (dataObj != null)
 			{
 				foreach (System.Collections.Hashtable i in (System.Collections.IEnumerable)dataObj["items"])
