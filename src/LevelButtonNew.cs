@@ -70,12 +70,12 @@ public class LevelButtonNew : MonoBehaviour
     /// <summary>
     /// Fields are assigned before SetLevelIndex because overrides read campaign and subLevelIndex.
     /// </summary>
-    internal void SetCampaignAndLevelIndex(Campaign campaign1, int levelIndex1, int subLevelIndex1)
+    internal void SetCampaignAndLevelIndex(Campaign newCampaign, int newLevelIndex, int newSubLevelIndex)
     {
-        levelIndex = levelIndex1;
-        campaign = campaign1;
-        subLevelIndex = subLevelIndex1;
-        SetLevelIndex(levelIndex1);
+        levelIndex = newLevelIndex;
+        campaign = newCampaign;
+        subLevelIndex = newSubLevelIndex;
+        SetLevelIndex(newLevelIndex);
     }
 
     internal LevelButtonNew GetPrevLevelButtonIndex()

@@ -294,10 +294,10 @@ public class LevelButtonNewNGUI : LevelButtonNew
     /// <summary>
     /// Stores the values without refreshing the visuals; FlyIn applies them.
     /// </summary>
-    public void PreSetCampaignAndLevelIndex(Campaign campaign1, int levelIndex1, int subLevelIndex1)
+    public void PreSetCampaignAndLevelIndex(Campaign newCampaign, int newLevelIndex, int newSubLevelIndex)
     {
-        campaign = campaign1;
-        levelIndex = levelIndex1;
-        subLevelIndex = subLevelIndex1;
+        campaign = newCampaign;
+        levelIndex = newLevelIndex;
+        subLevelIndex = newSubLevelIndex;
     }
 }
