@@ -689,14 +689,14 @@ public class CampaignMapUnity : MonoBehaviour
             return;
         }
 
-        Vector3 pdiff = prevPos - Input.mousePosition;
+        Vector3 pixelDelta = prevPos - Input.mousePosition;
         prevPos = Input.mousePosition;
-        Vector2 diff2 = (Vector2)pdiff;
+        Vector2 pixelDelta2D = (Vector2)pixelDelta;
 
         // Converts the pixel delta to world units. Example: camera height 10 and a 1000 px screen
         // turn a 50 px drag into 0.5. Subtracting the new position from the old one moves the
         // camera against the pointer, so the map follows it.
-        Vector2 diff = UIUtils.GetCameraHeight() * diff2 / Screen.height;
+        Vector2 diff = UIUtils.GetCameraHeight() * pixelDelta2D / Screen.height;
         ScrollCameraBy(diff);
         // A frame with no pointer movement leaves velocity alone for two frames, so a still frame
         // just before release does not cancel the fling; from the third still frame the near-zero
@@ -906,8 +906,8 @@ public class CampaignMapUnity : MonoBehaviour
             {
                 //use height for top line
                 float height = combinedBounds.size.y;
-                float ss = height / 2f; 
-                SetCameraSize(ss);
+                float cameraSize = height / 2f; 
+                SetCameraSize(cameraSize);
                 break;
             }
 
@@ -917,8 +917,8 @@ public class CampaignMapUnity : MonoBehaviour
                 float height = combinedBounds.size.y;
                 // Fill takes the larger of MaxRatio and the screen ratio, unlike Vertical.
                 float ratio = Mathf.Max(MaxRatio, ScreenSizeListener.GetScreenKoef());
-                float ss = height / 2f / ratio;
-                SetCameraSize(ss);
+                float cameraSize = height / 2f / ratio;
+                SetCameraSize(cameraSize);
                 break;
             }
 
@@ -926,11 +926,11 @@ public class CampaignMapUnity : MonoBehaviour
             {
                 // use height for vertical screeens
                 float height = combinedBounds.size.y;
-                float ss = height / 2f;            
+                float cameraSize = height / 2f;            
                 // Mathf.Max(0, 1, x) keeps the size at least 1, and Min caps it at the full-height
-                // fit. Example: height 20 gives ss 10; with defaultScrollZoom 2 and cameraScale 1
+                // fit. Example: height 20 gives cameraSize 10; with defaultScrollZoom 2 and cameraScale 1
                 // the size is 5.
-                SetCameraSize(Mathf.Min(ss,Mathf.Max(0, 1, ss / defaultScrollZoom * cameraScale)));
+                SetCameraSize(Mathf.Min(cameraSize,Mathf.Max(0, 1, cameraSize / defaultScrollZoom * cameraScale)));
                 break;
             }
 
@@ -956,11 +956,11 @@ public class CampaignMapUnity : MonoBehaviour
         }
     }
 
-    private void SetCameraPosition(Vector3 vector3)
+    private void SetCameraPosition(Vector3 position)
     {
         if (mapVolume != MapVolume._3DMap)
         {
-            Camera.main.transform.position = vector3;
+            Camera.main.transform.position = position;
         }
     }
 
