@@ -443,20 +443,20 @@ public static class ProgressLogic
         // campaign stays locked and goes through the requirements flow.
         if ( The.campaigns.GetLevelCount(campaign) == levelIndex)
         {
-            Campaign campaign2 = The.campaignSetup.GetNextCampaign(campaign);
+            Campaign nextCampaign = The.campaignSetup.GetNextCampaign(campaign);
 
-            if (campaign2 != Campaign.None)
+            if (nextCampaign != Campaign.None)
             {
-                if (GetRequirements(campaign2, 1).IsEmpty() &&
-                    GetAutoUnlockRequirements(campaign2, 1).Fits(campaign2, 1))
+                if (GetRequirements(nextCampaign, 1).IsEmpty() &&
+                    GetAutoUnlockRequirements(nextCampaign, 1).Fits(nextCampaign, 1))
                 {
-                    GetCampaignProgress(campaign2).UnlockLevel(1);
+                    GetCampaignProgress(nextCampaign).UnlockLevel(1);
                 }
             }
             else
             {
                 if (GetRequirements(campaign, levelIndex+1).IsEmpty() &&
-                    GetAutoUnlockRequirements(campaign2, 1).Fits(campaign2, 1))
+                    GetAutoUnlockRequirements(nextCampaign, 1).Fits(nextCampaign, 1))
                 {
                     campaignProgress.UnlockLevel(levelIndex+1);
                 }
