@@ -526,12 +526,11 @@ public static class ProgressLogic
         campaignProgress.maxUnlockedLevelIndex = Mathf.Max(campaignProgress.maxUnlockedLevelIndex, levelIndex + 1);
         Debug.Log("Level completed:" + campaign + " #" + levelIndex + ":" + scores );
         
-        var campaignProgress2 = GetCampaignProgress(campaign);
 		LevelProgress progress;
         var stars = GetStars(campaign, levelIndex, scores);
-        if (!campaignProgress2.levelProgress.TryGetValue(levelIndex, out progress)) {
+        if (!campaignProgress.levelProgress.TryGetValue(levelIndex, out progress)) {
             progress = new LevelProgress(scores, stars) { state = LevelStatus.Completed };
-            campaignProgress2.levelProgress[levelIndex] = progress;
+            campaignProgress.levelProgress[levelIndex] = progress;
         } else {
             progress.MaxScores = Mathf.Max(progress.MaxScores, scores);
             progress.state = LevelStatus.Completed;
