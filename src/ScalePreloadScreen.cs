@@ -18,10 +18,10 @@ public class ScalePreloadScreen : PreloadScreen {
 		HideProgress();
 		// The background shrinks from 21x to normal size in 0.4 s, eased in. Nothing else starts
 		// until it ends.
-		TweenScale TweenScale = TweenScale.Begin(ScaledBackground.gameObject, CloseAnimationTime, Vector3.one);
-		TweenScale.from = Vector3.one * 21;
-		TweenScale.method = UITweener.Method.EaseIn;
-		EventDelegate.Set(TweenScale.onFinished, delegate {
+		TweenScale scaleTween = TweenScale.Begin(ScaledBackground.gameObject, CloseAnimationTime, Vector3.one);
+		scaleTween.from = Vector3.one * 21;
+		scaleTween.method = UITweener.Method.EaseIn;
+		EventDelegate.Set(scaleTween.onFinished, delegate {
 			if (onAnimationCompleted != null) {
 				onAnimationCompleted();
 			}
@@ -40,14 +40,14 @@ public class ScalePreloadScreen : PreloadScreen {
 	}
 
 	private void ShowProgress(System.Action startLoading) {
-		TweenAlpha TweenAlpha1 = global::TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
-		TweenAlpha1.from = 0;
+		TweenAlpha loaderFade = global::TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
+		loaderFade.from = 0;
 
-		TweenAlpha TweenAlpha = TweenAlpha.Begin(LoadingProgress.gameObject, 0.3f, 1);
-		TweenAlpha.from = 0;
+		TweenAlpha progressFade = TweenAlpha.Begin(LoadingProgress.gameObject, 0.3f, 1);
+		progressFade.from = 0;
 	
 		// Only the loader's fade gates loading. The bar's fade has the same 0.3 s length.
-		EventDelegate.Set(TweenAlpha1.onFinished, delegate {
+		EventDelegate.Set(loaderFade.onFinished, delegate {
 			if (startLoading != null) {
 				startLoading();
 			}
@@ -61,10 +61,10 @@ public class ScalePreloadScreen : PreloadScreen {
 		TweenAlpha.Begin(ScaledBackground.gameObject, OpenAnimationTime, 0);
 		// From and to are both 21x, so the background snaps to 21x and holds there while it fades.
 		// The finish after 0.5 s reports the close.
-		TweenScale TweenScale = TweenScale.Begin(ScaledBackground.gameObject, OpenAnimationTime, Vector3.one * 21);
-		TweenScale.from = Vector3.one * 21;
-		TweenScale.method = UITweener.Method.EaseIn;
-		EventDelegate.Set(TweenScale.onFinished, delegate {
+		TweenScale scaleTween = TweenScale.Begin(ScaledBackground.gameObject, OpenAnimationTime, Vector3.one * 21);
+		scaleTween.from = Vector3.one * 21;
+		scaleTween.method = UITweener.Method.EaseIn;
+		EventDelegate.Set(scaleTween.onFinished, delegate {
 			if (onAnimationFinishCompleted != null) {
 				onAnimationFinishCompleted();
 			}
