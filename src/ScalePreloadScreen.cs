@@ -40,7 +40,7 @@ public class ScalePreloadScreen : PreloadScreen {
 	}
 
 	private void ShowProgress(System.Action startLoading) {
-		TweenAlpha loaderFade = global::TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
+		TweenAlpha loaderFade = TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
 		loaderFade.from = 0;
 
 		TweenAlpha progressFade = TweenAlpha.Begin(LoadingProgress.gameObject, 0.3f, 1);
