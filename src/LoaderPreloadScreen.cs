@@ -40,11 +40,11 @@ public class LoaderPreloadScreen : PreloadScreen {
 	}
 
 	private void ShowProgress() {
-		TweenAlpha TweenAlpha = TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
-		TweenAlpha.from = 0;
+		TweenAlpha fade = TweenAlpha.Begin(Loader.gameObject, 0.3f, 1);
+		fade.from = 0;
 
-		TweenAlpha = TweenAlpha.Begin(LoadingProgress.gameObject, 0.3f, 1);
-		TweenAlpha.from = 0;
+		fade = TweenAlpha.Begin(LoadingProgress.gameObject, 0.3f, 1);
+		fade.from = 0;
 	}
 
 	protected override void _EndAnimation() {
