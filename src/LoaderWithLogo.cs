@@ -451,11 +451,11 @@ public class LoaderWithLogo : MonoBehaviour
     {
         Debug.Log("Logo shown, start coroutines 5 sec, click and wait for levels");
 
-        StartCoroutine(WaitFor5Seconds());
+        StartCoroutine(WaitForShowTime());
         StartCoroutine(WaitingBeforeEndAnimation());
     }
 
-    IEnumerator WaitFor5Seconds()
+    IEnumerator WaitForShowTime()
     {
         yield return new WaitForSeconds(ShowTime);
         secondsCompleted = true;
