@@ -146,15 +146,15 @@ public class OnlineSaves : MonoBehaviour {
             if (serverProgress != null) {
                 if (serverProgress.IsBetterThan(localProgress)) {
                     Debug.Log("Take server save");
-                    ResolveMergeDialogAsServer2(serverProgress);
+                    ResolveMergeDialogAsServer(serverProgress);
                 } else {
                     if (localProgress != null) {
-                        ResolveMergeDialogAsLocal2(localProgress, serverProgress);
+                        ResolveMergeDialogAsLocal(localProgress, serverProgress);
                     }
                 }
             } else {
                 if (localProgress != null) {
-                    ResolveMergeDialogAsLocal2(localProgress, serverProgress);
+                    ResolveMergeDialogAsLocal(localProgress, serverProgress);
                 }
             }
 
@@ -395,13 +395,13 @@ public class OnlineSaves : MonoBehaviour {
     /// <summary>
     /// The server copy is saved locally only and is not posted back.
     /// </summary>
-    public static void ResolveMergeDialogAsServer2(ProgressAbstract serverProgress) {
+    public static void ResolveMergeDialogAsServer(ProgressAbstract serverProgress) {
         The.progress = serverProgress;
         Saves.SaveProgress(The.progress, false);
         OnProgressReady();
     }
 
-    static void ResolveMergeDialogAsLocal2(ProgressAbstract localProgress, ProgressAbstract serverProgress) {
+    static void ResolveMergeDialogAsLocal(ProgressAbstract localProgress, ProgressAbstract serverProgress) {
         // The local hash is recorded as the remote hash, so the next save sends it as
         // lastSaveHash.
         The.progress = localProgress;
