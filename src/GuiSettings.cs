@@ -282,8 +282,7 @@ public class GuiSettings : MonoBehaviour
 
     private bool IsMainThread()
     {
-        bool b = mainThread != null && mainThread.Equals(Thread.CurrentThread);
-        return b;
+        return mainThread != null && mainThread.Equals(Thread.CurrentThread);
     }
 
     /// <summary>
@@ -813,8 +812,7 @@ public class GuiSettings : MonoBehaviour
     {
         Vector2 deltaPivot = NGUIMath.GetPivotOffset(TilesPopupPivot);
         float rootWidth = world ? UIUtils.GetCameraWidth() : GuiBase.GetUIRootWidth();
-        var translateX = (deltaPivot.x * 2f - 1) * rootWidth * 3f;
-        return translateX;
+        return (deltaPivot.x * 2f - 1) * rootWidth * 3f;
     }
 
     /// <summary>
@@ -824,8 +822,7 @@ public class GuiSettings : MonoBehaviour
     {
         Vector2 deltaPivot = NGUIMath.GetPivotOffset(TilesPopupPivot);
         float rootHeight = world ? UIUtils.GetCameraHeight() : GuiBase.GetUIRootHeight();
-        var translateY = (deltaPivot.y * 2f - 1) * rootHeight * 3f;
-        return translateY;
+        return (deltaPivot.y * 2f - 1) * rootHeight * 3f;
     }
 
     /// <summary>
