@@ -84,8 +84,7 @@ public class LevelButtonNew : MonoBehaviour
         {
             CampaignLevelIndex cli = CampaignLevelIndex.ConstructCorrectLevelIndex(campaign, levelIndex);
             int prevLevelSubIndex = subLevelIndex - 1;
-            LevelButtonNew prevButton = GetLevelButtonIndex(cli, prevLevelSubIndex);
-            return prevButton;
+            return GetLevelButtonIndex(cli, prevLevelSubIndex);
         }
         else
         {
@@ -94,8 +93,7 @@ public class LevelButtonNew : MonoBehaviour
             // sublevels resolves to its highest one below 5.
             CampaignLevelIndex prevCampaignLevelIndex = CampaignLevelIndex.GetPrevLevelIndex(campaign, levelIndex);
             //three boss levels, always five sub levels
-            LevelButtonNew previousLevelButton = GetLevelButtonIndex(prevCampaignLevelIndex, 5);
-            return previousLevelButton;            
+            return GetLevelButtonIndex(prevCampaignLevelIndex, 5);
         }
     }
 
@@ -111,8 +109,7 @@ public class LevelButtonNew : MonoBehaviour
         else
         {
             LevelButtonNew[] levelButtons = FindObjectsOfType(typeof(LevelButtonNew)) as LevelButtonNew[];
-            LevelButtonNew result = FindButtonByClosestIndex(campaignLevelIndex, subIndex, new List<LevelButtonNew>(levelButtons));
-            return result;
+            return FindButtonByClosestIndex(campaignLevelIndex, subIndex, new List<LevelButtonNew>(levelButtons));
         }
     }
 
