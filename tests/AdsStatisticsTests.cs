@@ -199,7 +199,8 @@ public class AdsStatisticsTests : EngineTest
 		{
 			new GameObject("Menu").AddComponent<MainMenuUi>();
 			Assert.True(RunFramesUntil(() => Auth.IsAuthorized() && The.progress != null), "not signed in");
-			EngineHost.RunFrames(30);
+			// The house-ads answer comes over HTTP, so a popup is waited for in real time.
+			RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<BonusPopupRuby>() != null, 3);
 			return UnityEngine.Object.FindObjectOfType<BonusPopupRuby>();
 		};
 		Assert.Null(atMenu());
