@@ -160,9 +160,15 @@ public class AdsStatisticsTests : EngineTest
 		Assert.All(games, g => Assert.Equal(1, g.uiTexture.mainTexture.width));
 	}
 
-	[Fact]
-	public void ExitPopupShowsABannerOfTheHouseAds()
+	// With only featured ads there is no banner for this popup; its loader goes all the same.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ExitPopupShowsABannerOfTheHouseAds(bool onlyFeaturedAds)
 	{
+		if (onlyFeaturedAds) server.houseAds.RemoveAll(ad => !ad.featured);
+		// The banners are fetched once a run.
+		typeof(ZenmerexPopupGameExit).GetField("alreadyDone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		var manager = new GameObject("PopupManager").AddComponent<PopupManager>();
 		var popup = Prefab<ZenmerexPopupGameExit>(manager);
 		GameObject prefab = popup.gameObject;
@@ -175,7 +181,7 @@ public class AdsStatisticsTests : EngineTest
 
 		ZenmerexPopupGameExit.ShowPopup();
 		UITexture banner = Shown<ZenmerexPopupGameExit>().BannerImage;
-		Assert.True(RunFramesUntil(() => banner.mainTexture != null && banner.transform.childCount == 0), "the banner never replaced the loader");
+		Assert.True(RunFramesUntil(() => (onlyFeaturedAds || banner.mainTexture != null) && banner.transform.childCount == 0), "the banner never replaced the loader");
 	}
 
 	[Fact]

@@ -22,6 +22,8 @@ public abstract class EngineTest : IDisposable
 		OnlineSaves.initialized = false;
 		typeof(ScenesLogic).GetField("loading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		IngamePopupGeneral.popups.Clear();
+		// The back key acts once a frame, and each test counts frames from 0 again.
+		typeof(IngamePopupGeneral).GetField("lastBackFrame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
 		Clear(typeof(Wealth), "incomeMap");
 		Clear(typeof(Friends), "ourFriends");
 		Friends.currentGifts.Clear();

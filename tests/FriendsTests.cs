@@ -183,12 +183,16 @@ public class FriendsTests : EngineTest
 		Assert.True(Friends.GetFriendInfo("fb-bob").CanRequest(GiftType.LIFE));
 	}
 
-	[Fact]
-	public void LifeFromAFriendLandsInTheMailboxAndIsGivenWhenAccepted()
+	// The mailbox may already be open, still empty, when the life arrives.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void LifeFromAFriendLandsInTheMailboxAndIsGivenWhenAccepted(bool mailboxOpenBefore)
 	{
 		SignInWithFacebook();
 		Wealth.Consume(WealthType.LIVES, 1, TransactionType.SpendLife);
 		int lives = Wealth.Get(WealthType.LIVES);
+		if (mailboxOpenBefore) MailBoxPopup.ShowPopup();
 
 		FriendSends("ann", "LIFE");
 
