@@ -35,10 +35,9 @@ namespace UnityEngine
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			Vector3 v = WorldToViewportPoint(position);
 			Rect p = pixelRect;
-			return new Vector3(p.x + (local.x / (orthographicSize * aspect) + 1f) / 2f * p.width,
-				p.y + (local.y / orthographicSize + 1f) / 2f * p.height, local.z);
+			return new Vector3(p.x + v.x * p.width, p.y + v.y * p.height, v.z);
 		}
 
 		// 0..1 across the camera's part of the screen from its bottom left; z is the depth.

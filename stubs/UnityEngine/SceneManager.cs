@@ -77,19 +77,18 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 
-		// Unloads every object that is not kept, makes the scene active and builds its content.
+		// Unless additive, unloads every object that is not kept and makes the scene active; then
+		// builds its content.
 		internal static void LoadNow(int buildIndex, bool additive = false)
 		{
-			if (additive)
+			if (!additive)
 			{
-				EngineHost.scenes[buildIndex].Value?.Invoke();
-				return;
+				foreach (GameObject go in EngineHost.Roots())
+					if (go.sceneHandle != Scene.DontDestroyOnLoadHandle) EngineHost.DestroyNow(go);
+				buildIndexOfHandle.Remove(activeHandle);
+				activeHandle = ++lastHandle;
+				buildIndexOfHandle[activeHandle] = buildIndex;
 			}
-			foreach (GameObject go in EngineHost.Roots())
-				if (go.sceneHandle != Scene.DontDestroyOnLoadHandle) EngineHost.DestroyNow(go);
-			buildIndexOfHandle.Remove(activeHandle);
-			activeHandle = ++lastHandle;
-			buildIndexOfHandle[activeHandle] = buildIndex;
 			if (EngineHost.scenes.TryGetValue(buildIndex, out var scene)) scene.Value?.Invoke();
 		}
 
