@@ -674,9 +674,9 @@ public class IngamePopupGeneral : MonoBehaviour
     {
         if(popups.Count > 0)
         {
-            // Takes the last shown entry; the popupShown check lets only a shown one react.
+            // Takes the last shown entry, if any.
             IngamePopupGeneral lastPopup = popups.FindLast(p => p.popupShown);
-            if (lastPopup != null && lastPopup.popupShown)
+            if (lastPopup != null)
             {
                 lastPopup.OnEscape();
             }
