@@ -82,28 +82,27 @@ public class RaceSelector : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps the race's integer value and wraps it within the allowed list's size: with three
-    /// entries, value 2 goes to 0. The result is cast back to Race, so enum values must run 0 to
-    /// Count-1 in list order.
+    /// Steps the race's position in the allowed list and wraps it within the list's size: with
+    /// three entries, position 2 goes to 0.
     /// </summary>
     private void NextRace()
     {
-        int race = (int)currentRace;
+        int race = allowedRaces.IndexOf(currentRace);
         int newRace = race + 1;
         if (newRace >= allowedRaces.Count)
             newRace = 0;
         
-        SetRace((Race)newRace);
+        SetRace(allowedRaces[newRace]);
     }
 
     private void PrevRace()
     {
-        int race = (int)currentRace;
+        int race = allowedRaces.IndexOf(currentRace);
         int newRace = race - 1;
         if (newRace < 0)
             newRace = allowedRaces.Count - 1;
 
-        SetRace((Race)newRace);
+        SetRace(allowedRaces[newRace]);
     }
 
     private void SetTextureForRace(Race race)
@@ -122,9 +121,9 @@ public class RaceSelector : MonoBehaviour
     {
         SetTextureForRace(race);
         currentRace = race;
-        // The stored value is clamped to 0 to Count-1, so SetAllowedRaces can read it back as a
-        // list index.
-        PrefsData.SetValue(Mathf.Clamp((int)(race), 0, allowedRaces.Count - 1));
+        // The stored value is the race's list position, clamped to 0 to Count-1, so SetAllowedRaces
+        // and Races.GetRaceFromPrefs read it back as a list index.
+        PrefsData.SetValue(Mathf.Clamp(allowedRaces.IndexOf(race), 0, allowedRaces.Count - 1));
         string raceKey = Races.RaceKey(currentRace);
 
         // Assigning only when the key differs stops the loop. The popup's onChange calls
